@@ -1,0 +1,85 @@
+using UnityEngine;
+
+public class AttackController : MonoBehaviour 
+{
+    public enum AttackStyle{
+        NEAR = 0,
+        RANGED,
+        SEPARATED,
+    }
+
+    public AttackStyle CurrentStyle { get; private set; }
+
+    public bool ignoreInput = false;
+
+    AttackNearController nearController;
+    AttackRangedController rangedController;
+    AttackMigiController migiController;
+
+    void Start()
+    {
+        // Runs before the controllers below are fetched; it only touches PlayerCharacteristics and
+        // the UI.
+        UpdateAttackStyle();
+
+        nearController = GetComponent<AttackNearController>();
+        rangedController = GetComponent<AttackRangedController>();
+        migiController = GetComponent<AttackMigiController>();
+    }
+
+    public void UpdateAttackStyle()
+    {
+        PlayerCharacteristics component = GetComponent<PlayerCharacteristics>();
+        CurrentStyle = component.LoadedAttackStyle;
+
+        // Tutorials always use the near style regardless of the saved one.
+        if (TutorialManager.IsInTutorialMode)
+        {
+            CurrentStyle = AttackStyle.NEAR;
+        }
+
+        UIManager.GetInstance.ActionButtons.SetAttackStyle(CurrentStyle);
+        UIManager.GetInstance.PlayerInfosUI.RefreshDisplay();
+    }
+
+    void Update()
+    {
+        // Each controller ignores input unless its style is active; when ignoreInput is set, all
+        // three accept input.
+        nearController.ignoreInput = (CurrentStyle != AttackStyle.NEAR) && !ignoreInput;
+        rangedController.ignoreInput = (CurrentStyle != AttackStyle.RANGED) && !ignoreInput;
+        migiController.ignoreInput = (CurrentStyle != AttackStyle.SEPARATED) && !ignoreInput;
+
+        // Leaving the separated style while the companion is out recalls it instantly.
+        if (migiController.ignoreInput && !migiController.IsMigiAttached)
+        {
+            migiController.ForceKillMigi();
+        }
+    }
+
+    public void CancelAttack()
+    {
+        nearController.CancelAttack();
+        rangedController.CancelAttack();
+        migiController.CancelAttack();
+    }
+
+    public void SwitchStyle()
+    {
+        AttackStyle oldStyle = CurrentStyle;
+        // Cycles NEAR to RANGED to SEPARATED and back to NEAR.
+        oldStyle = (AttackStyle)((int)oldStyle+1);
+        oldStyle = (AttackStyle)((int)oldStyle % 3);
+
+        SetStyle(oldStyle);
+    }
+
+    public void SetStyle(AttackStyle newStyle)
+    {
+        CurrentStyle = newStyle;
+
+        // PairStyleColor must have an entry for every style.
+        Color color = PlayerEffects.PairStyleColor[CurrentStyle];
+        GetComponent<PlayerEffects>().StartEffect(PlayerEffects.Effects.SwitchType, false,  color);
+    }
+}

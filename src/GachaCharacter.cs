@@ -1,0 +1,5 @@
+public class GachaCharacter
+{
+    public int CharacterID;
+    public int Rare;
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class IntroductionPanel : MonoBehaviour 
+{
+	public UITweener Tweener;
+
+	public void Show(bool yes)
+	{
+		if(yes)
+		{
+			gameObject.SetActive(true);
+			Tweener.PlayForward();
+		}
+		else
+		{
+			// Deactivates the panel once the reverse tween ends. The true argument removes the
+			// handler after one run, so repeated hides do not stack handlers.
+			EventDelegate.Add(Tweener.onFinished, delegate()
+			{
+				gameObject.SetActive(false);
+			}, true);
+			Tweener.PlayReverse();
+		}
+	}
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Text;
+using UnityEngine;
+
+public class NxSocialNetwork : MonoBehaviour {
+
+	public static string takeScreenshot()
+	{
+		Application.CaptureScreenshot("image.png");
+		
+		return Application.persistentDataPath + "/image.png";
+	}
+
+
+	public static void SocialConnectorShare(string text)
+	{
+		SocialConnector.Share(text);
+	}
+
+	public static void SocialConnectorShare(string text, string url)
+	{
+		SocialConnector.Share(text, url);
+	}
+
+	public static void SocialConnectorShare(string text, string url, string textureUrl)
+	{
+		SocialConnector.Share(text, url, textureUrl);
+	}
+
+
+	public static void SocialConnectorShareFacebook(string text)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Facebook, text);
+	}
+
+	public static void SocialConnectorShareFacebook(string text, string url)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Facebook, text, url);
+	}
+
+	public static void SocialConnectorShareFacebook(string text, string url, string textureUrl)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Facebook, text, url, textureUrl);
+	}
+
+	public static void SocialConnectorShareTwitter(string text)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Twitter, text);
+	}
+
+	public static void SocialConnectorShareTwitter(string text, string url)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Twitter, text, url);
+	}
+
+	public static void SocialConnectorShareTwitter(string text, string url, string textureUrl)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Twitter, text, url, textureUrl);
+	}
+
+	public static void SocialConnectorShareLine(string text)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Line, WWW.EscapeURL(text));
+	}
+
+	public static void SocialConnectorShareLine(string text, string url)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Line, WWW.EscapeURL(text), url);
+	}
+
+	public static void SocialConnectorShareLine(string text, string url, string textureUrl)
+	{
+		SocialConnector.PostMessage(SocialConnector.ServiceType.Line, WWW.EscapeURL(text), url, textureUrl);
+	}
+
+	public static void OpenUrlTwitter(string text)
+	{
+		String url = WWW.EscapeURL(text);
+		Debug.Log(url);
+
+		String tweetUrl = "http://twitter.com/intent/tweet?text=" + url;
+		Application.OpenURL(tweetUrl);
+	}
+
+	public static void OpenUrlLine(string text)
+	{
+		String url = WWW.EscapeURL(text, Encoding.UTF8);
+		Debug.Log(url);
+		
+		String tweetUrl = "http://line.naver.jp/R/msg/text/?" + url;
+
+		Application.OpenURL(tweetUrl);
+	}
+
+	public static void OpenUrlMail(string subject, string content)
+	{
+		Application.OpenURL("mailto:?" + "subject=" + WWW.EscapeURL(subject) + "&body=" + WWW.EscapeURL(content));		
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class PhysicsManager : MonoBehaviour
+{
+	public PhysicsManager()
+	{
+	}
+
+	[System.Serializable]
+	public class ConnectBone
+	{
+		public GameObject joint;
+		public GameObject parent;
+
+		public ConnectBone(GameObject j = null, GameObject p = null)
+		{
+			joint = j;
+			parent = p;
+		}
+	}
+	public ConnectBone[] connect_bone_list;
+
+	public void Start()
+	{
+		// Start discards any bone list assigned in the inspector and leaves it null.
+		connect_bone_list = null;
+	}
+}

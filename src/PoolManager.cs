@@ -1,0 +1,68 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/**
+ * GameObjectのPool
+ */
+public class PoolManager
+{
+    // Pool 1つの配置したいPrefab
+    private GameObject Prefab;
+    // Pool用オブジェクタ 複数のオブジェクトがPoolに配置
+    // GameObject[]では定義された際に特定のサイズとして固定
+    public List<GameObject> Pool = new List<GameObject>();
+
+    /// <summary>
+    /// Prefabのみでの初期化
+    /// </summary>
+    /// <param name="prefab">Prefab.</param>
+    /// <param name="count">Count.</param>
+    public void GeneratePoolFromPrefab(GameObject prefab, int count) 
+    {
+        Prefab = prefab;
+        // Tops up to count only; a pool already that large is left as is.
+        while (Pool.Count < count) {
+			AddToPoolFromPrefab(Prefab);
+		}
+    }
+
+    /// <summary>
+    /// プールにオブジェクトを追加する
+    /// </summary>
+    /// <returns>The to pool from prefab.</returns>
+    /// <param name="prefab">Prefab.</param>
+    public GameObject AddToPoolFromPrefab(GameObject prefab)
+    {
+        GameObject go =  GameObject.Instantiate(prefab) as GameObject;
+        // Inactive objects count as free in Get.
+        go.SetActive(false);
+        Pool.Add(go);
+        return go;
+    }
+
+
+    /// <summary>
+    /// ゲームオブジェクトを取得
+    /// </summary>
+    /// <returns>The get.</returns>
+    public GameObject Get()
+    {
+        GameObject go = null;
+
+        // Returns the first inactive object; callers must activate it themselves, or the same
+        // object is handed out again.
+        foreach (GameObject obj in Pool) {
+            if (obj.activeSelf == false) {
+                go = obj;
+                break;
+            }
+        }
+
+        if (go == null) {
+            // Grows the pool when all are in use; the prefab must be set first by
+            // GeneratePoolFromPrefab.
+            go = AddToPoolFromPrefab(Prefab);
+        }
+        return go;
+    }
+}

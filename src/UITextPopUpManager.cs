@@ -1,0 +1,268 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Shows floating combat text from per-type pools of inactive instances. An instance counts as free
+/// whenever it is inactive, so a popup must deactivate itself to return to its pool.
+/// </summary>
+public class UITextPopUpManager : MonoBehaviour
+{
+	public enum TextType
+	{
+		DamagePlayer,
+		DamageEnemy, 
+		DamageCriticalEnemy,
+		Combo,
+		Coin,
+		Heal,
+		Item,
+		Skill,
+		PenaltyDamagePlayer,
+	}
+
+	public Camera MainCamera;
+	public Camera UICamera;
+
+	public GameObject ComboPrefab;
+	public GameObject DamageEnemyPrefab;
+	public GameObject DamageCriticalEnemyPrefab;
+	public GameObject DamagePlayerPrefab;
+	public GameObject CoinPrefab;
+	public GameObject HealPrefab;
+	public GameObject ItemPrefab;
+	public GameObject PenaltyDamagePlayerPrefab;
+
+	private GameObject ComboObj;
+	private GameObject CurrentUsedCoin;
+
+	private List<GameObject> DamageEnemyPoll = new List<GameObject>();
+	private List<GameObject> DamageCriticalEnemyPoll = new List<GameObject>();
+	private List<GameObject> DamagePlayerPoll = new List<GameObject>();
+	private List<GameObject> CoinPoll = new List<GameObject>();
+	private List<GameObject> HealPoll = new List<GameObject>();
+	private List<GameObject> ItemPoll = new List<GameObject>();
+	private List<GameObject> PenaltyDamagePlayerPoll = new List<GameObject>();
+
+	private static UITextPopUpManager _instance = null;
+
+	/// <summary>
+	/// Maps a world position to the UI camera's world space by going through the shared viewport.
+	/// Returns zero when either camera is missing.
+	/// </summary>
+	public static Vector3 GetNGUIPos(Vector3 worldPos)
+	{
+		if(GetInstance.MainCamera == null || GetInstance.UICamera == null)
+			return Vector3.zero;
+
+		// Get game world to camera viewport point
+		Vector3 mobileViewport = GetInstance.MainCamera.WorldToViewportPoint(worldPos);
+		
+		// Get UI world viewport to UI pixel position (NGUI position)
+		Vector3 targetUIPos = GetInstance.UICamera.ViewportToWorldPoint(mobileViewport);
+		
+		// Always flat
+		targetUIPos.z = 0f;
+		
+		return targetUIPos;
+	}
+
+	void Awake()
+	{
+		ComboObj = Instantiate(ComboPrefab) as GameObject;
+		ComboObj.transform.parent = transform;
+		ComboObj.SetActive(false);
+
+		// Each pool starts with five hidden instances. Only the first of each pool, plus the combo
+		// object, is passed to UploadObjectToVRAM.
+		while(DamageEnemyPoll.Count < 5)
+			addToPollList(DamageEnemyPoll, DamageEnemyPrefab);
+		while(DamageCriticalEnemyPoll.Count < 5)
+			addToPollList(DamageCriticalEnemyPoll, DamageCriticalEnemyPrefab);
+		while(DamagePlayerPoll.Count < 5)
+			addToPollList(DamagePlayerPoll, DamagePlayerPrefab);
+		while(CoinPoll.Count < 5)
+			addToPollList(CoinPoll, CoinPrefab);
+		while(HealPoll.Count < 5)
+			addToPollList(HealPoll, HealPrefab);
+		while(ItemPoll.Count < 5)
+			addToPollList(ItemPoll, ItemPrefab);
+		while(PenaltyDamagePlayerPoll.Count < 5)
+			addToPollList(PenaltyDamagePlayerPoll, PenaltyDamagePlayerPrefab);
+
+		ResourceLoader.UploadObjectToVRAM(ComboObj);
+		ResourceLoader.UploadObjectToVRAM(DamageEnemyPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(DamageCriticalEnemyPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(DamagePlayerPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(CoinPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(HealPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(ItemPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(PenaltyDamagePlayerPoll[0]);
+	}
+
+	void addToPollList(List<GameObject> currList, GameObject prefab)
+	{
+		GameObject currObj = Instantiate(prefab) as GameObject;
+		currObj.transform.parent = transform;
+		currObj.SetActive(false);
+		currList.Add(currObj);
+	}
+
+	/// <summary>
+	/// Returns the first inactive instance. If all are active, the pool grows by one, so pools have
+	/// no upper bound.
+	/// </summary>
+	GameObject getPolledItem(List<GameObject> currList, GameObject prefab)
+	{
+		GameObject currObj = null;
+		foreach(GameObject gObj in currList)
+		{
+			if(!gObj.activeSelf)
+			{
+				currObj = gObj;
+				break;
+			}
+		}
+
+		if(currObj == null)
+		{
+			addToPollList(currList, prefab);
+			currObj = currList[currList.Count - 1];
+		}
+
+		return currObj;
+	}
+
+	GameObject getPolledItem(TextType type)
+	{
+		GameObject retObj = null;
+
+		switch(type)
+		{
+		case TextType.Combo:
+		{
+			// A combo object created here has no parent until GenerateTextPopup reparents it. It
+			// is never deactivated here, so one combo popup is reused in place.
+			if(ComboObj == null)
+				ComboObj = Instantiate(ComboPrefab) as GameObject;
+
+			retObj = ComboObj;
+		}
+		break;
+
+		case TextType.DamageEnemy:
+		{
+			retObj = getPolledItem(DamageEnemyPoll, DamageEnemyPrefab);
+		}
+		break;
+		
+		case TextType.DamageCriticalEnemy:
+		{
+			retObj = getPolledItem(DamageCriticalEnemyPoll, DamageCriticalEnemyPrefab);
+		}
+		break;
+
+		case TextType.DamagePlayer:
+		{
+			retObj = getPolledItem(DamagePlayerPoll, DamagePlayerPrefab);
+		}
+		break;
+
+		case TextType.Coin:
+		{
+			// to ensure that only one instance of coin will be present at any point of time
+			if(CurrentUsedCoin != null)
+				retObj = CurrentUsedCoin;
+			else
+			{
+				retObj = getPolledItem(CoinPoll, CoinPrefab);
+				CurrentUsedCoin = retObj;
+			}
+		}
+		break;
+		
+		case TextType.Heal:
+		{
+			retObj = getPolledItem(HealPoll, HealPrefab);
+		}
+		break;
+
+		// Skill text shares the item pool and item prefab.
+		case TextType.Item:
+		case TextType.Skill:
+		{
+			retObj = getPolledItem(ItemPoll, ItemPrefab);
+		}
+		break;
+
+		case TextType.PenaltyDamagePlayer:
+		{
+			retObj = getPolledItem(PenaltyDamagePlayerPoll, PenaltyDamagePlayerPrefab);
+		}
+		break;
+		}
+
+		return retObj;
+	}
+
+	public void GenerateTextPopup(TextType type, string text, Transform targetTransform, bool useTargetTransform)
+	{
+		GameObject currTextObj = null;
+
+		currTextObj = getPolledItem(type);
+
+		// CoinRaceEvent
+		if(type == TextType.Coin)
+		{
+			// Current value ~ Text passed
+			if(currTextObj != null && currTextObj.activeSelf)
+			{
+				int currValue = System.Convert.ToInt32(currTextObj.GetComponentInChildren<UILabel>().text.Substring(1)) + 
+								System.Convert.ToInt32(text.Substring(1));
+				text = "+" + currValue;
+			}
+		}
+
+		if(currTextObj == null)
+			return;
+
+		currTextObj.SetActive(true);
+		currTextObj.transform.parent = transform;
+		currTextObj.transform.localScale = Vector3.one;
+
+		// Set the text
+		currTextObj.GetComponentInChildren<UILabel>().text = text;
+
+		// Specify init pos first
+		currTextObj.GetComponent<UITextPopUp>().SetInitPos(targetTransform.position);
+
+		// CoinRaceEvent : Don't move with character
+		if(type != TextType.Coin && useTargetTransform)
+			currTextObj.GetComponent<UITextPopUp>().TargetTransform = targetTransform;
+	}
+
+	public void GenerateTextPopup(TextType type, string text, Transform targetTransform)
+	{
+		GenerateTextPopup(type, text, targetTransform, true);
+	}
+
+	/// <summary>
+	/// Looked up lazily with FindObjectOfType. It is null when no manager is in the scene.
+	/// </summary>
+	public static UITextPopUpManager GetInstance
+	{
+	     get
+	    {
+	        if(_instance == null)
+	            _instance = (UITextPopUpManager)FindObjectOfType(typeof(UITextPopUpManager));
+	        return _instance;
+	    }
+	}
+
+	/// <summary>
+	/// Clears the cached instance so a later scene finds its own manager.
+	/// </summary>
+	void OnDestroy()
+	{
+		_instance = null;
+	}
+}
