@@ -21,7 +21,7 @@ public class LanguageSelection : MonoBehaviour
 		{
 		    mList.items.Clear();
 		    
-		    for( var i = 0, j = Localization.instance.languages.Length; i < j; i++ )
+		    for( int i = 0, j = Localization.instance.languages.Length; i < j; i++ )
 		    {
 		        var item = Localization.instance.languages[i];
 		        // Null entries are skipped, so item positions may not match language indices.
