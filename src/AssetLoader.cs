@@ -25,6 +25,8 @@ public class AssetLoader : MonoBehaviour
 
 	public static T[] LoadAllAssets<T>(string assetPath, bool loadFromAssetBundle = true) where T : UnityEngine.Object
 	{
+		// The static LoadFromAssetBundle setting decides, as in LoadAsset.
+		loadFromAssetBundle = AssetLoader.LoadFromAssetBundle;
 		T[] assets = null;
 		if (string.IsNullOrEmpty(assetPath))
 		{
@@ -37,9 +39,8 @@ public class AssetLoader : MonoBehaviour
 			UnityEngine.Object[] allAssetsFromBundle = AssetBundleManager.GetAllAssetsFromBundle(assetBundleName, typeof(T));
 			assets = Array.ConvertAll<UnityEngine.Object, T>(allAssetsFromBundle, (UnityEngine.Object x) => (T)((object)x));
 		}
-		// Falls back to Resources only on null, so an empty array from the bundle is returned as
-		// is.
-		if (assets == null)
+		// Falls back to Resources when the bundle is off or holds none of them.
+		if (assets == null || assets.Length == 0)
 		{
 			assets = Resources.LoadAll<T>(assetPath);
 		}

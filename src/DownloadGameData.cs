@@ -61,25 +61,27 @@ public class DownloadGameData : MonoBehaviour
 
     #region Special Get Methods
 
+    // A table that is not stored (offline first run, failed download) reads as an empty list.
+
     public static string GetSettingJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(SETTING_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetItemJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(ITEM_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetItemSpawnJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(ITEM_SPAWN_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     /// <summary>
@@ -97,77 +99,77 @@ public class DownloadGameData : MonoBehaviour
 
         tempJSON = NorvaNoServer.DecryptRJ256(tempJSON);
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetEnemyJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(ENEMY_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetEnemySpawnJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(ENEMY_SPAWN_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetStageJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(STAGE_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetObstacleJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(OBSTACLE_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetObstacleSpawnJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(OBSTACLE_SPAWN_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetPlayerExpJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(PLAYER_EXP_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetMigiExpJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(MIGI_EXP_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetTreasureSpawnJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(TREASURE_SPAWN_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetDialogueJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(DIALOGUE_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     public static string GetCardExpJSONData()
     {
         string tempJSON = NorvaNoServer.DecryptRJ256(PlayerPrefs.GetString(CARD_EXP_DATA));
 
-        return NorvaNoServer.GetEntryFromJson(tempJSON, false).ToString();
+        return NorvaNoServer.GetEntryFromJson(tempJSON, false)?.ToString() ?? "[]";
     }
 
     #endregion
@@ -176,11 +178,13 @@ public class DownloadGameData : MonoBehaviour
 
     private static int getVersion(string name)
     {
-        // Offline, -1 is never above a stored version (0 when unset), so no table is downloaded.
-        if (KjUser.OfflineMode)
+        // Offline, or without the server's version of this table (the version list did not
+        // arrive or lacks it), -1 is never above a stored version (0 when unset), so it is not
+        // downloaded.
+        if (KjUser.OfflineMode || versionInfo == null || !versionInfo.ContainsKey(name))
             return -1;
 
-        // Throws if the server list lacks this name or its version is not an integer.
+        // Throws if the version is not an integer.
         var candidate = versionInfo[name];
         var ver = int.Parse(candidate["version"]);
 
@@ -267,6 +271,10 @@ public class DownloadGameData : MonoBehaviour
                             }
                             else
                             {
+                                // Pages left from a longer earlier list are dropped, as the
+                                // reader goes on until a page is missing.
+                                for (int page = max / diff; PlayerPrefs.HasKey(CARD_DATA + page); page++)
+                                    PlayerPrefs.DeleteKey(CARD_DATA + page);
                                 // The card version is saved only after an empty page ends the
                                 // loop, so an interrupted download restarts from page 1.
                                 PlayerPrefs.SetInt(CARD_DATA_VERSION, cardDataVersion);
@@ -300,11 +308,11 @@ public class DownloadGameData : MonoBehaviour
         );
 
         yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(
-            OneStepRoutine(PLAYER_EXP_DATA, PLAYER_EXP_DATA_VERSION, NorvaNoServerKJ.GetPlayerExpData)
+            OneStepRoutine(PLAYER_EXP_DATA, PLAYER_EXP_DATA_VERSION, () => NorvaNoServerKJ.GetPlayerExpData())
         );
 
         yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(
-            OneStepRoutine(MIGI_EXP_DATA, MIGI_EXP_DATA_VERSION, NorvaNoServerKJ.GetMigiExpData)
+            OneStepRoutine(MIGI_EXP_DATA, MIGI_EXP_DATA_VERSION, () => NorvaNoServerKJ.GetMigiExpData())
         );
 
         yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(
@@ -316,7 +324,7 @@ public class DownloadGameData : MonoBehaviour
         );
 
         yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(
-            OneStepRoutine(CARD_EXP_DATA, CARD_EXP_DATA_VERSION, NorvaNoServerKJ.GetCardExpData)
+            OneStepRoutine(CARD_EXP_DATA, CARD_EXP_DATA_VERSION, () => NorvaNoServerKJ.GetCardExpData())
         );
     }
 

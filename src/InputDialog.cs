@@ -92,7 +92,7 @@ public class InputDialog : MonoBehaviour
 
 	/// <summary>
 	/// Drops every surrogate pair, which covers all characters outside the BMP, along with the
-	/// listed symbols and U+FE0F. Digits and '#' are kept.
+	/// listed symbols and U+FE0F. Digits and '#' are kept unless a keycap mark (U+20E3) follows them.
 	/// </summary>
 	private string DeleteEmoji(string original)
 	{
@@ -124,9 +124,8 @@ public class InputDialog : MonoBehaviour
 			if ((0x30 <= utf16num && utf16num <= 0x39) || utf16num == '#')
 			{
 				// 키보드 #은 유니코드 값이 아예 다릅니다 아래는 같아요
-				int tempInt = chars[i];
-				// 8419 is U+20E3. A digit or '#' could never equal it, so this branch never skips
-				// anything.
+				int tempInt = (i + 1 < chars.Length) ? chars[i + 1] : 0;
+				// 8419 is U+20E3, the keycap mark that follows the digit or '#'.
 				if (tempInt == 8419)
 				{
 					i++;

@@ -12,6 +12,16 @@ public class Maintenance : MonoBehaviour
 #endregion
 #region pricate
 
+	/// <summary>
+	/// Opens the maintenance screen with the reason: the server answered code 100.
+	/// </summary>
+	public static void Show()
+	{
+		errorTitle = Localization.instance.Get("Common_Dialog_Title");
+		errorText = Localization.instance.Get("Error_Maintenance");
+		ScreenTransition.LoadLevel("Maintenance", 0.1f);
+	}
+
 	// Use this for initialization
 	void Start()
 	{

@@ -58,6 +58,8 @@ internal class ManagedAssetBundle : MonoBehaviour
 
 	private IEnumerator DownloadData()
 	{
+		// Each pass walks only its own stage's list.
+		this.bundleList.Clear();
 		yield return base.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.GetAssetBundleList(ManagedAssetBundle.stageName, this.os), delegate(string json)
 		{
 			DebugHelper.Log("GetAssetBundleList: " + json);

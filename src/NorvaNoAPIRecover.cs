@@ -53,13 +53,13 @@ public class NorvaNoAPIRecover : MonoBehaviour
 					continue;
 				
 				WWW www = NorvaNoServer.CallGameServerAPI (api_object.url, api_object.data);
-				KjUser.CallAPIRoutine (() => 
+				Common.MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine (() => 
 				{
 					return www;
 				}, 
                     (string json) =>
                     {
-                    }, true);
+                    }, true));
 			}
 			PlayerPrefs.DeleteKey(PLAYER_PREFS_KEY_SAVE_API);
 			PlayerPrefs.Save();

@@ -35,10 +35,13 @@ public class StaminaTimer : MonoBehaviour
 
 			int ierrcode = 0;
 			int.TryParse(NorvaNoServer.GetKeyFromJson(json, "code"), out ierrcode);
-			// Code 100 sends the player to the Maintenance scene, but the rest of the response is
-			// still read after that.
+			// Code 100 sends the player to the Maintenance scene; the rest of the response is not
+			// read.
 			if(ierrcode == 100)
-				ScreenTransition.LoadLevel("Maintenance", 0.1f);
+			{
+				Maintenance.Show();
+				yield break;
+			}
 
 			if ((bool)dict["result"])
 			{

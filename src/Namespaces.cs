@@ -1,0 +1,3 @@
+// Namespaces of the studio's shared libraries that the scripts import; nothing from them is used.
+namespace KJFramework.Net { }
+namespace Beltelio { }

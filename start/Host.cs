@@ -1,0 +1,98 @@
+// The host's part of the title scene: sets the engine stand-in up, registers the device's activity,
+// builds the title scene's objects from the descriptions in Scene/, applies the settings once
+// OnlineConstants has initialised, and builds the title again whenever the game reloads it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class Host
+{
+	public const string TitleSceneName = "KJ_Title";
+
+	private static Settings settings;
+
+	// The scenes after the title that have a description in Scene/: built when the game loads them.
+	private static readonly Dictionary<string, string> SceneFiles = new Dictionary<string, string>
+	{
+		{ "AssetDownloading", "AssetDownloading.json" },
+		{ "Maintenance", "Maintenance.json" },
+	};
+	private static GameObject sceneRoot;
+	private static string sceneRootLevel;
+
+	public static string SceneFolder
+	{
+		get { return Path.Combine(Settings.StartFolder, "Scene"); }
+	}
+
+	public static void Setup(Settings hostSettings)
+	{
+		settings = hostSettings;
+		Directory.CreateDirectory(settings.Persistent);
+		EngineHost.Reset(settings.Persistent, settings.Resources);
+		AndroidJavaRegistry.Clear();
+		AndroidJavaRegistry.Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer));
+		BuildTitle();
+	}
+
+	public static void BuildTitle()
+	{
+		EngineHost.SetLoadedLevel(TitleSceneName);
+		if (UnityEngine.Object.FindObjectOfType<ScreenTransition>() == null)
+		{
+			PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "ScreenTransition.json")));
+		}
+		GameObject online = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "NxOnline.json")));
+		NxOnlineConstants.GameServerUrl = settings.GameServerUrl;
+		NxOnlineConstants.ApiUrl = settings.ApiServerUrl;
+		NxOnlineConstants.encryptionKey = settings.Key;
+		NxOnlineConstants.ivS = settings.IV;
+		GameObject uiRoot = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "UIRoot.json")));
+		online.GetComponent<KjOnlineInitialize>().TitlePanel = uiRoot.GetComponentInChildren<TitlePanel>();
+	}
+
+	/// <summary>
+	/// One frame; a reload of the title scene builds it again, as the scene file would, and so does
+	/// a load of a scene in SceneFiles (its objects from the last load are gone).
+	/// </summary>
+	public static void Step()
+	{
+		EngineHost.Step();
+		string level = Application.loadedLevelName;
+		string file;
+		if (level == TitleSceneName && UnityEngine.Object.FindObjectOfType<KjOnlineInitialize>() == null)
+		{
+			BuildTitle();
+		}
+		else if (SceneFiles.TryGetValue(level, out file) && (sceneRoot == null || sceneRootLevel != level))
+		{
+			sceneRoot = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, file)));
+			sceneRootLevel = level;
+		}
+	}
+
+	public static void Run(float seconds)
+	{
+		RunUntil(() => false, seconds);
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds; the game's clock stands still while a request is on
+	/// its way, so runs repeat whatever the network's speed.
+	/// </summary>
+	public static bool RunUntil(Func<bool> condition, float maxSeconds)
+	{
+		int frames = (int)Math.Ceiling(maxSeconds / EngineHost.FrameStep);
+		for (int i = 0; i < frames; i++)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			EngineHost.WaitForRequests();
+			Step();
+		}
+		return condition();
+	}
+}

@@ -1,0 +1,183 @@
+// The touch-screen stand-in (host-facing, not an NGUI API): lets the host tap UI objects and type into input fields
+// the way NGUI delivers a finger's touches (through UICamera), and print the UI as a tree. Objects are named by
+// hierarchy path "Root/Child/Grandchild" from a root object, by the end of such a path, or by a name that only one
+// active object has. Each call that cannot act prints why on the console and returns false.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+public static class TouchScreen
+{
+	/// <summary>
+	/// The active object at the path (see the class comment), or null.
+	/// </summary>
+	public static GameObject Find(string path)
+	{
+		string why;
+		return Resolve(path, out why);
+	}
+
+	/// <summary>
+	/// Taps the object: OnPress(true), OnSelect, OnPress(false), OnClick, as UICamera delivers a touch. It must be
+	/// active, have an enabled collider (NGUI finds what a touch hits by raycast), and UI input must be on (an
+	/// enabled UICamera).
+	/// </summary>
+	public static bool Tap(string path)
+	{
+		GameObject go;
+		if (!Reachable("tap", path, out go)) return false;
+		UICamera.Tap(go);
+		return true;
+	}
+
+	/// <summary>
+	/// Taps the object's UIInput to select it, enters the text as the phone keyboard does (the whole text becomes
+	/// the value, cut to characterLimit; onChange runs when it changed), then takes the selection away.
+	/// </summary>
+	public static bool Type(string path, string text)
+	{
+		GameObject go;
+		if (!Reachable("type", path, out go)) return false;
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null) return Refuse("type", path, "has no UIInput");
+		UICamera.Tap(go);
+		input.Type(text);
+		if (UICamera.selectedObject == go) UICamera.selectedObject = null;
+		return true;
+	}
+
+	/// <summary>
+	/// Submits the object's UIInput (runs its onSubmit), as the keyboard's return key does.
+	/// </summary>
+	public static bool Submit(string path)
+	{
+		string why;
+		GameObject go = Resolve(path, out why);
+		if (go == null) return Refuse("submit", path, why);
+		UIInput input = go.GetComponent<UIInput>();
+		if (input == null) return Refuse("submit", path, "has no UIInput");
+		input.Submit();
+		return true;
+	}
+
+	/// <summary>
+	/// The active objects as an indented tree (two spaces a level), one per line: the name, [tap] when a tap can
+	/// reach it (enabled collider), the UILabel's text in quotes, and the UIInput's value as input "value".
+	/// </summary>
+	public static string Tree()
+	{
+		StringBuilder sb = new StringBuilder();
+		foreach (GameObject go in EngineHost.AllObjects(false))
+		{
+			if (go.transform.parent == null) AppendTree(sb, go.transform, 0);
+		}
+		return sb.ToString();
+	}
+
+	static void AppendTree(StringBuilder sb, Transform t, int depth)
+	{
+		GameObject go = t.gameObject;
+		if (!go.activeInHierarchy) return;
+
+		sb.Append(' ', depth * 2).Append(go.name);
+		if (HasEnabledCollider(go)) sb.Append(" [tap]");
+		UILabel label = go.GetComponent<UILabel>();
+		if (label != null) sb.Append(' ').Append(Quote(label.text));
+		UIInput input = go.GetComponent<UIInput>();
+		if (input != null) sb.Append(" input ").Append(Quote(input.value));
+		sb.Append('\n');
+
+		for (int i = 0; i < t.childCount; ++i) AppendTree(sb, t.GetChild(i), depth + 1);
+	}
+
+	static string Quote(string s)
+	{
+		if (s == null) return "\"\"";
+		return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
+	}
+
+	static bool HasEnabledCollider(GameObject go)
+	{
+		Collider col = go.GetComponent<Collider>();
+		return col != null && col.enabled;
+	}
+
+	static bool Reachable(string action, string path, out GameObject go)
+	{
+		string why;
+		go = Resolve(path, out why);
+		if (go == null) return Refuse(action, path, why);
+		if (!HasEnabledCollider(go))
+		{
+			string reason = (go.GetComponent<Collider>() == null) ? "has no collider" : "has its collider disabled";
+			go = null;
+			return Refuse(action, path, reason + ": a touch cannot hit it");
+		}
+		if (UICamera.eventHandler == null)
+		{
+			go = null;
+			return Refuse(action, path, "no enabled UICamera: UI input is off");
+		}
+		return true;
+	}
+
+	static bool Refuse(string action, string path, string why)
+	{
+		Console.WriteLine("[TouchScreen] " + action + " " + path + ": " + why);
+		return false;
+	}
+
+	static string PathOf(Transform t)
+	{
+		string path = t.name;
+		for (Transform p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+		return path;
+	}
+
+	/// <summary>
+	/// A full path from a root gives its first active match; the end of a path or a bare name must match exactly
+	/// one active object.
+	/// </summary>
+	static GameObject Resolve(string path, out string why)
+	{
+		why = null;
+		if (string.IsNullOrEmpty(path))
+		{
+			why = "no path given";
+			return null;
+		}
+		string wanted = path.Trim('/');
+
+		List<GameObject> exact = new List<GameObject>();
+		List<GameObject> partial = new List<GameObject>();
+		foreach (GameObject go in EngineHost.AllObjects(true))
+		{
+			string full = PathOf(go.transform);
+			if (full == wanted) exact.Add(go);
+			else if (full.EndsWith("/" + wanted, StringComparison.Ordinal)) partial.Add(go);
+		}
+
+		foreach (GameObject go in exact)
+		{
+			if (go.activeInHierarchy) return go;
+		}
+		List<GameObject> active = partial.FindAll(go => go.activeInHierarchy);
+		if (active.Count == 1) return active[0];
+		if (active.Count > 1)
+		{
+			StringBuilder sb = new StringBuilder("more than one active object matches:");
+			foreach (GameObject go in active) sb.Append(' ').Append(PathOf(go.transform));
+			why = sb.ToString();
+			return null;
+		}
+		if (exact.Count > 0 || partial.Count > 0)
+		{
+			GameObject go = (exact.Count > 0) ? exact[0] : partial[0];
+			why = PathOf(go.transform) + " is inactive";
+			return null;
+		}
+		why = "no object found";
+		return null;
+	}
+}

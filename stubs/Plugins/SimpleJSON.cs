@@ -1,0 +1,4 @@
+// Stand-in for the SimpleJSON library: src only names its namespace (a using directive).
+namespace SimpleJSON
+{
+}

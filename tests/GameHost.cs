@@ -1,0 +1,192 @@
+// Runs the program as the start does: the game server stand-in in-process on a free port with its
+// own copy of the data, and the title scene on the engine stand-in with its own device folder.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using GameServerStandIn;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameHost : IDisposable
+{
+	public readonly string Folder;
+	public readonly string DataFolder;
+	public readonly Settings Settings;
+	public GameServer Server;
+	private readonly StringWriter console = new StringWriter();
+	private readonly TextWriter originalOut = Console.Out;
+
+	public GameHost()
+	{
+		Folder = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+		DataFolder = Path.Combine(Folder, "data");
+		CopyFolder(Path.Combine(Settings.StartFolder, "../stubs/GameServer/data"), DataFolder);
+		Settings = Settings.Load(Path.Combine(Settings.StartFolder, "settings.json"));
+		Settings.Data = DataFolder;
+		Settings.Persistent = Path.Combine(Folder, "device");
+		Console.SetOut(TextWriter.Synchronized(console));
+		StartServer();
+	}
+
+	public string Output
+	{
+		get { return console.ToString(); }
+	}
+
+	public void StartServer()
+	{
+		Server = new GameServer(DataFolder, 0, Settings.Key, Settings.IV);
+		Server.Start();
+		Settings.GameServerUrl = Server.BaseUrl;
+		Settings.ApiServerUrl = Server.BaseUrl;
+		if (NxOnlineConstants.GameServerUrl != null)
+		{
+			NxOnlineConstants.GameServerUrl = Server.BaseUrl;
+			NxOnlineConstants.ApiUrl = Server.BaseUrl;
+		}
+	}
+
+	/// <summary>
+	/// Starts the program (again): the device keeps its files, the process state is new.
+	/// </summary>
+	public void Launch()
+	{
+		NxWWW.sessionId = null;
+		NxWWW.secureTicket = null;
+		NxOnlineConstants.UserId = -1;
+		NxOnlineConstants.Nickname = string.Empty;
+		KjUser.User = null;
+		KjConfirmDialog.DialogOpend = false;
+		Host.Setup(Settings);
+		Host.Run(1f);
+	}
+
+	public void WriteData(string path, string json)
+	{
+		File.WriteAllText(Path.Combine(DataFolder, path), json);
+	}
+
+	public void Run(float seconds)
+	{
+		Host.Run(seconds);
+	}
+
+	public void Until(Func<bool> condition, float seconds = 10f)
+	{
+		Assert.True(Host.RunUntil(condition, seconds), "timed out; log:\n" + Tail());
+	}
+
+	public void Tap(string path)
+	{
+		Assert.True(TouchScreen.Tap(path), "cannot tap " + path + "\n" + TouchScreen.Tree());
+		Host.Run(0.5f);
+	}
+
+	public void Type(string path, string text)
+	{
+		Assert.True(TouchScreen.Type(path, text), "cannot type into " + path);
+		Host.Run(0.2f);
+	}
+
+	public static GameObject Find(string path)
+	{
+		return TouchScreen.Find(path);
+	}
+
+	public static bool Shown(string path)
+	{
+		GameObject go = TouchScreen.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	public static string Text(string path)
+	{
+		return TouchScreen.Find(path).GetComponent<UILabel>().text;
+	}
+
+	/// <summary>
+	/// The open confirmation dialog's content, or null.
+	/// </summary>
+	public static string DialogContent()
+	{
+		KjConfirmDialog dialog = UnityEngine.Object.FindObjectOfType<KjConfirmDialog>();
+		return dialog != null && dialog.ContentLabel != null ? dialog.ContentLabel.text : null;
+	}
+
+	public void TapDialog(string button)
+	{
+		KjConfirmDialog dialog = UnityEngine.Object.FindObjectOfType<KjConfirmDialog>();
+		Assert.True(dialog != null, "no dialog\n" + TouchScreen.Tree());
+		Tap(dialog.name + "/" + button);
+		Host.Run(0.5f);
+	}
+
+	public int Requests(string path)
+	{
+		lock (Server.RequestLog)
+		{
+			return Server.RequestLog.Count(r => r.Contains(path));
+		}
+	}
+
+	/// <summary>
+	/// A new player through the title up to the nickname input: tap, agree, new game.
+	/// </summary>
+	public void SignUpUntilNickname()
+	{
+		Launch();
+		Tap("TapStartButton");
+		Until(() => Shown("EULADialog(Clone)/AgreeButton"));
+		Tap("EULADialog(Clone)/AgreeButton");
+		Until(() => Shown("FirstTimeButton"));
+		Tap("FirstTimeButton");
+		Until(() => Shown("InputDialog(Clone)/Input"));
+	}
+
+	/// <summary>
+	/// A new player through the title: the nickname typed and confirmed.
+	/// </summary>
+	public void SignUp(string nickname)
+	{
+		SignUpUntilNickname();
+		Type("InputDialog(Clone)/Input", nickname);
+		Tap("InputDialog(Clone)/OKButton");
+		Until(() => DialogContent() != null);
+		TapDialog("OKButton");
+	}
+
+	public string Tail()
+	{
+		string text = Output;
+		return text.Length > 4000 ? text.Substring(text.Length - 4000) : text;
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(originalOut);
+		Server.Stop();
+		EngineHost.Reset(Settings.Persistent, Settings.Resources);
+		try
+		{
+			Directory.Delete(Folder, true);
+		}
+		catch (IOException)
+		{
+		}
+	}
+
+	private static void CopyFolder(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+		{
+			string target = Path.Combine(to, file.Substring(from.Length).TrimStart('/'));
+			Directory.CreateDirectory(Path.GetDirectoryName(target));
+			File.Copy(file, target);
+		}
+	}
+}
