@@ -26,7 +26,8 @@ public class DownloadTests
 	private static void NewProcess()
 	{
 		typeof(ReadJsonFromFile).GetField("once", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		KjUser.Cards = null;
+		KjUser.Settings = KjUser.Stages = KjUser.Cards = KjUser.Items = KjUser.ItemSpawns = KjUser.Enemies = KjUser.EnemySpawns = null;
+		KjUser.Obstacles = KjUser.ObstacleSpawns = KjUser.PlayerExps = KjUser.MigiExps = KjUser.TreasureSpawn = KjUser.Dialogues = KjUser.CardExps = null;
 		SetAssetScreen("stageName", string.Empty);
 		SetAssetScreen("nextLevel", string.Empty);
 		AssetLoader.LoadFromAssetBundle = true;
@@ -141,7 +142,9 @@ public class DownloadTests
 			game.WriteData("api/login/getGameDataTable_New.php.json", versions.Replace("{\"name\":\"Dialogue_Data\",\"version\":\"1\"},", ""));
 			SignUpAndStart(game);
 			Assert.Equal(0, game.Requests("login/getDialogue.php"));
+			Assert.Equal(1, game.Requests("game/getCardExpData.php"));
 			Assert.Empty(KjUser.Dialogues);
+			Assert.Equal(4, KjUser.CardExps.Count);
 			Assert.Equal("5", KjUser.GetSettingValue("Continue_Cost"));
 		}
 	}
@@ -162,6 +165,8 @@ public class DownloadTests
 			Assert.Equal(1, game.Requests("login/getAssetBundleList.php"));
 			Assert.Equal(1, game.Requests("assets/Prefabs_ANDROID"));
 			Assert.True(game.Requests("_banner/tips_1.jpg") >= 1);
+			// The downloaded bundle lacks them, so they come from Resources.
+			Assert.NotEmpty(AssetLoader.LoadAllAssets<GameObject>("Prefabs"));
 		}
 	}
 
