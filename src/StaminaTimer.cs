@@ -35,13 +35,10 @@ public class StaminaTimer : MonoBehaviour
 
 			int ierrcode = 0;
 			int.TryParse(NorvaNoServer.GetKeyFromJson(json, "code"), out ierrcode);
-			// Code 100 sends the player to the Maintenance scene; the rest of the response is not
-			// read.
+			// Code 100 sends the player to the Maintenance scene, but the rest of the response is
+			// still read after that.
 			if(ierrcode == 100)
-			{
 				Maintenance.Show();
-				yield break;
-			}
 
 			if ((bool)dict["result"])
 			{

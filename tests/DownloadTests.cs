@@ -19,23 +19,6 @@ public class DownloadTests
 		"game/getCardExpData.php"
 	};
 
-	/// <summary>
-	/// What a new process starts without: the tables read once per process, and the asset screen's
-	/// and bundles' statics.
-	/// </summary>
-	private static void NewProcess()
-	{
-		typeof(ReadJsonFromFile).GetField("once", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-		KjUser.Settings = KjUser.Stages = KjUser.Cards = KjUser.Items = KjUser.ItemSpawns = KjUser.Enemies = KjUser.EnemySpawns = null;
-		KjUser.Obstacles = KjUser.ObstacleSpawns = KjUser.PlayerExps = KjUser.MigiExps = KjUser.TreasureSpawn = KjUser.Dialogues = KjUser.CardExps = null;
-		SetAssetScreen("stageName", string.Empty);
-		SetAssetScreen("nextLevel", string.Empty);
-		AssetLoader.LoadFromAssetBundle = true;
-		Maintenance.errorTitle = null;
-		Maintenance.errorText = null;
-		((System.Collections.IDictionary)typeof(AssetBundleManager).GetField("bundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-	}
-
 	// ManagedAssetBundle is internal to the game.
 	private static void SetAssetScreen(string field, string value)
 	{
@@ -44,7 +27,6 @@ public class DownloadTests
 
 	private static void SignUpAndStart(GameHost game)
 	{
-		NewProcess();
 		game.WriteData("api/login/getInformation.php.json", NoNotices);
 		game.SignUp("Shinichi");
 		game.Until(() => Application.loadedLevelName == "MainMenu", 30f);
@@ -52,7 +34,6 @@ public class DownloadTests
 
 	private static void StartAgain(GameHost game)
 	{
-		NewProcess();
 		game.Launch();
 		game.Tap("TapStartButton");
 		game.Until(() => Application.loadedLevelName == "MainMenu", 30f);
@@ -154,7 +135,6 @@ public class DownloadTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			NewProcess();
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
 			game.SignUp("Shinichi");
 			game.Until(() => Application.loadedLevelName == "AssetDownloading", 30f);
@@ -177,7 +157,6 @@ public class DownloadTests
 		{
 			string user = File.ReadAllText(Path.Combine(game.DataFolder, "api/game/load.php.json"));
 			game.WriteData("api/game/load.php.json", user.Replace("\"tutorial\":0", "\"tutorial\":15"));
-			NewProcess();
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
 			game.SignUp("Shinichi");
 			game.Until(() => game.Requests("assets/Textures_Game_ANDROID") == 1, 30f);
@@ -200,7 +179,6 @@ public class DownloadTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			NewProcess();
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
 			game.SignUp("Shinichi");
 			game.Until(() => Application.loadedLevelName == "AssetDownloading", 30f);
@@ -221,7 +199,6 @@ public class DownloadTests
 			string stamina = File.ReadAllText(Path.Combine(game.DataFolder, "api/stamina/checkStamina.php.json"));
 			game.WriteData("api/game/load.php.json", MaintenanceReply);
 			game.WriteData("api/stamina/checkStamina.php.json", MaintenanceReply);
-			NewProcess();
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
 			game.SignUp("Shinichi");
 			game.Until(() => Application.loadedLevelName == "Maintenance", 30f);

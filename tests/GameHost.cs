@@ -5,6 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -51,7 +52,8 @@ public class GameHost : IDisposable
 	}
 
 	/// <summary>
-	/// Starts the program (again): the device keeps its files, the process state is new.
+	/// Starts the program (again): the device keeps its files, the process state is new (the
+	/// statics a new process starts without are reset).
 	/// </summary>
 	public void Launch()
 	{
@@ -61,6 +63,17 @@ public class GameHost : IDisposable
 		NxOnlineConstants.Nickname = string.Empty;
 		KjUser.User = null;
 		KjConfirmDialog.DialogOpend = false;
+		typeof(ReadJsonFromFile).GetField("once", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		KjUser.Settings = KjUser.Stages = KjUser.Cards = KjUser.Items = KjUser.ItemSpawns = KjUser.Enemies = KjUser.EnemySpawns = null;
+		KjUser.Obstacles = KjUser.ObstacleSpawns = KjUser.PlayerExps = KjUser.MigiExps = KjUser.TreasureSpawn = KjUser.Dialogues = KjUser.CardExps = null;
+		// ManagedAssetBundle is internal to the game.
+		Type assetScreen = typeof(KjUser).Assembly.GetType("ManagedAssetBundle");
+		assetScreen.GetField("stageName").SetValue(null, string.Empty);
+		assetScreen.GetField("nextLevel").SetValue(null, string.Empty);
+		AssetLoader.LoadFromAssetBundle = true;
+		Maintenance.errorTitle = null;
+		Maintenance.errorText = null;
+		((IDictionary)typeof(AssetBundleManager).GetField("bundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Host.Setup(Settings);
 		Host.Run(1f);
 	}
