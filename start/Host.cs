@@ -1,6 +1,7 @@
-// The host's part of the title scene: sets the engine stand-in up, registers the device's activity,
+// The host's part of the scenes: sets the engine stand-in up, registers the device's activity,
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
-// OnlineConstants has initialised, and builds the title again whenever the game reloads it.
+// OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
+// description there (the title, the asset download, maintenance).
 using System;
 using System.Collections.Generic;
 using System.IO;
