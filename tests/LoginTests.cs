@@ -95,6 +95,7 @@ public class LoginTests
 		game.Until(() => GameHost.Shown("UserTranferButton"));
 		game.Tap("UserTranferButton");
 		game.Until(() => GameHost.Shown("InputDialog(Clone)/Input"));
+		Assert.Equal(1, PlayerPrefs.GetInt("IsTransferingMode", 0));
 	}
 
 	[Fact]

@@ -53,13 +53,7 @@ public class TitleTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			game.Launch();
-			game.Tap("TapStartButton");
-			game.Until(() => GameHost.Shown("EULADialog(Clone)/AgreeButton"));
-			game.Tap("EULADialog(Clone)/AgreeButton");
-			game.Until(() => GameHost.Shown("FirstTimeButton"));
-			game.Tap("FirstTimeButton");
-			game.Until(() => GameHost.Shown("InputDialog(Clone)/Input"));
+			game.SignUpUntilNickname();
 
 			game.Type("InputDialog(Clone)/Input", "   ");
 			game.Tap("InputDialog(Clone)/OKButton");
@@ -84,27 +78,5 @@ public class TitleTests
 			game.Type("InputDialog(Clone)/Input", "Mi\u2600gi1\u20E3\uD83D\uDE00");
 			Assert.Equal("Migi", TouchScreen.Find("InputDialog(Clone)/Input").GetComponent<UIInput>().value);
 		}
-	}
-
-	[Fact]
-	public void TransferPathAsksForTheTransferCode()
-	{
-		using (GameHost game = new GameHost())
-		{
-			game.Launch();
-			game.Tap("TapStartButton");
-			game.Until(() => GameHost.Shown("EULADialog(Clone)/AgreeButton"));
-			game.Tap("EULADialog(Clone)/AgreeButton");
-			game.Until(() => GameHost.Shown("UserTranferButton"));
-			game.Tap("UserTranferButton");
-			game.Until(() => GameHost.Shown("InputDialog(Clone)/Input"));
-			Assert.Equal("dummy@#$%", GetSpecifiedNickname());
-		}
-	}
-
-	private static string GetSpecifiedNickname()
-	{
-		KjOnlineInitialize title = Object.FindObjectOfType<KjOnlineInitialize>();
-		return (string)typeof(NxOnlineInitialize).GetField("specifiedNickname", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(title);
 	}
 }
