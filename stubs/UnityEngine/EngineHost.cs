@@ -46,40 +46,10 @@ namespace UnityEngine
 			EngineCore.RunFrame();
 		}
 
-		public static void RunFrames(int n)
-		{
-			for (int i = 0; i < n; i++)
-			{
-				Step();
-			}
-		}
-
-		public static void RunSeconds(float seconds)
-		{
-			int frames = (int)Math.Ceiling(seconds / s_FrameStep - 1e-4);
-			RunFrames(frames);
-		}
-
 		// Waits (real time) until no HTTP request (WWW) is in flight: the game's clock stands still meanwhile.
 		public static void WaitForRequests()
 		{
 			WWW.WaitForRequests(int.MaxValue);
-		}
-
-		// Runs frames until condition is true (checked before each frame) or maxSeconds of frame time
-		// have passed (false then).
-		public static bool RunUntil(Func<bool> condition, float maxSeconds)
-		{
-			int frames = (int)Math.Ceiling(maxSeconds / s_FrameStep - 1e-4);
-			for (int i = 0; i < frames; i++)
-			{
-				if (condition())
-				{
-					return true;
-				}
-				Step();
-			}
-			return condition();
 		}
 
 		// KeyDown (and Key) during the next frame, KeyUp the frame after.
@@ -92,22 +62,6 @@ namespace UnityEngine
 		public static void SetLoadedLevel(string name)
 		{
 			Application.SetLevel(name);
-		}
-
-		// Sends OnApplicationFocus/OnApplicationPause as a device does when the app goes to the background
-		// (paused) and comes back.
-		public static void SetApplicationPaused(bool paused)
-		{
-			if (paused)
-			{
-				EngineCore.SendToAll("OnApplicationFocus", false);
-				EngineCore.SendToAll("OnApplicationPause", true);
-			}
-			else
-			{
-				EngineCore.SendToAll("OnApplicationPause", false);
-				EngineCore.SendToAll("OnApplicationFocus", true);
-			}
 		}
 
 		// Live scene objects (not prefab templates), in creation order.
