@@ -25,6 +25,8 @@ public class BaseUser
 	public int best_distance;
 	public int best_combos;
 	public int best_card_num;
+	public BaseCard LeaderCard;
+	public BaseMigy Migy;
 
 	/// <summary>
 	/// Reads the user from the reply's "entry" object, or from the top level when there is none.
@@ -39,45 +41,27 @@ public class BaseUser
 		}
 
 		BaseUser user = new BaseUser();
-		user.Name = GetString(dict, "name") ?? GetString(dict, "nickname");
-		user.plv = GetInt(dict, "plv");
-		user.pexp = GetInt(dict, "pexp");
-		user.sta = GetInt(dict, "sta");
-		user.max_sta = GetInt(dict, "max_sta");
-		user.money = GetInt(dict, "money");
-		user.submoney = GetInt(dict, "submoney");
-		user.submoney2 = GetInt(dict, "submoney2");
-		user.max_cards = GetInt(dict, "max_cards");
-		user.max_friends = GetInt(dict, "max_friends");
-		user.tutorial = GetInt(dict, "tutorial");
-		user.message_count = GetInt(dict, "message_count");
-		user.friend_invitaions = GetInt(dict, "friend_invitaions");
-		user.slot_count = GetInt(dict, "slot_count");
-		user.best_score_weekly = GetInt(dict, "best_score_weekly");
-		user.best_kills = GetInt(dict, "best_kills");
-		user.best_distance = GetInt(dict, "best_distance");
-		user.best_combos = GetInt(dict, "best_combos");
-		user.best_card_num = GetInt(dict, "best_card_num");
+		user.Name = JsonHelper.GetString(dict, "name") ?? JsonHelper.GetString(dict, "nickname");
+		user.plv = JsonHelper.GetInt(dict, "plv");
+		user.pexp = JsonHelper.GetInt(dict, "pexp");
+		user.sta = JsonHelper.GetInt(dict, "sta");
+		user.max_sta = JsonHelper.GetInt(dict, "max_sta");
+		user.money = JsonHelper.GetInt(dict, "money");
+		user.submoney = JsonHelper.GetInt(dict, "submoney");
+		user.submoney2 = JsonHelper.GetInt(dict, "submoney2");
+		user.max_cards = JsonHelper.GetInt(dict, "max_cards");
+		user.max_friends = JsonHelper.GetInt(dict, "max_friends");
+		user.tutorial = JsonHelper.GetInt(dict, "tutorial");
+		user.message_count = JsonHelper.GetInt(dict, "message_count");
+		user.friend_invitaions = JsonHelper.GetInt(dict, "friend_invitaions");
+		user.slot_count = JsonHelper.GetInt(dict, "slot_count");
+		user.best_score_weekly = JsonHelper.GetInt(dict, "best_score_weekly");
+		user.best_kills = JsonHelper.GetInt(dict, "best_kills");
+		user.best_distance = JsonHelper.GetInt(dict, "best_distance");
+		user.best_combos = JsonHelper.GetInt(dict, "best_combos");
+		user.best_card_num = JsonHelper.GetInt(dict, "best_card_num");
+		user.LeaderCard = BaseCard.DictToObject(JsonHelper.GetDict(dict, "leader_card"));
+		user.Migy = BaseMigy.DictToObject(JsonHelper.GetDict(dict, "migy"));
 		return user;
-	}
-
-	private static string GetString(Dictionary<string, object> dict, string key)
-	{
-		return dict.ContainsKey(key) && dict[key] != null ? dict[key].ToString() : null;
-	}
-
-	private static int GetInt(Dictionary<string, object> dict, string key)
-	{
-		int value = 0;
-		string text = GetString(dict, key);
-		if (text != null)
-		{
-			double number;
-			if (double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number))
-			{
-				value = (int)number;
-			}
-		}
-		return value;
 	}
 }

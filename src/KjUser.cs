@@ -22,6 +22,28 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	// start-up, and the story's end clears it.
 	public static bool FirstPlay;
 
+	// The scene that gives the day's login bonus.
+	public const string LoginBonusScene = "LoginBonus";
+	// The shop's code for the stamina refill.
+	private const int StaminaShop = 4;
+
+	public static StatusBar StatusBar;
+	// The day's login bonus, from the main menu to the bonus scene, which takes it.
+	public static BaseLoginBonus LoginBonus;
+	// What the end of the first-run tutorial gave, to be shown on the main menu.
+	public static List<BaseReward> TutorialRewards;
+	public static List<BaseEvent> Events = new List<BaseEvent>();
+	public static BaseEvent CurrentEvent;
+	public static BaseStory CurrentStory;
+	public static BaseQuest CurrentQuest;
+	// The quest of a free run.
+	public static BaseQuest FreeRunQuest;
+	// The quest of the first-run tutorial.
+	public static BaseQuest TutorialQuest;
+	// The login bonus is asked for and the news shown once a session, at the first main menu.
+	private static bool loginBonusChecked;
+	private static bool topicShown;
+
 	// The master data, read by ReadJsonFromFile.Read: each row keyed by its primary field, then
 	// column name to value.
 	public static Dictionary<string, Dictionary<string, string>> Settings;
@@ -59,11 +81,12 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	}
 
 	/// <summary>
-	/// Loads the user again from the server.
+	/// Loads the user again from the server, and shows it.
 	/// </summary>
 	public static IEnumerator LoadRoutine()
 	{
 		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.Load, (string json) => User = BaseUser.JsonToObject(json)));
+		RefreshStatus();
 	}
 
 	/// <summary>
@@ -80,9 +103,172 @@ public class KjUser : Common.MonoSingleton<KjUser>
 		}
 	}
 
-	// The status bar shows the user; it comes with the main menu, so there is nothing to show yet.
+	/// <summary>
+	/// Shows the user on the status bar, when there is one.
+	/// </summary>
 	public static void RefreshStatus()
 	{
+		if (StatusBar != null)
+		{
+			StatusBar.Refresh();
+		}
+	}
+
+	/// <summary>
+	/// Opens the stamina refill of the shop.
+	/// </summary>
+	public static void BuyStamina()
+	{
+		ShopController.CreateShop(StaminaShop);
+	}
+
+	/// <summary>
+	/// True when the player has the crystals; otherwise says they are short.
+	/// </summary>
+	public static bool CheckMoney(int price)
+	{
+		if (User.money >= price)
+		{
+			return true;
+		}
+		KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
+		dialog.Title = Localization.instance.Get("Common_Dialog_Title");
+		dialog.Content = Localization.instance.Get("short_Crystal");
+		return false;
+	}
+
+	/// <summary>
+	/// Buys a full stamina for a crystal, loads the user again and shows it; the communicating
+	/// panel goes at the end.
+	/// </summary>
+	public static IEnumerator RecoverStaminaRoutine()
+	{
+		yield return instance.StartCoroutine(NorvaNoServerKJ.UpgradeStamina());
+		yield return instance.StartCoroutine(LoadRoutine());
+		RefreshStatus();
+		CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
+	}
+
+	/// <summary>
+	/// The experience at which the level starts (PlayerExps: lv, exp), or -1 past the last level.
+	/// </summary>
+	private static int LevelStartExp(int plv)
+	{
+		Dictionary<string, string> row;
+		int exp;
+		if (PlayerExps != null && PlayerExps.TryGetValue(plv.ToString(), out row) && int.TryParse(row["exp"], out exp))
+		{
+			return exp;
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// The experience from the start of the level to the next; 0 at the last level.
+	/// </summary>
+	public static int GetExpMax(int plv)
+	{
+		int next = LevelStartExp(plv + 1);
+		return next < 0 ? 0 : next - Math.Max(LevelStartExp(plv), 0);
+	}
+
+	/// <summary>
+	/// The experience gained since the start of the level.
+	/// </summary>
+	public static int GetExp(int plv, int pexp)
+	{
+		return pexp - Math.Max(LevelStartExp(plv), 0);
+	}
+
+	/// <summary>
+	/// The experience still needed for the next level; 0 at the last level.
+	/// </summary>
+	public static int GetExpMinus(int plv, int pexp)
+	{
+		int next = LevelStartExp(plv + 1);
+		return next < 0 ? 0 : Math.Max(next - pexp, 0);
+	}
+
+	/// <summary>
+	/// How far the level is done, from 0 to 1 (1 at the last level).
+	/// </summary>
+	public static float GetExpPercent(int plv, int pexp)
+	{
+		int max = GetExpMax(plv);
+		return max <= 0 ? 1f : Mathf.Clamp01((float)GetExp(plv, pexp) / max);
+	}
+
+	/// <summary>
+	/// The level that the total experience reaches.
+	/// </summary>
+	public static int GetLvlForExp(int pexp)
+	{
+		int lv = 1;
+		int start;
+		while ((start = LevelStartExp(lv + 1)) >= 0 && start <= pexp)
+		{
+			lv++;
+		}
+		return lv;
+	}
+
+	/// <summary>
+	/// Opens the news on the main menu, once a session.
+	/// </summary>
+	public static void ShowTopic()
+	{
+		MainMenuController menu = FindObjectOfType<MainMenuController>();
+		if (!topicShown && menu != null)
+		{
+			topicShown = true;
+			menu.NewsIconClick();
+		}
+	}
+
+	/// <summary>
+	/// Asks for the day's login bonus, once a session; when there is one, LoginBonus holds it and
+	/// the bonus scene opens.
+	/// </summary>
+	public static IEnumerator ShowLoginBonusRoutine()
+	{
+		if (loginBonusChecked)
+		{
+			yield break;
+		}
+		loginBonusChecked = true;
+		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetLoginBonus, (string json) => LoginBonus = BaseLoginBonus.JsonToObject(json)));
+		if (LoginBonus != null)
+		{
+			ScreenTransition.LoadLevel(LoginBonusScene, 0.5f);
+		}
+	}
+
+	/// <summary>
+	/// After the first-run tutorial (tutorial step NoNeed): shows what it gave, then moves the
+	/// step on to Reward, so that the first-time help is not shown again.
+	/// </summary>
+	public static IEnumerator ShowTutorialBonusRoutine()
+	{
+		if (User.tutorial != (int)KjTutorial.TutorialStep.NoNeed)
+		{
+			yield break;
+		}
+		if (TutorialRewards != null && TutorialRewards.Count > 0)
+		{
+			TutorialRewardDialog dialog = TutorialRewardDialog.Show(TutorialRewards);
+			TutorialRewards = null;
+			while (dialog != null)
+			{
+				yield return null;
+			}
+		}
+		User.tutorial = (int)KjTutorial.TutorialStep.Reward;
+		yield return instance.StartCoroutine(KjTutorial.SaveTutorialRoutine(User.tutorial));
+	}
+
+	public static IEnumerator GetEventListRoutine()
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetEventList, (string json) => Events = BaseEvent.JsonToList(json)));
 	}
 
 	/// <summary>

@@ -5,6 +5,16 @@ using System.Collections;
 /// </summary>
 public class RookieHelpPanel : BaseDialog {
 
+	// The help of a scene, by its number of pages.
+	public enum Scenes {
+		CardOpen = 1,
+	}
+
+	// The help of a card screen, by its number of pages: fuse, then evolve.
+	public enum HelpType {
+		FUSE_EVOLVE = 2,
+	}
+
 	public UITexture	TipTexture;
 
 	public UISprite		PrevButton;

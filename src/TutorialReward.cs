@@ -21,7 +21,7 @@ public class TutorialReward : MonoBehaviour {
 				if(reward.UnionItemType == UnionItemType.Card){
 					ContentImage.atlas = CardAtlas;
 				}
-				ContentImage.spriteName = reward.Item.image;
+				ContentImage.spriteName = reward.UnionItemType == UnionItemType.Card ? reward.Card.image : reward.Item.image;
 				CountLabel.text = string.Format ("x{0}", reward.Count);
 				gameObject.SetActive (true);
 			}

@@ -1,7 +1,7 @@
 // The host's part of the scenes: sets the engine stand-in up, registers the device's activity,
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
-// description there (the title, the asset download, maintenance).
+// description there (the title, the asset download, maintenance, the main menu, the login bonus).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,8 @@ public static class Host
 	{
 		{ "AssetDownloading", "AssetDownloading.json" },
 		{ "Maintenance", "Maintenance.json" },
+		{ "MainMenu", "MainMenu.json" },
+		{ KjUser.LoginBonusScene, "LoginBonus.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;

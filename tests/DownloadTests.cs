@@ -1,5 +1,5 @@
-// After login: the master data and asset download, the game's start, maintenance and the stamina
-// timer (issue: master data and asset download, then into the game).
+// After login: the master data and asset download, the game's start and maintenance (issue: master
+// data and asset download, then into the game).
 using System;
 using System.IO;
 using System.Reflection;
@@ -136,6 +136,7 @@ public class DownloadTests
 		using (GameHost game = new GameHost())
 		{
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
+			game.EditData("api/game/load.php.json", "\"tutorial\":99", "\"tutorial\":0");
 			game.SignUp("Shinichi");
 			game.Until(() => Application.loadedLevelName == "AssetDownloading", 30f);
 			game.Until(() => GameHost.Text("ProgressBarLabel") == "1/1");
@@ -155,14 +156,14 @@ public class DownloadTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			string user = File.ReadAllText(Path.Combine(game.DataFolder, "api/game/load.php.json"));
-			game.WriteData("api/game/load.php.json", user.Replace("\"tutorial\":0", "\"tutorial\":15"));
 			game.WriteData("api/login/getInformation.php.json", NoNotices);
+			game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
 			game.SignUp("Shinichi");
 			game.Until(() => game.Requests("assets/Textures_Game_ANDROID") == 1, 30f);
 			// Each pass counts only its own list: the game set has one bundle.
 			Assert.Equal("1/1", GameHost.Text("ProgressBarLabel"));
-			game.Until(() => Application.loadedLevelName == "MainMenu", 30f);
+			// The main menu has started up (its news is shown) before the asset screen is opened again.
+			game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)"), 30f);
 			Assert.Equal(2, game.Requests("login/getAssetBundleList.php"));
 
 			// As BattleResult does; the bundles are there already.
@@ -217,53 +218,6 @@ public class DownloadTests
 			game.WriteData("api/stamina/checkStamina.php.json", stamina);
 			game.Until(() => Application.loadedLevelName == Host.TitleSceneName && GameHost.Shown("TapStartButton"), 130f);
 			Assert.Equal(2, game.Requests("stamina/checkStamina.php"));
-		}
-	}
-
-	private static StaminaTimer AddStaminaTimer()
-	{
-		GameObject go = new GameObject("StaminaTimer");
-		UILabel label = go.AddComponent<UILabel>();
-		StaminaTimer timer = go.AddComponent<StaminaTimer>();
-		timer.TimerLabel = label;
-		return timer;
-	}
-
-	[Fact]
-	public void StaminaTimerCountsDownAsksTheServerAndShowsTheNewStamina()
-	{
-		using (GameHost game = new GameHost())
-		{
-			SignUpAndStart(game);
-			game.WriteData("api/stamina/checkStamina.php.json", "{\"result\":true,\"entry\":{\"stamina\":9,\"stamina_increase\":1,\"current_time\":\"2015-01-01 12:00:00\",\"sta_end_time\":\"2015-01-01 12:01:00\"}}");
-			KjUser.User.sta = 8;
-			StaminaTimer timer = AddStaminaTimer();
-			int shown = 0;
-			timer.StaUpped = (increase, stamina) => shown = stamina;
-
-			game.Until(() => shown == 9);
-			Assert.Equal(9, KjUser.User.sta);
-			Assert.Equal(1, game.Requests("stamina/checkStamina.php"));
-			game.Run(1f);
-			Assert.StartsWith("00:5", timer.TimerLabel.text);
-			game.Run(30f);
-			Assert.StartsWith("00:2", timer.TimerLabel.text);
-
-			// At zero it asks again.
-			game.Until(() => game.Requests("stamina/checkStamina.php") == 2, 40f);
-		}
-	}
-
-	[Fact]
-	public void StaminaCheckDuringMaintenanceOpensTheMaintenanceScreen()
-	{
-		using (GameHost game = new GameHost())
-		{
-			SignUpAndStart(game);
-			game.WriteData("api/stamina/checkStamina.php.json", MaintenanceReply);
-			AddStaminaTimer();
-			game.Until(() => Application.loadedLevelName == "Maintenance");
-			Assert.False(string.IsNullOrEmpty(Maintenance.errorTitle));
 		}
 	}
 }

@@ -62,8 +62,17 @@ public class GameHost : IDisposable
 		NxOnlineConstants.UserId = -1;
 		NxOnlineConstants.Nickname = string.Empty;
 		KjUser.User = null;
+		KjUser.LoginBonus = null;
+		KjUser.TutorialRewards = null;
+		KjUser.CurrentEvent = null;
+		KjUser.CurrentStory = null;
+		KjUser.CurrentQuest = null;
+		KjUser.ShowDialogInNetworkError = true;
+		SetStatic(typeof(KjUser), "loginBonusChecked", false);
+		SetStatic(typeof(KjUser), "topicShown", false);
+		SetStatic(typeof(MainMenuController), "once", true);
 		KjConfirmDialog.DialogOpend = false;
-		typeof(ReadJsonFromFile).GetField("once", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		SetStatic(typeof(ReadJsonFromFile), "once", true);
 		KjUser.Settings = KjUser.Stages = KjUser.Cards = KjUser.Items = KjUser.ItemSpawns = KjUser.Enemies = KjUser.EnemySpawns = null;
 		KjUser.Obstacles = KjUser.ObstacleSpawns = KjUser.PlayerExps = KjUser.MigiExps = KjUser.TreasureSpawn = KjUser.Dialogues = KjUser.CardExps = null;
 		// ManagedAssetBundle is internal to the game.
@@ -78,9 +87,24 @@ public class GameHost : IDisposable
 		Host.Run(1f);
 	}
 
+	private static void SetStatic(Type type, string name, object value)
+	{
+		type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+	}
+
 	public void WriteData(string path, string json)
 	{
 		File.WriteAllText(Path.Combine(DataFolder, path), json);
+	}
+
+	/// <summary>
+	/// Changes a reply file: the text must be there.
+	/// </summary>
+	public void EditData(string path, string text, string replacement)
+	{
+		string json = File.ReadAllText(Path.Combine(DataFolder, path));
+		Assert.Contains(text, json);
+		WriteData(path, json.Replace(text, replacement));
 	}
 
 	public void Run(float seconds)

@@ -20,7 +20,7 @@ public static class TouchScreen
 
 	/// <summary>
 	/// Taps the object: OnPress(true), OnSelect, OnPress(false), OnClick, as UICamera delivers a touch. It must be
-	/// active, have an enabled collider (NGUI finds what a touch hits by raycast), and UI input must be on (an
+	/// active and on the screen, have an enabled collider (NGUI finds what a touch hits by raycast), and UI input must be on (an
 	/// enabled UICamera).
 	/// </summary>
 	public static bool Tap(string path)
@@ -63,7 +63,8 @@ public static class TouchScreen
 
 	/// <summary>
 	/// The active objects as an indented tree (two spaces a level), one per line: the name, [tap] when a tap can
-	/// reach it (enabled collider), the UILabel's text in quotes, and the UIInput's value as input "value".
+	/// reach it (enabled collider), the UILabel's text in quotes, and the UIInput's value as input "value". A UI
+	/// object off the screen is marked so, without its children.
 	/// </summary>
 	public static string Tree()
 	{
@@ -81,6 +82,11 @@ public static class TouchScreen
 		if (!go.activeInHierarchy) return;
 
 		sb.Append(' ', depth * 2).Append(go.name);
+		if (OffScreen(go))
+		{
+			sb.Append(" (off the screen)\n");
+			return;
+		}
 		if (HasEnabledCollider(go)) sb.Append(" [tap]");
 		UILabel label = go.GetComponent<UILabel>();
 		if (label != null) sb.Append(' ').Append(Quote(label.text));
@@ -103,11 +109,30 @@ public static class TouchScreen
 		return col != null && col.enabled;
 	}
 
+	/// <summary>
+	/// A UI object whose centre lies outside the screen, as a slid-away panel's does: no touch reaches it. The UI's
+	/// units are the root's manualHeight high (nothing is scaled here).
+	/// </summary>
+	static bool OffScreen(GameObject go)
+	{
+		UIRoot root = go.GetComponentInParent<UIRoot>();
+		if (root == null) return false;
+		Vector3 p = go.transform.position - root.transform.position;
+		float height = root.manualHeight;
+		float width = height * Screen.width / Screen.height;
+		return Mathf.Abs(p.x) > width / 2f || Mathf.Abs(p.y) > height / 2f;
+	}
+
 	static bool Reachable(string action, string path, out GameObject go)
 	{
 		string why;
 		go = Resolve(path, out why);
 		if (go == null) return Refuse(action, path, why);
+		if (OffScreen(go))
+		{
+			go = null;
+			return Refuse(action, path, "is off the screen: a touch cannot hit it");
+		}
 		if (!HasEnabledCollider(go))
 		{
 			string reason = (go.GetComponent<Collider>() == null) ? "has no collider" : "has its collider disabled";

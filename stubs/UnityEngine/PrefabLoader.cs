@@ -4,6 +4,8 @@
 //     "position": [0,0,0], "rotation": [0,0,0], "scale": [1,1,1],          (local; rotation in euler degrees)
 //     "components": [ { "type": "UILabel", "enabled": true, "fields": { ... } } ],
 //     "children": [ { "name": "Child", ... same shape ... } ] }
+// A child { "prefab": "Prefabs/X", "name": ..., "position": ..., "active": ... } is an instance of that prefab in
+// src/Resources (its references are by path from its own root), with the name, position and active state given.
 // A component type is found by name in the loaded assemblies (global namespace first, then UnityEngine,
 // then any namespace; a dotted name is a full name). Fields (public or private, inherited too; else a
 // settable property) take: numbers, strings, bools; an enum by name; [x,y(,z(,w))] for Vector2/3/4 and
@@ -35,6 +37,8 @@ namespace UnityEngine
 		{
 			public object Target;
 			public JsonData Fields;
+			// The root that the fields' references start from.
+			public GameObject Root;
 		}
 
 		// A prefab template: kept out of the scene; Object.Instantiate makes live copies of it.
@@ -64,7 +68,7 @@ namespace UnityEngine
 			s_BuildingTemplate = template;
 			try
 			{
-				root = MakeObject(data, null, file, pending);
+				root = MakeObject(data, null, file, pending, null);
 			}
 			finally
 			{
@@ -73,7 +77,7 @@ namespace UnityEngine
 			// The root stays inactive until every field is set, so no script wakes on a half-built tree.
 			foreach (PendingFields fields in pending)
 			{
-				SetFields(fields.Target, fields.Target.GetType(), fields.Fields, root, file);
+				SetFields(fields.Target, fields.Target.GetType(), fields.Fields, fields.Root, file);
 			}
 			root.m_ActiveSelf = ReadBool(data, "active", true);
 			if (!template && root.IsAlive)
@@ -111,9 +115,17 @@ namespace UnityEngine
 			return new Vector3(array.Count > 0 ? Number(array[0]) : 0f, array.Count > 1 ? Number(array[1]) : 0f, array.Count > 2 ? Number(array[2]) : 0f);
 		}
 
-		static GameObject MakeObject(JsonData data, Transform parent, string file, List<PendingFields> pending)
+		static GameObject MakeObject(JsonData data, Transform parent, string file, List<PendingFields> pending, GameObject root)
 		{
+			if (data.ContainsKey("prefab"))
+			{
+				return MakePrefabInstance(data, parent, pending);
+			}
 			GameObject go = new GameObject(data.ContainsKey("name") ? (string)data["name"] : "GameObject");
+			if ((object)root == null)
+			{
+				root = go;
+			}
 			go.m_ActiveSelf = (object)parent == null ? false : ReadBool(data, "active", true);
 			if (data.ContainsKey("tag"))
 			{
@@ -179,6 +191,7 @@ namespace UnityEngine
 						PendingFields fields = new PendingFields();
 						fields.Target = component;
 						fields.Fields = entry["fields"];
+						fields.Root = root;
 						pending.Add(fields);
 					}
 				}
@@ -188,8 +201,32 @@ namespace UnityEngine
 				JsonData children = data["children"];
 				for (int i = 0; i < children.Count; i++)
 				{
-					MakeObject(children[i], t, file, pending);
+					MakeObject(children[i], t, file, pending, root);
 				}
+			}
+			return go;
+		}
+
+		static GameObject MakePrefabInstance(JsonData data, Transform parent, List<PendingFields> pending)
+		{
+			string prefabFile = Resources.FindPrefab((string)data["prefab"]);
+			if (prefabFile == null)
+			{
+				Debug.LogError("PrefabLoader: no prefab '" + (string)data["prefab"] + "'");
+				return null;
+			}
+			GameObject go = MakeObject(JsonMapper.ToObject(System.IO.File.ReadAllText(prefabFile)), parent, prefabFile, pending, null);
+			if (data.ContainsKey("name"))
+			{
+				go.name = (string)data["name"];
+			}
+			if (data.ContainsKey("position"))
+			{
+				go.m_Transform.localPosition = ReadVector3(data, "position", Vector3.zero);
+			}
+			if ((object)parent != null && data.ContainsKey("active"))
+			{
+				go.m_ActiveSelf = ReadBool(data, "active", true);
 			}
 			return go;
 		}

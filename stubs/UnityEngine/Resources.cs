@@ -174,7 +174,7 @@ namespace UnityEngine
 
 		// "<path>.prefab.json", or a "<path>.json" whose top level is an object with "components" or
 		// "children" (a prefab description rather than data).
-		static string FindPrefab(string path)
+		internal static string FindPrefab(string path)
 		{
 			string basePath = Path.Combine(s_Root, path.Replace('/', Path.DirectorySeparatorChar));
 			if (File.Exists(basePath + ".prefab.json"))

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The player's Migi: its attack type and the levels of its six abilities, as the server sends
+/// them under "migy".
+/// </summary>
+public class BaseMigy
+{
+	public int str_lv;
+	public int vit_lv;
+	public int agi_lv;
+	public int dex_lv;
+	public int _int_lv;
+	public int luk_lv;
+
+	// The attack type's number (0 near, 1 ranged, 2 separated).
+	int atk_type;
+
+	/// <summary>
+	/// The attack type's sprite: MigyTypeSprite lists the sprites in the types' order.
+	/// </summary>
+	public string AttackStyleImage
+	{
+		get { return ((MigyTypeSprite)atk_type).ToString(); }
+	}
+
+	public static BaseMigy DictToObject(Dictionary<string, object> dict)
+	{
+		if (dict == null)
+		{
+			return null;
+		}
+		BaseMigy migy = new BaseMigy();
+		migy.atk_type = JsonHelper.GetInt(dict, "atk_type");
+		migy.str_lv = JsonHelper.GetInt(dict, "str_lv");
+		migy.vit_lv = JsonHelper.GetInt(dict, "vit_lv");
+		migy.agi_lv = JsonHelper.GetInt(dict, "agi_lv");
+		migy.dex_lv = JsonHelper.GetInt(dict, "dex_lv");
+		migy._int_lv = JsonHelper.GetInt(dict, "int_lv");
+		migy.luk_lv = JsonHelper.GetInt(dict, "luk_lv");
+		return migy;
+	}
+}

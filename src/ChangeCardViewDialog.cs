@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Picks how the card lists show the cards (its ViewButtons call it); the dialog closes on a pick.
+/// </summary>
+public class ChangeCardViewDialog : MonoBehaviour
+{
+	public CardViewType ViewType;
+
+	public void ClickViewButton(CardViewType vtype)
+	{
+		ViewType = vtype;
+		KjSoundMaster.Decide();
+		gameObject.SetActive(false);
+	}
+}
