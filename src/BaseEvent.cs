@@ -6,7 +6,6 @@ using System.Collections.Generic;
 /// </summary>
 public class BaseEvent : BaseStory
 {
-	public string Id;
 	public string Description;
 	public string TexturePath;
 	public bool IsLocked;
@@ -18,25 +17,16 @@ public class BaseEvent : BaseStory
 	public static List<BaseEvent> JsonToList(string json)
 	{
 		List<BaseEvent> events = new List<BaseEvent>();
-		List<object> entry = JsonHelper.GetEntry(json) as List<object>;
-		if (entry != null)
+		foreach (Dictionary<string, object> dict in JsonHelper.GetEntryList(json))
 		{
-			foreach (object item in entry)
-			{
-				Dictionary<string, object> dict = item as Dictionary<string, object>;
-				if (dict == null)
-				{
-					continue;
-				}
-				BaseEvent baseEvent = new BaseEvent();
-				baseEvent.Id = JsonHelper.GetString(dict, "event_id");
-				baseEvent.Title = JsonHelper.GetString(dict, "title");
-				baseEvent.Description = JsonHelper.GetString(dict, "description");
-				baseEvent.TexturePath = JsonHelper.GetString(dict, "banner");
-				baseEvent.IsLocked = JsonHelper.GetBool(dict, "locked");
-				baseEvent.IsNew = JsonHelper.GetBool(dict, "new");
-				events.Add(baseEvent);
-			}
+			BaseEvent baseEvent = new BaseEvent();
+			baseEvent.Id = JsonHelper.GetString(dict, "event_id");
+			baseEvent.Title = JsonHelper.GetString(dict, "title");
+			baseEvent.Description = JsonHelper.GetString(dict, "description");
+			baseEvent.TexturePath = JsonHelper.GetString(dict, "banner");
+			baseEvent.IsLocked = JsonHelper.GetBool(dict, "locked");
+			baseEvent.IsNew = JsonHelper.GetBool(dict, "new");
+			events.Add(baseEvent);
 		}
 		return events;
 	}

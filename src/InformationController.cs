@@ -20,18 +20,13 @@ public class InformationController : MonoBehaviour
 	void ShowInformation(string json)
 	{
 		StringBuilder text = new StringBuilder();
-		List<object> notices = JsonHelper.GetEntry(json) as List<object>;
-		if (notices != null)
+		foreach (Dictionary<string, object> notice in JsonHelper.GetEntryList(json))
 		{
-			foreach (object item in notices)
+			if (text.Length > 0)
 			{
-				Dictionary<string, object> notice = item as Dictionary<string, object>;
-				if (text.Length > 0)
-				{
-					text.Append("\n\n");
-				}
-				text.Append(JsonHelper.GetString(notice, "title")).Append("\n").Append(JsonHelper.GetString(notice, "description"));
+				text.Append("\n\n");
 			}
+			text.Append(JsonHelper.GetString(notice, "title")).Append("\n").Append(JsonHelper.GetString(notice, "description"));
 		}
 		InformationLabel.text = text.ToString();
 	}

@@ -51,6 +51,26 @@ public static class JsonHelper
 	}
 
 	/// <summary>
+	/// The objects of the reply's "entry" list; none when the reply failed.
+	/// </summary>
+	public static List<Dictionary<string, object>> GetEntryList(string json)
+	{
+		List<Dictionary<string, object>> items = new List<Dictionary<string, object>>();
+		List<object> entry = GetEntry(json) as List<object>;
+		if (entry != null)
+		{
+			foreach (object item in entry)
+			{
+				if (item is Dictionary<string, object>)
+				{
+					items.Add((Dictionary<string, object>)item);
+				}
+			}
+		}
+		return items;
+	}
+
+	/// <summary>
 	/// The reply's "entry", when the reply succeeded.
 	/// </summary>
 	public static object GetEntry(string json)

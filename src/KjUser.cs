@@ -33,6 +33,9 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	// What the end of the first-run tutorial gave, to be shown on the main menu.
 	public static List<BaseReward> TutorialRewards;
 	public static List<BaseEvent> Events = new List<BaseEvent>();
+	public static List<BaseStory> Storys = new List<BaseStory>();
+	// The scenario the Story scene plays next.
+	public static string CurrentDialogId;
 	public static BaseEvent CurrentEvent;
 	public static BaseStory CurrentStory;
 	public static BaseQuest CurrentQuest;
@@ -68,7 +71,8 @@ public class KjUser : Common.MonoSingleton<KjUser>
 
 	/// <summary>
 	/// Downloads the master data that is newer on the server, loads the user, and then reads the
-	/// tables. Without a user (maintenance) the tables are left unread.
+	/// tables and gets the free run and tutorial quests. Without a user (maintenance) the tables are
+	/// left unread.
 	/// </summary>
 	public static IEnumerator InitRoutine()
 	{
@@ -77,6 +81,12 @@ public class KjUser : Common.MonoSingleton<KjUser>
 		if (User != null)
 		{
 			ReadJsonFromFile.Read();
+			yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetSpecialQuests, (string json) =>
+			{
+				Dictionary<string, object> entry = JsonHelper.GetEntry(json) as Dictionary<string, object>;
+				FreeRunQuest = BaseQuest.DictToObject(JsonHelper.GetDict(entry, "free_run"));
+				TutorialQuest = BaseQuest.DictToObject(JsonHelper.GetDict(entry, "tutorial"));
+			}));
 		}
 	}
 
@@ -269,6 +279,43 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	public static IEnumerator GetEventListRoutine()
 	{
 		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetEventList, (string json) => Events = BaseEvent.JsonToList(json)));
+	}
+
+	public static IEnumerator GetStoryListRoutine()
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetStoryList, (string json) => Storys = BaseStory.JsonToList(json)));
+	}
+
+	public static IEnumerator GetStoryDetailsRoutine(BaseStory story)
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(() => NorvaNoServerKJ.GetStoryDetails(story.Id), (string json) => story.Quests = BaseQuest.JsonToList(json)));
+	}
+
+	public static IEnumerator GetEventDetailsRoutine(BaseEvent baseEvent)
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(() => NorvaNoServerKJ.GetEventDetails(baseEvent.Id), (string json) => baseEvent.Quests = BaseQuest.JsonToList(json)));
+	}
+
+	/// <summary>
+	/// True when the player has the stamina for the quest; otherwise says so and offers the
+	/// stamina refill.
+	/// </summary>
+	public static bool CheckStamina(BaseQuest quest)
+	{
+		if (User.sta >= quest.required_stamina)
+		{
+			return true;
+		}
+		KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OKCancel);
+		dialog.Title = Localization.instance.Get("Common_Dialog_Title");
+		dialog.Content = Localization.instance.Get("short_Stamina");
+		dialog.Confirmd = BuyStamina;
+		return false;
+	}
+
+	public static bool IsFreeRun()
+	{
+		return CurrentQuest != null && CurrentQuest == FreeRunQuest;
 	}
 
 	/// <summary>

@@ -78,7 +78,7 @@ public class QuestPanel : MonoBehaviour
 						KjSoundMaster.OpenMenu();
 						// Clearing the details before centering avoids showing the old quest while
 						// the scroll moves; OnCenterd fills them in.
-						if (KjUser.CurrentQuest.quest_id != item.Quest.quest_id)
+						if (KjUser.CurrentQuest == null || KjUser.CurrentQuest.quest_id != item.Quest.quest_id)
 						{
 							SetCurrentQuest(null);
 						}
@@ -206,7 +206,7 @@ public class QuestPanel : MonoBehaviour
 		KjSoundMaster.OpenMenu();
 		QuestItem centered = TopOnChild.centeredObject.GetComponent<QuestItem>();
 		// Outlines of other quests are hidden only when the centred quest changes.
-		if (KjUser.CurrentQuest.quest_id != centered.Quest.quest_id)
+		if (KjUser.CurrentQuest == null || KjUser.CurrentQuest.quest_id != centered.Quest.quest_id)
 		{
 			foreach (QuestItem item in questitems)
 			{
@@ -231,6 +231,7 @@ public class QuestPanel : MonoBehaviour
 				// Quests with a dialogue id go to the story scene first; Confirm does nothing when
 				// CheckStamina fails.
 				string text = (!string.IsNullOrEmpty(KjUser.CurrentQuest.dialogue_id)) ? "Story" : "Friend";
+				KjUser.CurrentDialogId = KjUser.CurrentQuest.dialogue_id;
 				ScreenTransition.LoadLevel(text);
 			}
 		}

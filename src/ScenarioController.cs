@@ -190,6 +190,12 @@ public class ScenarioController : MonoBehaviour
 				{
 					currentframe++;
 				}
+				else if (!fadeFlag)
+				{
+					// A closing fade ends the scenario.
+					fadeFlag = true;
+					End();
+				}
 			}
 			else
 			{

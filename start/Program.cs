@@ -1,6 +1,6 @@
 // The start: runs the game's title scene on the engine stand-in, with the game server stand-in in the
 // same process unless --no-server is given, and reads typed lines:
-//   click <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
+//   click <path>, touch, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
 using System;
 using System.IO;
 using GameServerStandIn;
@@ -37,7 +37,7 @@ public static class Program
 
 		Host.Setup(settings);
 		Host.Run(2f);
-		Console.WriteLine("> commands: click <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
+		Console.WriteLine("> commands: click <path> | touch | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Prompt()) != null)
 		{
@@ -77,6 +77,10 @@ public static class Program
 				return;
 			}
 			TouchScreen.Tap(line.Substring(line.IndexOf(' ') + 1).Trim());
+			Host.Run(SettleSeconds);
+			break;
+		case "touch":
+			TouchScreen.Touch();
 			Host.Run(SettleSeconds);
 			break;
 		case "type":

@@ -19,6 +19,8 @@ public class GameHost : IDisposable
 	public readonly Settings Settings;
 	public GameServer Server;
 	private readonly StringWriter console = new StringWriter();
+	// The server stand-in writes from its own threads.
+	private readonly TextWriter synchronizedConsole;
 	private readonly TextWriter originalOut = Console.Out;
 
 	public GameHost()
@@ -29,13 +31,20 @@ public class GameHost : IDisposable
 		Settings = Settings.Load(Path.Combine(Settings.StartFolder, "settings.json"));
 		Settings.Data = DataFolder;
 		Settings.Persistent = Path.Combine(Folder, "device");
-		Console.SetOut(TextWriter.Synchronized(console));
+		synchronizedConsole = TextWriter.Synchronized(console);
+		Console.SetOut(synchronizedConsole);
 		StartServer();
 	}
 
 	public string Output
 	{
-		get { return console.ToString(); }
+		get
+		{
+			lock (synchronizedConsole)
+			{
+				return console.ToString();
+			}
+		}
 	}
 
 	public void StartServer()
@@ -66,7 +75,8 @@ public class GameHost : IDisposable
 		KjUser.TutorialRewards = null;
 		KjUser.CurrentEvent = null;
 		KjUser.CurrentStory = null;
-		KjUser.CurrentQuest = null;
+		KjUser.CurrentQuest = KjUser.FreeRunQuest = KjUser.TutorialQuest = null;
+		KjUser.CurrentDialogId = null;
 		KjUser.ShowDialogInNetworkError = true;
 		SetStatic(typeof(KjUser), "loginBonusChecked", false);
 		SetStatic(typeof(KjUser), "topicShown", false);
@@ -121,6 +131,15 @@ public class GameHost : IDisposable
 	{
 		Assert.True(TouchScreen.Tap(path), "cannot tap " + path + "\n" + TouchScreen.Tree());
 		Host.Run(0.5f);
+	}
+
+	/// <summary>
+	/// Touches the screen where no button is.
+	/// </summary>
+	public void Touch()
+	{
+		TouchScreen.Touch();
+		Host.Run(0.2f);
 	}
 
 	public void Type(string path, string text)

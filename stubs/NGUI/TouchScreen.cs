@@ -1,7 +1,8 @@
 // The touch-screen stand-in (host-facing, not an NGUI API): lets the host tap UI objects and type into input fields
 // the way NGUI delivers a finger's touches (through UICamera), and print the UI as a tree. Objects are named by
 // hierarchy path "Root/Child/Grandchild" from a root object, by the end of such a path, or by a name that only one
-// active object has. Each call that cannot act prints why on the console and returns false.
+// active object has; a name that active siblings share takes [n] (from 1), as the tree prints it. Each call that
+// cannot act prints why on the console and returns false.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -19,7 +20,8 @@ public static class TouchScreen
 	}
 
 	/// <summary>
-	/// Taps the object: OnPress(true), OnSelect, OnPress(false), OnClick, as UICamera delivers a touch. It must be
+	/// Taps the object: OnPress(true), OnSelect, OnPress(false), OnClick, as UICamera delivers a touch, and presses
+	/// the screen there for the next frame (as Input's mouse button). It must be
 	/// active and on the screen, have an enabled collider (NGUI finds what a touch hits by raycast), and UI input must be on (an
 	/// enabled UICamera).
 	/// </summary>
@@ -28,7 +30,24 @@ public static class TouchScreen
 		GameObject go;
 		if (!Reachable("tap", path, out go)) return false;
 		UICamera.Tap(go);
+		PressScreenAt(go);
 		return true;
+	}
+
+	/// <summary>
+	/// Touches the screen where no button is: the game sees only the press (Input's mouse button), at the centre.
+	/// </summary>
+	public static void Touch()
+	{
+		EngineHost.PressScreen(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+	}
+
+	// A touch is also a press of the screen, at the object's place (UI units are pixels here).
+	static void PressScreenAt(GameObject go)
+	{
+		UIRoot root = go.GetComponentInParent<UIRoot>();
+		Vector3 p = root != null ? go.transform.position - root.transform.position : Vector3.zero;
+		EngineHost.PressScreen(new Vector3(Screen.width / 2f + p.x, Screen.height / 2f + p.y, 0f));
 	}
 
 	/// <summary>
@@ -81,7 +100,7 @@ public static class TouchScreen
 		GameObject go = t.gameObject;
 		if (!go.activeInHierarchy) return;
 
-		sb.Append(' ', depth * 2).Append(go.name);
+		sb.Append(' ', depth * 2).Append(NameOf(t));
 		if (OffScreen(go))
 		{
 			sb.Append(" (off the screen)\n");
@@ -161,6 +180,32 @@ public static class TouchScreen
 	}
 
 	/// <summary>
+	/// The name, with [n] (from 1) when active siblings share it, as in "QuestItem(Clone)[2]".
+	/// </summary>
+	static string NameOf(Transform t)
+	{
+		if (t.parent == null || !t.gameObject.activeSelf) return t.name;
+		int index = 0;
+		int count = 0;
+		for (int i = 0; i < t.parent.childCount; ++i)
+		{
+			Transform sibling = t.parent.GetChild(i);
+			if (sibling.name != t.name || !sibling.gameObject.activeSelf) continue;
+			count++;
+			if (sibling == t) index = count;
+		}
+		return count > 1 ? t.name + "[" + index + "]" : t.name;
+	}
+
+	// The path with the [n] of shared names.
+	static string IndexedPathOf(Transform t)
+	{
+		string path = NameOf(t);
+		for (Transform p = t.parent; p != null; p = p.parent) path = NameOf(p) + "/" + path;
+		return path;
+	}
+
+	/// <summary>
 	/// A full path from a root gives its first active match; the end of a path or a bare name must match exactly
 	/// one active object.
 	/// </summary>
@@ -179,8 +224,9 @@ public static class TouchScreen
 		foreach (GameObject go in EngineHost.AllObjects(true))
 		{
 			string full = PathOf(go.transform);
-			if (full == wanted) exact.Add(go);
-			else if (full.EndsWith("/" + wanted, StringComparison.Ordinal)) partial.Add(go);
+			string indexed = IndexedPathOf(go.transform);
+			if (full == wanted || indexed == wanted) exact.Add(go);
+			else if (full.EndsWith("/" + wanted, StringComparison.Ordinal) || indexed.EndsWith("/" + wanted, StringComparison.Ordinal)) partial.Add(go);
 		}
 
 		foreach (GameObject go in exact)

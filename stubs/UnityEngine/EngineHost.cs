@@ -58,6 +58,13 @@ namespace UnityEngine
 			Input.PressKey(key);
 		}
 
+		// A press of the screen at the position (pixels from the bottom left): the left mouse button is down during
+		// the next frame (GetMouseButtonDown), up the frame after.
+		public static void PressScreen(Vector3 position)
+		{
+			Input.PressMouse(position);
+		}
+
 		// The scene the start begins in; nothing is destroyed.
 		public static void SetLoadedLevel(string name)
 		{

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Input: there is no device. Keys come from the host (EngineHost.PressKey: the
-// key is down, and held, during the next frame and up the frame after); there are no touches and the mouse
-// is never pressed (taps reach NGUI through the touch-screen stand-in instead).
+// key is down, and held, during the next frame and up the frame after), and so do presses of the screen, as
+// the left mouse button (EngineHost.PressScreen, the same way); there are no multi-finger touches (taps reach
+// NGUI through the touch-screen stand-in, which also presses the screen).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -33,6 +34,12 @@ namespace UnityEngine
 		static List<KeyCode> s_Down = new List<KeyCode>();
 		static List<KeyCode> s_Up = new List<KeyCode>();
 		static bool s_MultiTouchEnabled = true;
+		// A press of the screen (the mouse's left button, as Unity reports a touch): queued, then down for a frame,
+		// then up the frame after.
+		static bool s_MouseQueued;
+		static bool s_MouseDown;
+		static bool s_MouseUp;
+		static Vector3 s_MousePosition;
 
 		public static bool GetKey(KeyCode key)
 		{
@@ -61,22 +68,22 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && s_MouseDown;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && s_MouseDown;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return false;
+			return button == 0 && s_MouseUp;
 		}
 
 		public static Vector3 mousePosition
 		{
-			get { return new Vector3(0f, 0f, 0f); }
+			get { return s_MousePosition; }
 		}
 
 		public static int touchCount
@@ -105,12 +112,21 @@ namespace UnityEngine
 			s_Queued.Add(key);
 		}
 
+		internal static void PressMouse(Vector3 position)
+		{
+			s_MouseQueued = true;
+			s_MousePosition = position;
+		}
+
 		// The start of a frame: last frame's keys go up, the queued ones go down.
 		internal static void NextFrame()
 		{
 			s_Up = s_Down;
 			s_Down = s_Queued;
 			s_Queued = new List<KeyCode>();
+			s_MouseUp = s_MouseDown;
+			s_MouseDown = s_MouseQueued;
+			s_MouseQueued = false;
 		}
 
 		internal static void Reset()
@@ -118,6 +134,7 @@ namespace UnityEngine
 			s_Queued.Clear();
 			s_Down.Clear();
 			s_Up.Clear();
+			s_MouseQueued = s_MouseDown = s_MouseUp = false;
 			s_MultiTouchEnabled = true;
 		}
 	}
