@@ -1,7 +1,8 @@
 // Stand-in for the game's Android activity (the Java side that src reaches through
 // com.unity3d.player.UnityPlayer.currentActivity): a plain sign-in and device stand-in. It issues a
 // fresh secure ticket for the stored user (or creates one for a new nickname), checks no password,
-// registers no push notifications and answers the app's version. The host registers it with
+// registers no push notifications, answers the app's version and packs a purchase's receipt for the
+// payment server (each part Base64 in data1..data3). The host registers it with
 // AndroidJavaRegistry.Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer)).
 using System;
 using UnityEngine;
@@ -58,5 +59,16 @@ public class GameActivity
 	public string GetAppVersion()
 	{
 		return AppVersion;
+	}
+
+	public string EncodeReceipt(string receipt, string signature, string originalData)
+	{
+		Debug.Log("[Activity] EncodeReceipt");
+		return "{\"data1\":\"" + Base64(receipt) + "\",\"data2\":\"" + Base64(signature) + "\",\"data3\":\"" + Base64(originalData) + "\"}";
+	}
+
+	private static string Base64(string text)
+	{
+		return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty));
 	}
 }

@@ -1,16 +1,24 @@
 // Stand-in for Prime31's Google In-App Billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo).
 // There is no Play Store here and nothing is paid: init answers billing supported; queryInventory answers the
-// asked SKUs found in GoogleIAB.TestSkus (empty unless a test fills it) and no purchases; purchaseProduct fails
-// with "no payment here". Only a test may set GoogleIAB.TestPurchaseAnswer, which makes the next purchase succeed
-// with that purchase. Answers come as GoogleIABManager's events on a later frame, as the plugin's come from Java.
+// asked products that the store sells (GoogleIAB.Products: the crystal products of the server stand-in's payment
+// list, with their prices) and no purchases; purchaseProduct fails with "no payment here". Only a test may set
+// GoogleIAB.TestPurchaseAnswer, which makes the next purchase succeed with that purchase. Answers come as
+// GoogleIABManager's events on a later frame, as the plugin's come from Java.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public class GoogleIAB
 {
-	// Test-only: the SKUs the store knows (productId and price). Empty by default.
-	public static List<GoogleSkuInfo> TestSkus = new List<GoogleSkuInfo>();
+	// The products the store sells (productId and price).
+	public static List<GoogleSkuInfo> Products = new List<GoogleSkuInfo>
+	{
+		new GoogleSkuInfo { productId = "com.ralrivel.11007.item001", price = "\u00a5100" },
+		new GoogleSkuInfo { productId = "com.ralrivel.11007.item002", price = "\u00a5500" },
+		new GoogleSkuInfo { productId = "com.ralrivel.11007.item003", price = "\u00a5900" },
+		new GoogleSkuInfo { productId = "com.ralrivel.11007.item004", price = "\u00a52000" },
+		new GoogleSkuInfo { productId = "com.ralrivel.11007.item005", price = "\u00a53900" },
+	};
 
 	// Test-only: when set, the next purchaseProduct succeeds with this purchase (and clears it). Null by default.
 	public static GooglePurchase TestPurchaseAnswer;
@@ -30,7 +38,7 @@ public class GoogleIAB
 	{
 		Debug.Log("[GoogleIAB] queryInventory " + string.Join(", ", skus));
 		List<GoogleSkuInfo> known = new List<GoogleSkuInfo>();
-		foreach (GoogleSkuInfo info in TestSkus) {
+		foreach (GoogleSkuInfo info in Products) {
 			if (Array.IndexOf(skus, info.productId) >= 0) {
 				known.Add(info);
 			}
