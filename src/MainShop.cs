@@ -381,6 +381,7 @@ public class MainShop : NxShopBase
         this.cdiag.Confirmd = () => {
             KjSoundMaster.CloseMenu();
             this.cdiag = null;
+            this.ConfirmationDialog_ConfirmButtonClicked();
         };
 
         this.cdiag.Content = Localization.instance.Get(msg);
@@ -408,12 +409,12 @@ public class MainShop : NxShopBase
 
     public override void ConfirmationDialog_ConfirmButtonClicked()
     {
-        //nothing
+        this.NextStatus();
     }
 
     public override void ConfirmationDialog_CloseButtonClicked()
     {
-        //nothing
+        this.BackStatus();
     }
 
     public override bool ConfirmationDialog_IsOpen()

@@ -131,6 +131,7 @@ public class NxMoneyShop : MonoBehaviour {
 		case NxShopBase.Status.MoneyShop_DisplayProductList:
 			if (!NxPayment.billingSupportedResponse) {
 				OpenErrorDialog("Error_ShopNotSupported", NxShopBase.Status.MoneyShop_ExitShop, NxShopBase.Status.MoneyShop_ExitShop);
+				break;
 			}
 			string[] productIdentifiers;
 			productIdentifiers = new string[paymentList.Count];
@@ -151,6 +152,7 @@ public class NxMoneyShop : MonoBehaviour {
 				}
 				moneyInfo[cnt].ProductId = productId;
 				moneyInfo[cnt].Number    = int.Parse(payment["bulk_quantity"] as string);
+				moneyInfo[cnt].Price     = payment["price"] as string;
 				productIdentifiers[cnt] = productId; 
 				string disc = (payment["description"]) as string;
 				disc = disc.ToLower();
@@ -182,7 +184,6 @@ public class NxMoneyShop : MonoBehaviour {
 			if (isNetworkReachable(NxShopBase.Status.MoneyShop_ExitShop)) {
 				StartCoroutine(DoGetUserInfo());
 			}
-			shopBase.MoneyShop_DonePurchase(lastProductId);
 			
 			break;
 		case NxShopBase.Status.MoneyShop_Ready:
@@ -275,13 +276,13 @@ public class NxMoneyShop : MonoBehaviour {
 		Debug.Log("www.text=" + www.text);
 		if (www.error == null) {
 			shopBase.status = NxShopBase.Status.MoneyShop_GetPaymentList;
-			string result = www.text;
+			string result = NorvaNoServer.DecryptRJ256(NxOnlineConstants.encryptionKey, NxOnlineConstants.ivS, www.text);
 			Dictionary<string, object> dict = result.dictionaryFromJson();
 			foreach(KeyValuePair<string, object> kvp in dict)
 			{
 				Debug.Log ("    " + kvp.Key + " : " + kvp.Value);
-				if (kvp.Key == "userid") {
-					userId = kvp.Value as string;
+				if (kvp.Key == "session") {
+					NxWWW.sessionId = kvp.Value as string;
 				}
 			}
 		} else {
@@ -425,6 +426,7 @@ public class NxMoneyShop : MonoBehaviour {
 		Debug.Log("result=" + result);
 		shopBase.Money = norvaNoServer.JsonToMoney(result);
 		shopBase.SubMoney = norvaNoServer.JsonToSubmoney(result);
+		shopBase.MoneyShop_DonePurchase(lastProductId);
 		if (shopBase.status == NxShopBase.Status.MoneyShop_GettingUserInfo) {
 			shopBase.CloseAllDialogs();
 			shopBase.status = NxShopBase.Status.MoneyShop_Ready;

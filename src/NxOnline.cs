@@ -44,6 +44,15 @@ public class NxOnline : MonoBehaviour
 		NxAPIServer.getSecureTicketEvent += gotSecureTicket;
 	}
 
+	void OnDestroy()
+	{
+		NxPayment.inventoryCheckSuccessEvent -= inventoryCheckSuccess;
+		NxPayment.inventoryCheckFailEvent -= inventoryFailedEvent;
+		NxPayment.purchaseSuccessEvent -= purchaseSuccess;
+		NxPayment.purchaseFailEvent -= purchaseFail;
+		NxAPIServer.getSecureTicketEvent -= gotSecureTicket;
+	}
+
 	void Update()
 	{
 	}

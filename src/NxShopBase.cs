@@ -261,7 +261,7 @@ public abstract class NxShopBase : MonoBehaviour {
     public void BackStatus() {
         switch (shopStatus) {
         case ShopStatus.MoneyShop:
-            moneyShop.NextStatus();
+            moneyShop.BackStatus();
             break;
         case ShopStatus.SubMoneyShop:
             subMoneyShop.BackStatus();
