@@ -123,18 +123,12 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	}
 
 	/// <summary>
-	/// True when the player has the crystals; otherwise says they are short.
+	/// True when the player has the crystals; otherwise says they are short and offers the crystal
+	/// shop.
 	/// </summary>
 	public static bool CheckMoney(int price)
 	{
-		if (User.money >= price)
-		{
-			return true;
-		}
-		KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
-		dialog.Title = Localization.instance.Get("Common_Dialog_Title");
-		dialog.Content = Localization.instance.Get("short_Crystal");
-		return false;
+		return CheckBalance(User.money, price, "short_Crystal", CrystalShop);
 	}
 
 	/// <summary>
@@ -331,5 +325,44 @@ public class KjUser : Common.MonoSingleton<KjUser>
 				yield return null;
 			}
 		}
+	}
+
+	// Shop: the coin and shard checks; what is short is offered in its shop, as the gacha does.
+	private const int CrystalShop = 1;
+	private const int CoinShop = 2;
+	private const int ShardShop = 3;
+
+	/// <summary>
+	/// True when the player has the coins; otherwise offers the coin shop.
+	/// </summary>
+	public static bool CheckSubMoney(int price)
+	{
+		return CheckBalance(User.submoney, price, "SHOP_GOLD_BUY_MESSAGE", CoinShop);
+	}
+
+	/// <summary>
+	/// True when the player has the shards; otherwise offers the shard shop.
+	/// </summary>
+	public static bool CheckSubMoney2(int price)
+	{
+		return CheckBalance(User.submoney2, price, "CardOpen_short_Loupe", ShardShop);
+	}
+
+	/// <summary>
+	/// Enough: true. Short: the communicating panel goes, and a dialog says so; its OK opens the
+	/// shop of that money.
+	/// </summary>
+	private static bool CheckBalance(int balance, int price, string shortKey, int shopCode)
+	{
+		if (balance >= price)
+		{
+			return true;
+		}
+		CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
+		KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OKCancel);
+		dialog.Title = Localization.instance.Get("Common_Dialog_Title");
+		dialog.Content = Localization.instance.Get(shortKey);
+		dialog.Confirmd = () => ShopController.CreateShop(shopCode);
+		return false;
 	}
 }
