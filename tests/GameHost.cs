@@ -83,6 +83,10 @@ public class GameHost : IDisposable
 		Maintenance.errorTitle = null;
 		Maintenance.errorText = null;
 		((IDictionary)typeof(AssetBundleManager).GetField("bundles", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		SetStatic(typeof(ShopController), "MainShopObject", null);
+		NxPayment.billingSupportedResponse = false;
+		GoogleIAB.TestPurchaseAnswer = null;
+		typeof(ShopItem).GetMethod("InitMap", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 		Host.Setup(Settings);
 		Host.Run(1f);
 	}
