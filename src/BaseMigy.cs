@@ -24,6 +24,14 @@ public class BaseMigy
 		get { return ((MigyTypeSprite)atk_type).ToString(); }
 	}
 
+	/// <summary>
+	/// The six abilities' levels: strength, vitality, agility, dexterity, intelligence, luck.
+	/// </summary>
+	public int[] Levels
+	{
+		get { return new int[] { str_lv, vit_lv, agi_lv, dex_lv, _int_lv, luk_lv }; }
+	}
+
 	public static BaseMigy DictToObject(Dictionary<string, object> dict)
 	{
 		if (dict == null)

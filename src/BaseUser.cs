@@ -30,11 +30,15 @@ public class BaseUser
 
 	/// <summary>
 	/// Reads the user from the reply's "entry" object, or from the top level when there is none.
-	/// Fields the reply does not carry stay zero.
+	/// Fields the reply does not carry stay zero. Null when the reply is not JSON or says false.
 	/// </summary>
 	public static BaseUser JsonToObject(string json)
 	{
 		Dictionary<string, object> dict = json.dictionaryFromJson();
+		if (dict == null || dict.ContainsKey("result") && !JsonHelper.GetBool(dict, "result"))
+		{
+			return null;
+		}
 		if (dict.ContainsKey("entry") && dict["entry"] is Dictionary<string, object>)
 		{
 			dict = dict["entry"] as Dictionary<string, object>;

@@ -39,3 +39,11 @@ public enum MigyTypeSprite
 	type03,
 	type02,
 }
+
+/// <summary>
+/// A card's rare value (0 to 8, in RareTextEffect.Rare's order): SR is the super rare one.
+/// </summary>
+public enum Card_Rarity
+{
+	SR = 6,
+}

@@ -130,6 +130,7 @@ public class EducateInitializer : BaseInitializer
         int[] cards = EducateFusePanel.CardSlots
             .Where(cs => cs.Card != null)
             .Select(cs => cs.Card.card_uniq_id).ToArray();
+        bool educated = false;
 
         yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine(
             delegate ()
@@ -148,14 +149,20 @@ public class EducateInitializer : BaseInitializer
                     // The server's user replaces the local one, including the coin balance charged
                     // by the server.
                     KjUser.User = user;
+                    educated = true;
                 }
                 else
                 {
+                    CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
                     KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
                     dialog.Title = "Notice";
                     dialog.Content = "Fail to educate migi!";
                 }
             }, true));
+        if (!educated)
+        {
+            yield break;
+        }
 
         // The card list is reloaded so the consumed cards drop out of the inventory before it is
         // rebuilt.
@@ -165,7 +172,6 @@ public class EducateInitializer : BaseInitializer
         // Captured after the refresh, from the fuse slots, which still hold the fed cards.
         FuseCards = EducateFusePanel.CardSlots.Where(cs => cs.Card != null).Select(cs => cs.Card).ToList();
 
-        // The movie scene loads even when the request failed and the notice dialog was shown.
         ScreenTransition.LoadLevel("MigyEditMovie", 0.5f, true, false, null);
     }
 

@@ -115,11 +115,9 @@ public class InventoryFuseInitializer : BaseInitializer
 
         ConfirmDialog.Confirmed += obj =>
         {
-            // The overlay goes up before the coin check, and nothing here lowers it when
-            // CheckSubMoney fails.
-            CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
             if (KjUser.CheckSubMoney(FusePanel.Cost))
             {
+                CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
                 KjSoundMaster.Decide();
                 DebugHelper.Log("Fuse local money " + (KjUser.User.submoney - FusePanel.Cost));
 

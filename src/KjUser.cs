@@ -273,15 +273,15 @@ public class KjUser : Common.MonoSingleton<KjUser>
 
 	/// <summary>
 	/// Calls the API and hands the reply to onSuccess: the decrypted JSON, or the raw text when
-	/// decrypt is false.
+	/// isAuth is false.
 	/// </summary>
-	public static IEnumerator CallAPIRoutine(NetworkAPI api, Action<string> onSuccess, bool decrypt = true)
+	public static IEnumerator CallAPIRoutine(NetworkAPI api, Action<string> onSuccess, bool isAuth = true)
 	{
 		WWW reply = null;
 		yield return instance.StartCoroutine(CallAPIRoutine(api, (WWW www) => reply = www));
 		if (reply != null && onSuccess != null)
 		{
-			onSuccess(decrypt ? NorvaNoServer.DecryptRJ256(reply.text) : reply.text);
+			onSuccess(isAuth ? NorvaNoServer.DecryptRJ256(reply.text) : reply.text);
 		}
 	}
 
@@ -331,5 +331,157 @@ public class KjUser : Common.MonoSingleton<KjUser>
 				yield return null;
 			}
 		}
+	}
+
+	// Cards: the owned cards, the coin check, the fuse and educate costs, Migi's exp table.
+	public static List<BaseCard> OwnCards = new List<BaseCard>();
+	// True once the owned cards have been loaded this session.
+	public static bool OwnCardInited;
+	// The card box is extended by the shop at most this many times (PlayerPrefs "ExtensionCount").
+	private const int CardBoxExtensionMax = 10;
+	// Coins a fuse costs for each material, times the base card's level.
+	private const int FuseCostPerLevel = 100;
+	// Coins an educate costs for each card, times the sum of Migi's six levels.
+	private const int EducateCostPerLevel = 10;
+
+	public static int OwnCardCount
+	{
+		get { return OwnCards.Count; }
+	}
+
+	/// <summary>
+	/// Loads the owned cards; a refused reply leaves them as they were.
+	/// </summary>
+	public static IEnumerator GetUserCardListRoutine()
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetUserCardList, (string json) =>
+		{
+			List<object> entry = JsonHelper.GetEntry(json) as List<object>;
+			if (entry != null)
+			{
+				OwnCards = BaseCard.ParseList(entry);
+				OwnCardInited = true;
+			}
+		}));
+	}
+
+	/// <summary>
+	/// True when the card box cannot be extended any more.
+	/// </summary>
+	public static bool isCardBoxExtension()
+	{
+		return PlayerPrefs.GetInt("ExtensionCount", 0) >= CardBoxExtensionMax;
+	}
+
+	/// <summary>
+	/// True when the player has the coins; otherwise says they are short.
+	/// </summary>
+	public static bool CheckSubMoney(int price)
+	{
+		if (User.submoney >= price)
+		{
+			return true;
+		}
+		KjConfirmDialog dialog = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
+		dialog.Title = Localization.instance.Get("Common_Dialog_Title");
+		dialog.Content = Localization.instance.Get("SHOP_GOLD_BUY_MESSAGE");
+		return false;
+	}
+
+	private static int CardCount(BaseCard[] cards)
+	{
+		return Array.FindAll(cards, card => card != null).Length;
+	}
+
+	/// <summary>
+	/// The coins a fuse costs: for each material, the base card's level times FuseCostPerLevel.
+	/// </summary>
+	public static int GetFuseCost(BaseCard origin, BaseCard[] cards)
+	{
+		return origin == null ? 0 : FuseCostPerLevel * origin.lv * CardCount(cards);
+	}
+
+	/// <summary>
+	/// The coins feeding the cards to Migi costs: for each card, the sum of its six levels times
+	/// EducateCostPerLevel.
+	/// </summary>
+	public static int GetEducateCost(BaseMigy migy, BaseCard[] cards)
+	{
+		if (migy == null)
+		{
+			return 0;
+		}
+		int levels = 0;
+		foreach (int lv in migy.Levels)
+		{
+			levels += lv;
+		}
+		return EducateCostPerLevel * levels * CardCount(cards);
+	}
+
+	/// <summary>
+	/// The experience at which Migi's level starts (MigiExps: lv, exp), or -1 past the last level.
+	/// </summary>
+	private static int MigiLevelStartExp(int lv)
+	{
+		Dictionary<string, string> row;
+		int exp;
+		if (MigiExps != null && MigiExps.TryGetValue(lv.ToString(), out row) && int.TryParse(row["exp"], out exp))
+		{
+			return exp;
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// The experience at which Migi reaches its last level.
+	/// </summary>
+	public static int GetMigiExpLimit()
+	{
+		int lv = 1;
+		while (MigiLevelStartExp(lv + 1) >= 0)
+		{
+			lv++;
+		}
+		return Math.Max(MigiLevelStartExp(lv), 0);
+	}
+
+	/// <summary>
+	/// The experience gained since the start of the level.
+	/// </summary>
+	public static int GetMigiExp(int lv, int exp)
+	{
+		return exp - Math.Max(MigiLevelStartExp(lv), 0);
+	}
+
+	/// <summary>
+	/// The experience from the start of the level to the next; 0 at the last level.
+	/// </summary>
+	public static int GetMigiExpMax(int lv)
+	{
+		int next = MigiLevelStartExp(lv + 1);
+		return next < 0 ? 0 : next - Math.Max(MigiLevelStartExp(lv), 0);
+	}
+
+	/// <summary>
+	/// How far the level is done, from 0 to 1 (1 at the last level).
+	/// </summary>
+	public static float GetMigiExpPercent(int lv, int exp)
+	{
+		int max = GetMigiExpMax(lv);
+		return max <= 0 ? 1f : Mathf.Clamp01((float)GetMigiExp(lv, exp) / max);
+	}
+
+	/// <summary>
+	/// The level that the experience reaches from the level lv.
+	/// </summary>
+	public static int GetMigiLvFromExp(int lv, int exp)
+	{
+		int start;
+		while ((start = MigiLevelStartExp(lv + 1)) >= 0 && start <= exp)
+		{
+			lv++;
+		}
+		return lv;
 	}
 }

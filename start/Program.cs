@@ -1,6 +1,6 @@
 // The start: runs the game's title scene on the engine stand-in, with the game server stand-in in the
 // same process unless --no-server is given, and reads typed lines:
-//   click <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
+//   click <path>, hold <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
 using System;
 using System.IO;
 using GameServerStandIn;
@@ -10,6 +10,8 @@ public static class Program
 {
 	// Game time run after each typed line, so its effects show before the next prompt.
 	private const float SettleSeconds = 1f;
+	// How long hold keeps the finger down: past the half second that makes a long press.
+	private const float HoldSeconds = 1f;
 
 	public static int Main(string[] args)
 	{
@@ -37,7 +39,7 @@ public static class Program
 
 		Host.Setup(settings);
 		Host.Run(2f);
-		Console.WriteLine("> commands: click <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
+		Console.WriteLine("> commands: click <path> | hold <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Prompt()) != null)
 		{
@@ -77,6 +79,19 @@ public static class Program
 				return;
 			}
 			TouchScreen.Tap(line.Substring(line.IndexOf(' ') + 1).Trim());
+			Host.Run(SettleSeconds);
+			break;
+		case "hold":
+			if (parts.Length < 2)
+			{
+				Console.WriteLine("usage: hold <path>");
+				return;
+			}
+			if (TouchScreen.Press(line.Substring(line.IndexOf(' ') + 1).Trim()))
+			{
+				Host.Run(HoldSeconds);
+				TouchScreen.Release();
+			}
 			Host.Run(SettleSeconds);
 			break;
 		case "type":

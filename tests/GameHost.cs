@@ -68,6 +68,12 @@ public class GameHost : IDisposable
 		KjUser.CurrentStory = null;
 		KjUser.CurrentQuest = null;
 		KjUser.ShowDialogInNetworkError = true;
+		KjUser.OwnCards = new List<BaseCard>();
+		KjUser.OwnCardInited = false;
+		EducateInitializer.OriginMigi = null;
+		EducateInitializer.FuseCards = new List<BaseCard>();
+		InventoryFuseInitializer.OriginCard = InventoryFuseInitializer.TargetCard = null;
+		InventoryFuseInitializer.FuseCards = null;
 		SetStatic(typeof(KjUser), "loginBonusChecked", false);
 		SetStatic(typeof(KjUser), "topicShown", false);
 		SetStatic(typeof(MainMenuController), "once", true);
@@ -120,6 +126,17 @@ public class GameHost : IDisposable
 	public void Tap(string path)
 	{
 		Assert.True(TouchScreen.Tap(path), "cannot tap " + path + "\n" + TouchScreen.Tree());
+		Host.Run(0.5f);
+	}
+
+	/// <summary>
+	/// A long press: the finger stays on the object for a second.
+	/// </summary>
+	public void Hold(string path)
+	{
+		Assert.True(TouchScreen.Press(path), "cannot press " + path + "\n" + TouchScreen.Tree());
+		Host.Run(1f);
+		TouchScreen.Release();
 		Host.Run(0.5f);
 	}
 

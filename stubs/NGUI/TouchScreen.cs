@@ -1,5 +1,5 @@
-// The touch-screen stand-in (host-facing, not an NGUI API): lets the host tap UI objects and type into input fields
-// the way NGUI delivers a finger's touches (through UICamera), and print the UI as a tree. Objects are named by
+// The touch-screen stand-in (host-facing, not an NGUI API): lets the host tap UI objects, hold a finger on them and
+// type into input fields the way NGUI delivers a finger's touches (through UICamera), and print the UI as a tree. Objects are named by
 // hierarchy path "Root/Child/Grandchild" from a root object, by the end of such a path, or by a name that only one
 // active object has. Each call that cannot act prints why on the console and returns false.
 using System;
@@ -9,6 +9,8 @@ using UnityEngine;
 
 public static class TouchScreen
 {
+	static GameObject pressed;
+
 	/// <summary>
 	/// The active object at the path (see the class comment), or null.
 	/// </summary>
@@ -29,6 +31,28 @@ public static class TouchScreen
 		if (!Reachable("tap", path, out go)) return false;
 		UICamera.Tap(go);
 		return true;
+	}
+
+	/// <summary>
+	/// Puts a finger down on the object (OnPress(true), OnSelect) and keeps it there until Release, as a long press
+	/// does; the same checks as a tap.
+	/// </summary>
+	public static bool Press(string path)
+	{
+		GameObject go;
+		if (!Reachable("press", path, out go)) return false;
+		UICamera.Press(go);
+		pressed = go;
+		return true;
+	}
+
+	/// <summary>
+	/// Lifts the finger that Press put down: OnPress(false), OnClick.
+	/// </summary>
+	public static void Release()
+	{
+		if (pressed != null) UICamera.Release(pressed);
+		pressed = null;
 	}
 
 	/// <summary>

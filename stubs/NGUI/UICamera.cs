@@ -90,9 +90,25 @@ public class UICamera : MonoBehaviour
 	/// </summary>
 	internal static void Tap(GameObject go)
 	{
+		Press(go);
+		Release(go);
+	}
+
+	/// <summary>
+	/// A touch going down on the object: press, selection.
+	/// </summary>
+	internal static void Press(GameObject go)
+	{
 		hoveredObject = go;
 		Notify(go, "OnPress", true);
 		selectedObject = go;
+	}
+
+	/// <summary>
+	/// The touch going up where it went down: release, click.
+	/// </summary>
+	internal static void Release(GameObject go)
+	{
 		Notify(go, "OnPress", false);
 		Notify(go, "OnClick", null);
 		hoveredObject = null;
