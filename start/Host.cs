@@ -2,7 +2,7 @@
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
-// quests and the story scenes).
+// quests and the story scenes, the card screens: inventory, fuse, educate and its result).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +23,10 @@ public static class Host
 		{ KjUser.LoginBonusScene, "LoginBonus.json" },
 		{ "Quest", "Quest.json" },
 		{ "Story", "Story.json" },
+		{ "Inventory", "Inventory.json" },
+		{ "InventoryFuse", "InventoryFuse.json" },
+		{ "Educate", "Educate.json" },
+		{ "MigyEditMovie", "MigyEditMovie.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;

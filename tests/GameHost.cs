@@ -78,6 +78,12 @@ public class GameHost : IDisposable
 		KjUser.CurrentQuest = KjUser.FreeRunQuest = KjUser.TutorialQuest = null;
 		KjUser.CurrentDialogId = null;
 		KjUser.ShowDialogInNetworkError = true;
+		KjUser.OwnCards = new List<BaseCard>();
+		KjUser.OwnCardInited = false;
+		EducateInitializer.OriginMigi = null;
+		EducateInitializer.FuseCards = new List<BaseCard>();
+		InventoryFuseInitializer.OriginCard = InventoryFuseInitializer.TargetCard = null;
+		InventoryFuseInitializer.FuseCards = null;
 		SetStatic(typeof(KjUser), "loginBonusChecked", false);
 		SetStatic(typeof(KjUser), "topicShown", false);
 		SetStatic(typeof(MainMenuController), "once", true);
@@ -144,6 +150,17 @@ public class GameHost : IDisposable
 	{
 		TouchScreen.Touch();
 		Host.Run(0.2f);
+	}
+
+	/// <summary>
+	/// A long press: the finger stays on the object for a second.
+	/// </summary>
+	public void Hold(string path)
+	{
+		Assert.True(TouchScreen.Press(path), "cannot press " + path + "\n" + TouchScreen.Tree());
+		Host.Run(1f);
+		TouchScreen.Release();
+		Host.Run(0.5f);
 	}
 
 	public void Type(string path, string text)
