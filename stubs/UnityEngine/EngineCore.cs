@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's player loop and scene (not a Unity API): the live objects, the script
-// lifecycle in Unity's order (Awake+OnEnable, Start before the first Update, FixedUpdate, Update,
-// coroutines, LateUpdate, end-of-frame coroutines, Destroy at the end of the frame, then a requested level
-// load), and the searches behind Find/FindObjectOfType/GetComponent*. EngineHost drives it.
+// lifecycle in Unity's order (Awake+OnEnable, Start before the first Update, FixedUpdate and the physics
+// step, Update, coroutines, LateUpdate, end-of-frame coroutines, Destroy at the end of the frame, then a
+// requested level load), and the searches behind Find/FindObjectOfType/GetComponent*. EngineHost drives it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -197,6 +197,7 @@ namespace UnityEngine
 					try
 					{
 						RunPhase("FixedUpdate");
+						PhysicsStep.Step(Time.s_FixedDeltaTime);
 					}
 					finally
 					{
@@ -264,6 +265,7 @@ namespace UnityEngine
 			s_PendingDestroy.Clear();
 			s_DelayedDestroy.Clear();
 			s_FixedTime = 0;
+			PhysicsStep.Clear();
 			s_InFrame = false;
 			s_AfterLateUpdate = false;
 			Coroutines.Clear();

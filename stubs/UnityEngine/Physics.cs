@@ -1,7 +1,10 @@
 // Stand-in for UnityEngine's physics types: Rigidbody, the colliders, Collision, ContactPoint,
-// RaycastHit, LayerMask and Physics. Data holders with no simulation: nothing moves or collides,
-// raycasts find nothing; collider bounds are the collider's box placed by its transform.
+// RaycastHit, LayerMask and Physics, as plain box physics: every collider is its world box (its own
+// box, sphere or capsule box placed by its transform); a dynamic Rigidbody takes forces, gravity and its
+// velocity in the fixed step and stops at the surface of solid colliders, and overlaps send the trigger
+// and collision messages (PhysicsStep.cs); raycasts test the boxes of the colliders on the mask's layers.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -12,14 +15,30 @@ namespace UnityEngine
 		Vector3 m_Velocity;
 		bool m_IsKinematic;
 		bool m_UseGravity = true;
+		// Velocity changes that AddForce has asked for since the last physics step.
+		Vector3 m_Pending;
 
 		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
 		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
 
-		// No simulation: forces are not applied.
-		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+
+		// Applied at the next physics step; the mass is 1 (Unity's default: nothing here sets another), and
+		// Force and Acceleration act over one fixed step. A kinematic body takes no force.
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (m_IsKinematic)
+				return;
+			m_Pending += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+		}
+
+		internal Vector3 TakePending()
+		{
+			Vector3 pending = m_Pending;
+			m_Pending = Vector3.zero;
+			return pending;
+		}
 	}
 
 	public class Collider : Component
@@ -97,15 +116,28 @@ namespace UnityEngine
 		Vector3 m_Point;
 		Vector3 m_Normal;
 
+		internal ContactPoint(Vector3 point, Vector3 normal)
+		{
+			m_Point = point;
+			m_Normal = normal;
+		}
+
 		public Vector3 point { get { return m_Point; } }
+		// Away from the other collider, towards the one that receives the collision.
 		public Vector3 normal { get { return m_Normal; } }
 	}
 
-	// What OnCollision* receives; with no simulation nothing creates one.
+	// What OnCollision* receives: the other collider and the contact.
 	public class Collision
 	{
 		Collider m_Collider;
 		ContactPoint[] m_Contacts = new ContactPoint[0];
+
+		internal Collision(Collider other, ContactPoint contact)
+		{
+			m_Collider = other;
+			m_Contacts = new ContactPoint[] { contact };
+		}
 
 		public Collider collider { get { return m_Collider; } }
 		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
@@ -119,7 +151,7 @@ namespace UnityEngine
 		Vector3 m_Normal;
 		float m_Distance;
 
-		public Collider collider { get { return m_Collider; } }
+		public Collider collider { get { return m_Collider; } internal set { m_Collider = value; } }
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
@@ -172,27 +204,81 @@ namespace UnityEngine
 		}
 	}
 
-	// No simulation: there is nothing to hit.
+	// Rays against the world boxes of the enabled colliders (triggers too, as Unity 4 does) on the mask's
+	// layers; a box the ray starts inside is not hit, as in Unity.
 	public class Physics
 	{
-		static Vector3 s_Gravity = new Vector3(0F, -9.81F, 0F);
+		internal static readonly Vector3 DefaultGravity = new Vector3(0F, -9.81F, 0F);
+		static Vector3 s_Gravity = DefaultGravity;
 
 		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
-			hitInfo = new RaycastHit();
-			return false;
+			List<RaycastHit> hits = Cast(ray.origin, ray.direction, distance, layerMask);
+			hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+			return hits.Count > 0;
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
 		{
-			return false;
+			return Cast(origin, direction, distance, layerMask).Count > 0;
 		}
 
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
-			return new RaycastHit[0];
+			return Cast(ray.origin, ray.direction, distance, layerMask).ToArray();
+		}
+
+		// The hits within distance, nearest first.
+		static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			Vector3 d = direction.normalized;
+			if (d == Vector3.zero)
+				return hits;
+			foreach (Collider collider in PhysicsStep.LiveColliders(null))
+			{
+				if ((layerMask & (1 << collider.gameObject.layer)) == 0)
+					continue;
+				Bounds box = collider.bounds;
+				float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+				int axis = -1;
+				for (int i = 0; i < 3; i++)
+				{
+					float o = PhysicsStep.Get(origin, i), di = PhysicsStep.Get(d, i);
+					float lo = PhysicsStep.Get(box.min, i), hi = PhysicsStep.Get(box.max, i);
+					if (Mathf.Abs(di) < 1e-9F)
+					{
+						if (o < lo || o > hi)
+							exit = float.NegativeInfinity;
+						continue;
+					}
+					float t1 = (lo - o) / di, t2 = (hi - o) / di;
+					if (t1 > t2)
+					{
+						float swap = t1;
+						t1 = t2;
+						t2 = swap;
+					}
+					if (t1 > enter)
+					{
+						enter = t1;
+						axis = i;
+					}
+					exit = Mathf.Min(exit, t2);
+				}
+				if (axis < 0 || enter < 0F || enter > exit || enter > distance)
+					continue;
+				RaycastHit hit = new RaycastHit();
+				hit.collider = collider;
+				hit.distance = enter;
+				hit.point = origin + d * enter;
+				hit.normal = PhysicsStep.With(Vector3.zero, axis, PhysicsStep.Get(d, axis) > 0F ? -1F : 1F);
+				hits.Add(hit);
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits;
 		}
 	}
 
