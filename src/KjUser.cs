@@ -332,4 +332,31 @@ public class KjUser : Common.MonoSingleton<KjUser>
 			}
 		}
 	}
+
+	// Mail and options: the player's own cards.
+	public static List<BaseCard> OwnCards = new List<BaseCard>();
+	// True once OwnCards has come from the server.
+	public static bool OwnCardInited;
+	// How often the card box can be extended; ExtensionCardPanel counts the extensions on the device.
+	private const int CardBoxExtensionMax = 10;
+
+	/// <summary>
+	/// Loads the player's cards (card/getUserCardList.php: entry is the list of cards).
+	/// </summary>
+	public static IEnumerator GetUserCardListRoutine()
+	{
+		yield return instance.StartCoroutine(CallAPIRoutine(NorvaNoServerKJ.GetUserCardList, (string json) =>
+		{
+			OwnCards = BaseCard.ParseList(JsonHelper.GetEntry(json) as List<object>);
+			OwnCardInited = true;
+		}));
+	}
+
+	/// <summary>
+	/// True when the card box has been extended as often as it can be.
+	/// </summary>
+	public static bool isCardBoxExtension()
+	{
+		return PlayerPrefs.GetInt("ExtensionCount", 0) >= CardBoxExtensionMax;
+	}
 }

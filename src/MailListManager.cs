@@ -129,6 +129,10 @@ public class MailListManager : MonoBehaviour
         {
             if (mail.attach_id.StartsWith("cr_", StringComparison.Ordinal))
             {
+                if (!KjUser.OwnCardInited)
+                {
+                    yield return StartCoroutine(KjUser.GetUserCardListRoutine());
+                }
                 if (KjUser.OwnCards.Count >= KjUser.User.max_cards)
                 {
 					CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
@@ -148,10 +152,6 @@ public class MailListManager : MonoBehaviour
                 }
                 else
                 {
-                    if (!KjUser.OwnCardInited)
-                    {
-                        yield return StartCoroutine(KjUser.GetUserCardListRoutine());
-                    }
                     yield return MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.ReadMessage(mail.message_id), json =>
                     {
 						DebugHelper.Log("ReadMessage() : " + json);
@@ -197,7 +197,7 @@ public class MailListManager : MonoBehaviour
     IEnumerator DeleteMailsRoutine(List<int> ids)
 	{
 		CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
-        foreach (var id in ids)
+        if (ids.Count > 0)
         {
             yield return MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.DeleteMessages(ids.ToArray()), json =>
             {
@@ -339,7 +339,6 @@ public class MailListManager : MonoBehaviour
 					DebugHelper.Log("ReadMessage(): " + json);
                 }, true));
                 ReadMails(ids);
-                yield return StartCoroutine(DeleteMailsRoutine(ids.ToList()));
                 yield return StartCoroutine(KjUser.GetUserCardListRoutine());
             }
         }

@@ -2,3 +2,4 @@
 namespace KJFramework.Net { }
 namespace Beltelio { }
 namespace NxNet { }
+namespace Ability.Normal { }

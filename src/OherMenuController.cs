@@ -240,10 +240,6 @@ public class OherMenuController : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// When commonDialog already exists nothing is created and isInAction is never cleared, so
-	/// every latched entry point stays blocked.
-	/// </summary>
 	private IEnumerator IESerialCode()
 	{
 		if (!(commonDialog != null))
@@ -254,9 +250,9 @@ public class OherMenuController : MonoBehaviour
 			confirm.target = base.gameObject;
 			confirm.yesFunction = "Submit";
 			confirm.noFunction = "No";
-			yield return new WaitForSeconds(0.3f);
-			isInAction = false;
 		}
+		yield return new WaitForSeconds(0.3f);
+		isInAction = false;
 	}
 
 	private void Submit()
@@ -461,9 +457,9 @@ public class OherMenuController : MonoBehaviour
 			dialog.yesFunction = "DoGetTransferCode";
 			dialog.yesFunctionClose = false;
 			dialog.noFunction = "No";
-			yield return new WaitForSeconds(0.3f);
-			isInAction = false;
 		}
+		yield return new WaitForSeconds(0.3f);
+		isInAction = false;
 	}
 
 	private void DoGetTransferCode()
@@ -510,24 +506,20 @@ public class OherMenuController : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// Checks titleBackDialog but stores the new dialog in commonDialog, so this test stays true
-	/// and each tap creates another dialog.
-	/// </summary>
 	private IEnumerator IEBackTitle()
 	{
 		if (!(titleBackDialog != null))
 		{
-			commonDialog = (UnityEngine.Object.Instantiate(confirmPrefabs) as GameObject);
-			PrefabController.SetParent(commonDialog, ParentPanel);
-			ConfirmDialog dialog = commonDialog.GetComponent<ConfirmDialog>();
+			titleBackDialog = (UnityEngine.Object.Instantiate(confirmPrefabs) as GameObject);
+			PrefabController.SetParent(titleBackDialog, ParentPanel);
+			ConfirmDialog dialog = titleBackDialog.GetComponent<ConfirmDialog>();
 			dialog.target = base.gameObject;
 			dialog.yesFunction = "ToTitle";
 			dialog.noFunction = "No";
 			dialog.text.text = Localization.instance.Get("OTHER_MENU_BACK_TITLE");
-			yield return new WaitForSeconds(0.3f);
-			isInAction = false;
 		}
+		yield return new WaitForSeconds(0.3f);
+		isInAction = false;
 	}
 
 	/// <summary>

@@ -33,8 +33,6 @@ public class SearchFriend : MonoBehaviour
 
 	public void Confirm()
 	{
-		// Cancel and Close also raise Confirmed, not their own actions, so subscribers cannot tell
-		// the three buttons apart.
 		if(Confirmed != null) Confirmed();
 		// The one-shot callback destroys this panel only after the close animation has finished.
 		EventDelegate.Add(Tweener.onFinished, new EventDelegate.Callback(delegate 
@@ -50,7 +48,7 @@ public class SearchFriend : MonoBehaviour
 
 	public void Cancel()
 	{
-		if(Confirmed != null) Confirmed();
+		if(Canceled != null) Canceled();
 		EventDelegate.Add(Tweener.onFinished, new EventDelegate.Callback(delegate 
 		{
 			DestroyObject(this.gameObject);
@@ -61,7 +59,7 @@ public class SearchFriend : MonoBehaviour
 
 	public void Close()
 	{
-		if(Confirmed != null) Confirmed();
+		if(Closed != null) Closed();
 		EventDelegate.Add(Tweener.onFinished, new EventDelegate.Callback(delegate 
 		{
 			DestroyObject(this.gameObject);

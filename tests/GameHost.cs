@@ -68,6 +68,8 @@ public class GameHost : IDisposable
 		KjUser.CurrentStory = null;
 		KjUser.CurrentQuest = null;
 		KjUser.ShowDialogInNetworkError = true;
+		KjUser.OwnCards = new List<BaseCard>();
+		KjUser.OwnCardInited = false;
 		SetStatic(typeof(KjUser), "loginBonusChecked", false);
 		SetStatic(typeof(KjUser), "topicShown", false);
 		SetStatic(typeof(MainMenuController), "once", true);

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Another player as friend/searchFriend.php sends them: id, nickname, level and leader card.
+/// </summary>
+public class BaseFriend
+{
+	public int FriendID;
+	public string Name;
+	public int Level;
+	public BaseCard LeaderCard;
+
+	public BaseFriend(Dictionary<string, object> entry)
+	{
+		FriendID = JsonHelper.GetInt(entry, "friend_id");
+		Name = JsonHelper.GetString(entry, "nickname");
+		Level = JsonHelper.GetInt(entry, "level");
+		LeaderCard = BaseCard.DictToObject(JsonHelper.GetDict(entry, "leader_card"));
+	}
+}

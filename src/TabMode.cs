@@ -1,0 +1,10 @@
+namespace Constants
+{
+	/// <summary>
+	/// The shop's pages, as ShopController.CreateShop takes them.
+	/// </summary>
+	public static class TabMode
+	{
+		public const int CARDBOX_EXTENSION = 5;
+	}
+}
