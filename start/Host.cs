@@ -2,7 +2,8 @@
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
-// quests and the story scenes, the card screens: inventory, fuse, educate and its result).
+// quests and the story scenes, the card screens: inventory, fuse, educate and its result, the mail box,
+// support).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,8 @@ public static class Host
 		{ "InventoryFuse", "InventoryFuse.json" },
 		{ "Educate", "Educate.json" },
 		{ "MigyEditMovie", "MigyEditMovie.json" },
+		{ "MailCheck", "MailCheck.json" },
+		{ "Support", "Support.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
