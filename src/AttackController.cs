@@ -6,6 +6,8 @@ public class AttackController : MonoBehaviour
         NEAR = 0,
         RANGED,
         SEPARATED,
+        // The style whose attacks come from the attack button.
+        Common = NEAR,
     }
 
     public AttackStyle CurrentStyle { get; private set; }

@@ -30,6 +30,12 @@ public class BaseCard
 	public bool firstget;
 	// Chosen in a card list.
 	public bool isselected;
+	// A battle card's skill: its targets (BattleCardManager.CardTarget) with their rates in
+	// percent, the attack style it is for, and its effect and recast times in seconds.
+	public Dictionary<int, int> TargetRates = new Dictionary<int, int>();
+	public int atk_type;
+	public float effect_time;
+	public float recast_time;
 
 	public BaseCard(string cardId)
 	{
@@ -48,6 +54,19 @@ public class BaseCard
 		int type;
 		int.TryParse(Value(master, "cd_type"), out type);
 		cd_type = (CardType)type;
+		foreach (string pair in (Value(master, "targets") ?? string.Empty).Split(','))
+		{
+			string[] parts = pair.Split(':');
+			int target;
+			int rate;
+			if (parts.Length == 2 && int.TryParse(parts[0], out target) && int.TryParse(parts[1], out rate))
+			{
+				TargetRates[target] = rate;
+			}
+		}
+		int.TryParse(Value(master, "atk_type"), out atk_type);
+		float.TryParse(Value(master, "effect_time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out effect_time);
+		float.TryParse(Value(master, "recast_time"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out recast_time);
 	}
 
 	public UIAtlas Atlas

@@ -9,6 +9,10 @@ public class BaseFriend
 	public string Name;
 	public int Level;
 	public BaseCard LeaderCard;
+	// A registered friend, not a guest helper.
+	public bool IsFriend;
+	// The helper's Migi, whose levels the helper fights with.
+	public BaseMigy Migy;
 
 	public BaseFriend(Dictionary<string, object> entry)
 	{
@@ -16,5 +20,7 @@ public class BaseFriend
 		Name = JsonHelper.GetString(entry, "nickname");
 		Level = JsonHelper.GetInt(entry, "level");
 		LeaderCard = BaseCard.DictToObject(JsonHelper.GetDict(entry, "leader_card"));
+		IsFriend = JsonHelper.GetBool(entry, "is_friend");
+		Migy = BaseMigy.DictToObject(JsonHelper.GetDict(entry, "migy"));
 	}
 }

@@ -9,6 +9,8 @@ public class BaseItem
 	public string title;
 	// The item's sprite.
 	public string image;
+	// What a coin item is worth.
+	public int rate;
 
 	public BaseItem(string itemId)
 	{
@@ -18,6 +20,11 @@ public class BaseItem
 		{
 			master.TryGetValue("title", out title);
 			master.TryGetValue("image", out image);
+			string value;
+			if (master.TryGetValue("rate", out value))
+			{
+				int.TryParse(value, out rate);
+			}
 		}
 	}
 }

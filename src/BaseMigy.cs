@@ -16,6 +16,12 @@ public class BaseMigy
 	// The attack type's number (0 near, 1 ranged, 2 separated).
 	int atk_type;
 
+	public AttackController.AttackStyle AttackStyle
+	{
+		get { return (AttackController.AttackStyle)atk_type; }
+		set { atk_type = (int)value; }
+	}
+
 	/// <summary>
 	/// The attack type's sprite: MigyTypeSprite lists the sprites in the types' order.
 	/// </summary>
@@ -30,6 +36,31 @@ public class BaseMigy
 	public int[] Levels
 	{
 		get { return new int[] { str_lv, vit_lv, agi_lv, dex_lv, _int_lv, luk_lv }; }
+	}
+
+	/// <summary>
+	/// The attack type's name, as the battle screen says it.
+	/// </summary>
+	public string GetAttackStyleName()
+	{
+		switch (AttackStyle)
+		{
+		case AttackController.AttackStyle.RANGED:
+			return Localization.instance.Get("BattleScreen_InfoWindow_MiddleRange");
+		case AttackController.AttackStyle.SEPARATED:
+			return Localization.instance.Get("BattleScreen_InfoWindow_LongRange");
+		default:
+			return Localization.instance.Get("BattleScreen_InfoWindow_ShortRange");
+		}
+	}
+
+	/// <summary>
+	/// How strong Migi fights: the damage of its attack type and the hit points of its vitality,
+	/// as a run gives them.
+	/// </summary>
+	public int GetFightPoint()
+	{
+		return PlayerCharacteristics.GetNaturalDamageFromCharacs(str_lv, agi_lv, _int_lv, AttackStyle) + PlayerCharacteristics.GetHPFromVIT(vit_lv);
 	}
 
 	public static BaseMigy DictToObject(Dictionary<string, object> dict)

@@ -24,8 +24,21 @@ public class BaseQuest
 	// The scenario before the run, and the one after it.
 	public string dialogue_id;
 	public string end_dialogue_id;
-	public int enemy_hp_start;
-	public int enemy_atk_start;
+	// The run's enemy hit points and attack, as factors of the tables' values.
+	public float enemy_hp_start = 1f;
+	public float enemy_atk_start = 1f;
+	// The main objective's goal (its kind is QuestType, reached from below), and the bonus one.
+	public int main_value;
+	public AQuest.QuestTypes bonus_type;
+	public int bonus_value;
+	public AQuest.QuestComparators bonus_comparator;
+	// The hero's model for the quest; empty for the usual one.
+	public string characterModel;
+	public int Level;
+	// The quest's stages (Stages table), run one after the other; the current one.
+	public List<string> StageIds = new List<string>();
+	public string CurrentStageId;
+	public BaseStage CurrentStage;
 
 	// Playable and not cleared yet.
 	public bool IsOpen
@@ -56,8 +69,20 @@ public class BaseQuest
 		quest.Best = JsonHelper.GetString(dict, "best") ?? string.Empty;
 		quest.dialogue_id = JsonHelper.GetString(dict, "dialogue_id");
 		quest.end_dialogue_id = JsonHelper.GetString(dict, "end_dialogue_id");
-		quest.enemy_hp_start = JsonHelper.GetInt(dict, "enemy_hp_start");
-		quest.enemy_atk_start = JsonHelper.GetInt(dict, "enemy_atk_start");
+		quest.enemy_hp_start = JsonHelper.GetFloat(dict, "enemy_hp_start");
+		quest.enemy_atk_start = JsonHelper.GetFloat(dict, "enemy_atk_start");
+		quest.main_value = JsonHelper.GetInt(dict, "main_value");
+		quest.bonus_type = (AQuest.QuestTypes)JsonHelper.GetInt(dict, "bonus_type");
+		quest.bonus_value = JsonHelper.GetInt(dict, "bonus_value");
+		quest.bonus_comparator = (AQuest.QuestComparators)JsonHelper.GetInt(dict, "bonus_comparator");
+		quest.characterModel = JsonHelper.GetString(dict, "character_model");
+		quest.Level = JsonHelper.GetInt(dict, "level");
+		string stages = JsonHelper.GetString(dict, "stage_id");
+		if (!string.IsNullOrEmpty(stages))
+		{
+			quest.StageIds.AddRange(stages.Split(','));
+			quest.SetStage(quest.StageIds[0]);
+		}
 		return quest;
 	}
 
@@ -72,6 +97,24 @@ public class BaseQuest
 			quests.Add(DictToObject(dict));
 		}
 		return quests;
+	}
+
+	/// <summary>
+	/// On to the next stage of the quest; the last one goes on being played (an endless run).
+	/// </summary>
+	public void NextStage()
+	{
+		int index = StageIds.IndexOf(CurrentStageId);
+		if (index >= 0 && index + 1 < StageIds.Count)
+		{
+			SetStage(StageIds[index + 1]);
+		}
+	}
+
+	void SetStage(string stageId)
+	{
+		CurrentStageId = stageId;
+		CurrentStage = BaseStage.FromTable(stageId);
 	}
 
 	static BaseUnionItem Reward(Dictionary<string, object> dict, string key)

@@ -16,6 +16,17 @@ public class CardDetail : MonoBehaviour
 		set { CardView.Card = value; }
 	}
 
+	/// <summary>
+	/// The card's sprites: its image, its attribute background (the large one when big) and its
+	/// rarity pin, as the card tile names them.
+	/// </summary>
+	public static void GetCardSpritenames(BaseCard card, bool big, out string iconSprite, out string bgSprite, out string rarityPin)
+	{
+		iconSprite = card.image;
+		bgSprite = ((UserCard.AttrSpriteNames)card.cd_type).ToString() + (big ? "_2" : string.Empty);
+		rarityPin = ((UserCard.RareSpriteNames)card.rare).ToString();
+	}
+
 	// NGUI handler.
 	void CloseButtonClick()
 	{

@@ -39,6 +39,15 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	public static BaseEvent CurrentEvent;
 	public static BaseStory CurrentStory;
 	public static BaseQuest CurrentQuest;
+	// The run: the battle cards dealt for it and the helper taken along (null without one).
+	public static List<BaseCard> BattleCards = new List<BaseCard>();
+	public static BaseFriend Friend;
+	// The user's values before the last save, to show what it changed.
+	public static int LastExp;
+	public static int LastPlv;
+	public static int LastStamina;
+	public static int LastFriendCount;
+	public static int LastCardCount;
 	// The quest of a free run.
 	public static BaseQuest FreeRunQuest;
 	// The quest of the first-run tutorial.
@@ -288,6 +297,24 @@ public class KjUser : Common.MonoSingleton<KjUser>
 	public static IEnumerator GetEventDetailsRoutine(BaseEvent baseEvent)
 	{
 		yield return instance.StartCoroutine(CallAPIRoutine(() => NorvaNoServerKJ.GetEventDetails(baseEvent.Id), (string json) => baseEvent.Quests = BaseQuest.JsonToList(json)));
+	}
+
+	/// <summary>
+	/// Deals the three battle cards of the next run (card/get3Cards.php, by the quest's number).
+	/// </summary>
+	public static IEnumerator Get3CardsRoutine()
+	{
+		string digits = CurrentQuest != null && CurrentQuest.quest_id != null ? System.Text.RegularExpressions.Regex.Replace(CurrentQuest.quest_id, "[^0-9]", "") : string.Empty;
+		int questNumber;
+		int.TryParse(digits, out questNumber);
+		yield return instance.StartCoroutine(CallAPIRoutine(() => NorvaNoServerKJ.Get3Cards(questNumber), (string json) =>
+		{
+			List<object> cards = JsonHelper.GetEntry(json) as List<object>;
+			if (cards != null)
+			{
+				BattleCards = BaseCard.ParseList(cards);
+			}
+		}));
 	}
 
 	/// <summary>

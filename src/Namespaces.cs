@@ -3,3 +3,6 @@ namespace KJFramework.Net { }
 namespace Beltelio { }
 namespace NxNet { }
 namespace Ability.Normal { }
+namespace Extensions { }
+namespace gamestate { }
+namespace BulletXNA.BulletCollision { }

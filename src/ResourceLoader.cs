@@ -267,7 +267,7 @@ public class ResourceLoader : MonoBehaviour
     }
 
     // Cleaning the current unused resources and unloading them from the RAM / VRAM.
-    static public void CleanResources(bool clearDrawCalls)
+    static public void CleanResources(bool clearDrawCalls = false)
     {
         Resources.UnloadUnusedAssets();
     }

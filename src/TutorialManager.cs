@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common;
 using System.Collections.Generic;
 
 /// <summary>
