@@ -89,14 +89,13 @@ public class AttackRangedController : MonoBehaviour
 
         foreach (RaycastHit hit in hits)
         {
-            if (hit.collider.GetComponent<AIBase>() != null)
+            if (hit.collider.GetComponent<AIBase>() != null && hit.collider.gameObject != lastEnemyClicked)
             {
                 hit.collider.GetComponent<AIBase>().GiveDamageFromPlayer(damage, isRare, ExpulseForceOnEnemies);
             }
         }
 
-        // The target is hit again here even if the raycast above already damaged it, so it can
-        // receive damage twice in one attack.
+        // The target itself is hit here, once.
         lastEnemyClicked.GetComponent<AIBase>().GiveDamageFromPlayer(damage, isRare, ExpulseForceOnEnemies);
     }
 

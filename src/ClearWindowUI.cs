@@ -15,6 +15,8 @@ public class ClearWindowUI : MonoBehaviour {
 	}
 
 	public void StopProcess () {
+		StopAllCoroutines();
+		ClearWindow.SetActive(false);
 	}
 
 	IEnumerator process () {

@@ -475,6 +475,8 @@ public class PhaseManager : MonoBehaviour
 
     public void LaunchQuestCompleted()
     {
+        // A cleared quest is saved as a win; BackToMenu waits for it.
+        SaveManager.GetInstance.LaunchSaveAsyncProcess(true);
         // Flattens the level and protects the hero before the fade, as OnEnter_FadeOut does again.
         LevelBuilderFromFile.GetInstance.ForceFlat();
         GameObject hero = GameObject.FindGameObjectWithTag("Player");

@@ -317,7 +317,7 @@ public class PlayerCharacteristics : Characteristics {
             int rescuePercentage = 1;
             ASkill skill = GetComponent<PlayerSkillController>().GetActiveSkill(BattleCardManager.CardTarget.RescueFromHPDeath);
             if (skill != null) {
-                rescuePercentage = skill.CardInfos.TargetRates[50];
+                rescuePercentage = skill.CardInfos.TargetRates[(int)BattleCardManager.CardTarget.RescueFromHPDeath];
             }
             
             SetCurrentHP(rescuePercentage);

@@ -11,13 +11,14 @@ public class PlayerItemController : MonoBehaviour
     public float AttackRatioToAdd = 0.25f;
 
     public float SpeedUpValue = 1.25f;
-    public float SpeedDownValue = 0.75f;
+    public float SpeedDownValue = -0.25f;
     float AtkUpTimer;
     float SpeedUpTimer;
     float SpeedDownTimer;
     float InvincibilityTimer;
     float BlockTimer;
     float MagnetTimer;
+    float FlyingTimer;
 
     Characteristics characteristics;
     PlayerController playerController;
@@ -50,6 +51,7 @@ public class PlayerItemController : MonoBehaviour
 
     public bool isBomb { get; private set; }
     public bool isMagnet { get; private set; }
+    public bool isFlying { get; private set; }
     public Item.ItemElement element { get; private set; }
 
     Dictionary<Item.ItemElement, GameObject> CurrentItemEffects = new Dictionary<Item.ItemElement, GameObject>();
@@ -146,6 +148,16 @@ public class PlayerItemController : MonoBehaviour
                 StopEffect(Item.ItemElement.Magnet);
             }
         }
+        if (isFlying)
+        {
+            FlyingTimer -= Time.deltaTime;
+            if (FlyingTimer <= 0.0f)
+            {
+                isFlying = false;
+                GetComponent<JumpController>().AllowLongJump = false;
+                StopEffect(Item.ItemElement.Flying);
+            }
+        }
         if (isInvincible)
         {
             InvincibilityTimer -= Time.deltaTime;
@@ -214,6 +226,14 @@ public class PlayerItemController : MonoBehaviour
                 PowerUpPlayerAttack(duration);
                 SetEffText(Localization.instance.Get("BattleScreen_Item_AtkUp"));
                 StartEffect(Item.ItemElement.AttackUp);
+                break;
+            case Item.ItemElement.Flying:
+                // Holding the jump glides down slowly while it lasts.
+                isFlying = true;
+                FlyingTimer = duration;
+                GetComponent<JumpController>().AllowLongJump = true;
+                SetEffText(Localization.instance.Get("BattleScreen_Item_Flying"));
+                StartEffect(Item.ItemElement.Flying);
                 break;
             case Item.ItemElement.EnableBlock:
                 EnebleBlock(duration);

@@ -53,7 +53,7 @@ public class PlayerSkillController : MonoBehaviour
 			skill.IsLeaderSkill = true;
 		Skills.Add(skill);
 
-		skill = CreateSkillFromCard(KjUser.Friend.LeaderCard);
+		skill = CreateSkillFromCard(KjUser.Friend != null ? KjUser.Friend.LeaderCard : null);
 		if( skill != null )
 			skill.IsFriendSkill = true;
 		Skills.Add(skill);
@@ -212,8 +212,7 @@ public class PlayerSkillController : MonoBehaviour
 		{
 			Skills[index].IsUsable = false;
 			Skills[index].CanBeUsedAgain = canBeUsedOnRespawn;
-			// The skill bar update is sent to slot 0 rather than to the found index.
-			UIManager.GetInstance.SkillBarUI.SetCanUseInfo( 0, Skills[index].IsUsable );
+			UIManager.GetInstance.SkillBarUI.SetCanUseInfo( index, Skills[index].IsUsable );
 		}
 	}
 	

@@ -36,9 +36,9 @@ public class PlayerTrailController : MonoBehaviour {
 			posList.RemoveAt(0);
 		
 		
-		// lastPos is never updated, so this measures distance from the start position rather than
-		// per-frame speed.
-		float speed = (localTransform.position - lastPos).magnitude;
+		// The speed since the last frame, in units a second.
+		float speed = (localTransform.position - lastPos).magnitude / Mathf.Max(Time.deltaTime, 0.0001f);
+		lastPos = localTransform.position;
 		
 		// Between the two thresholds the trail keeps its previous state, avoiding flicker.
 		if (speed >= XSpeedToActivateTrail)

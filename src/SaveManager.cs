@@ -103,7 +103,7 @@ public class SaveManager : MonoBehaviour
 		// Stores the result on the client before any request, so it can be sent again if the save
 		// does not finish. It is cleared only after the final save succeeds.
 		NorvaNoAPIRecover.SetSaveData( Common.MonoSingleton<DistanceManager>.instance.CurrentTotalKill,
-		                             Common.MonoSingleton<DistanceManager>.instance.CurrentTotalKill,
+		                             Common.MonoSingleton<DistanceManager>.instance.CivilKills,
 		                             Common.MonoSingleton<DistanceManager>.instance.HighestComboCount,
 		                             ( int )Common.MonoSingleton<DistanceManager>.instance.CurrentTotalDistance,
 		                             Common.MonoSingleton<DistanceManager>.instance.HighestDamage,

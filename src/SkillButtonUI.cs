@@ -91,7 +91,7 @@ public class SkillButtonUI : MonoBehaviour
 				card = KjUser.User.LeaderCard;
 			}
 			else if (SkillType == SkillButtonType.Friend) {
-				card = KjUser.Friend.LeaderCard;
+				card = KjUser.Friend != null ? KjUser.Friend.LeaderCard : null;
 			}
 			else {
 				// Classic buttons take their card by index. An id outside BattleCards hides the

@@ -24,6 +24,7 @@ public static class Host
 		{ KjUser.LoginBonusScene, "LoginBonus.json" },
 		{ "Quest", "Quest.json" },
 		{ "Story", "Story.json" },
+		{ "Runner00", "Runner00.json" },
 		{ "Inventory", "Inventory.json" },
 		{ "InventoryFuse", "InventoryFuse.json" },
 		{ "Educate", "Educate.json" },

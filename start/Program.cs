@@ -1,6 +1,6 @@
 // The start: runs the game's title scene on the engine stand-in, with the game server stand-in in the
 // same process unless --no-server is given, and reads typed lines:
-//   click <path>, touch, hold <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
+//   click <path>, touch [<x> <y>], hold <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
 using System;
 using System.IO;
 using GameServerStandIn;
@@ -39,7 +39,7 @@ public static class Program
 
 		Host.Setup(settings);
 		Host.Run(2f);
-		Console.WriteLine("> commands: click <path> | touch | hold <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
+		Console.WriteLine("> commands: click <path> | touch [<x> <y>] | hold <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Prompt()) != null)
 		{
@@ -82,7 +82,18 @@ public static class Program
 			Host.Run(SettleSeconds);
 			break;
 		case "touch":
-			TouchScreen.Touch();
+			float x;
+			float y;
+			string[] at = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (at.Length == 3 && float.TryParse(at[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x)
+				&& float.TryParse(at[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y))
+			{
+				TouchScreen.Touch(x, y);
+			}
+			else
+			{
+				TouchScreen.Touch();
+			}
 			Host.Run(SettleSeconds);
 			break;
 		case "hold":

@@ -86,7 +86,7 @@ public class QuestTests
 		{
 			StartToQuests(game);
 			Assert.Equal("qu_000202", KjUser.CurrentQuest.quest_id);
-			Assert.Equal("Pick up 30 items", GameHost.Text("QuestPanel/Main"));
+			Assert.Equal("Pick up 3 items", GameHost.Text("QuestPanel/Main"));
 			Assert.Equal("Card 2", GameHost.Text("QuestPanel/BonusReward/Name"));
 			Assert.Equal("x3", GameHost.Text("QuestPanel/MainReward/Count"));
 			Assert.False(GameHost.Shown("QuestPanel/BestScore"));

@@ -41,7 +41,15 @@ public static class TouchScreen
 	/// </summary>
 	public static void Touch()
 	{
-		EngineHost.PressScreen(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+		Touch(Screen.width / 2f, Screen.height / 2f);
+	}
+
+	/// <summary>
+	/// Touches the screen at x, y (pixels from the bottom left) where no button is.
+	/// </summary>
+	public static void Touch(float x, float y)
+	{
+		EngineHost.PressScreen(new Vector3(x, y, 0f));
 	}
 
 	// A touch is also a press of the screen, at the object's place (UI units are pixels here).

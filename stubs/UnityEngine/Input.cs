@@ -9,7 +9,8 @@ namespace UnityEngine
 	public enum KeyCode
 	{
 		None = 0,
-		Escape = 27
+		Escape = 27,
+		Space = 32
 	}
 
 	public struct Touch
@@ -56,14 +57,15 @@ namespace UnityEngine
 			return s_Up.Contains(key);
 		}
 
+		// Unity's default "Jump" button is the space key; no other button is set up.
 		public static bool GetButton(string buttonName)
 		{
-			return false;
+			return buttonName == "Jump" && GetKey(KeyCode.Space);
 		}
 
 		public static bool GetButtonDown(string buttonName)
 		{
-			return false;
+			return buttonName == "Jump" && GetKeyDown(KeyCode.Space);
 		}
 
 		public static bool GetMouseButton(int button)
