@@ -18,10 +18,11 @@ public class ProceduralGeometry
 		float angleStep = 360f / (float)(vertexCount - 1);
 		for (int i = 1; i < vertexCount; i++)
 		{
-			vertices[i] = Quaternion.AngleAxis(angleStep * (float)(i - 1), Vector3.back) * Vector3.up;
+			Vector3 direction = Quaternion.AngleAxis(angleStep * (float)(i - 1), Vector3.back) * Vector3.up;
+			vertices[i] = direction * radius;
 			// Maps the unit circle to UV 0..1, so the top point (0,1) becomes (0.5,1).
-			float x = (vertices[i].x + 1f) * 0.5f;
-			float y = (vertices[i].y + 1f) * 0.5f;
+			float x = (direction.x + 1f) * 0.5f;
+			float y = (direction.y + 1f) * 0.5f;
 			uvs[i] = new Vector2(x, y);
 		}
 		for (int j = 0; j + 2 < vertexCount; j++)

@@ -88,6 +88,7 @@ public class GameHost : IDisposable
 		SetStatic(typeof(KjUser), "topicShown", false);
 		SetStatic(typeof(MainMenuController), "once", true);
 		KjConfirmDialog.DialogOpend = false;
+		CustomCardAtlasMaker.ClearAtlas();
 		SetStatic(typeof(ReadJsonFromFile), "once", true);
 		KjUser.Settings = KjUser.Stages = KjUser.Cards = KjUser.Items = KjUser.ItemSpawns = KjUser.Enemies = KjUser.EnemySpawns = null;
 		KjUser.Obstacles = KjUser.ObstacleSpawns = KjUser.PlayerExps = KjUser.MigiExps = KjUser.TreasureSpawn = KjUser.Dialogues = KjUser.CardExps = null;

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UILabel and UIFont: the label keeps its text (what TouchScreen.Tree prints), font, font size
 // and effect color. There are no font metrics here: printedSize is estimated from the font size (half an em for
-// ASCII characters, a full em for others, one em per line), and a UIFont has no glyph data.
+// ASCII characters, a full em for others, one em per line), and a UIFont's glyph advances the same way from its
+// size.
 using UnityEngine;
 
 public class UILabel : UIWidget
@@ -66,11 +67,15 @@ public class UIFont : MonoBehaviour
 		public int advance;
 	}
 
+	int mSize = 16;
+
 	/// <summary>
-	/// No font data is loaded here, so no character has a glyph.
+	/// No font data is loaded here: every character has a glyph, half an em wide for ASCII, a full em for others.
 	/// </summary>
 	public Glyph GetGlyph(int ch)
 	{
-		return null;
+		Glyph glyph = new Glyph();
+		glyph.advance = (ch < 0x80) ? mSize / 2 : mSize;
+		return glyph;
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIRect: the base of widgets and panels. Keeps its anchors (target and offsets) as set by
-// SetAnchor or a prefab; nothing is laid out from them here (there is no screen to measure).
+// SetAnchor or a prefab; SetAnchor lays a panel's clip region out from them (UIPanel), nothing else is laid out.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
@@ -43,5 +43,11 @@ public abstract class UIRect : MonoBehaviour
 		rightAnchor.Set(t, 1f, right);
 		bottomAnchor.Set(t, 0f, bottom);
 		topAnchor.Set(t, 1f, top);
+		OnAnchor();
 	}
+
+	/// <summary>
+	/// Lays the rect out from its anchors (a panel: see UIPanel).
+	/// </summary>
+	protected virtual void OnAnchor() { }
 }

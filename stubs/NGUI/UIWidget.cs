@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIWidget (and UIDrawCall): keeps color, alpha, size and depth. Nothing is drawn, so a widget
-// has no draw call.
+// Stand-in for NGUI's UIWidget (and UIDrawCall): keeps color, alpha, size and depth. Nothing is drawn; a widget's
+// draw call only tells its render queue (see UIPanel).
 using UnityEngine;
 
 public class UIWidget : UIRect
@@ -50,11 +50,15 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>
-	/// Nothing is rendered here, so no widget belongs to a draw call.
+	/// The draw call of the widget's panel that the widget is drawn in; none outside a panel.
 	/// </summary>
 	public UIDrawCall drawCall
 	{
-		get { return null; }
+		get
+		{
+			UIPanel panel = GetComponentInParent<UIPanel>();
+			return (panel != null) ? panel.GetDrawCall(this) : null;
+		}
 	}
 
 	/// <summary>
