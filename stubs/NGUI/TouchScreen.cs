@@ -25,11 +25,15 @@ public static class TouchScreen
 	/// Taps the object: OnPress(true), OnSelect, OnPress(false), OnClick, as UICamera delivers a touch, and presses
 	/// the screen there for the next frame (as Input's mouse button). It must be
 	/// active and on the screen, have an enabled collider (NGUI finds what a touch hits by raycast), and UI input must be on (an
-	/// enabled UICamera).
+	/// enabled UICamera). A path that names no object but the caption of a button that OnGUI laid out clicks that button.
 	/// </summary>
 	public static bool Tap(string path)
 	{
 		GameObject go;
+		if (Find(path) == null && GUIHost.HasButton(path))
+		{
+			return GUIHost.Click(path) || Refuse("tap", path, "is off the screen: a touch cannot hit it");
+		}
 		if (!Reachable("tap", path, out go)) return false;
 		UICamera.Tap(go);
 		PressScreenAt(go);
@@ -107,7 +111,7 @@ public static class TouchScreen
 	/// <summary>
 	/// The active objects as an indented tree (two spaces a level), one per line: the name, [tap] when a tap can
 	/// reach it (enabled collider), the UILabel's text in quotes, and the UIInput's value as input "value". A UI
-	/// object off the screen is marked so, without its children.
+	/// object off the screen is marked so, without its children. Then what OnGUI laid out (GUIHost.Tree).
 	/// </summary>
 	public static string Tree()
 	{
@@ -116,7 +120,7 @@ public static class TouchScreen
 		{
 			if (go.transform.parent == null) AppendTree(sb, go.transform, 0);
 		}
-		return sb.ToString();
+		return sb.Append(GUIHost.Tree()).ToString();
 	}
 
 	static void AppendTree(StringBuilder sb, Transform t, int depth)

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop and scene (not a Unity API): the live objects, the script
 // lifecycle in Unity's order (Awake+OnEnable, Start before the first Update, FixedUpdate and the physics
-// step, Update, coroutines, LateUpdate, end-of-frame coroutines, Destroy at the end of the frame, then a
+// step, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, Destroy at the end of the frame, then a
 // requested level load), and the searches behind Find/FindObjectOfType/GetComponent*. EngineHost drives it.
 using System;
 using System.Collections;
@@ -210,6 +210,9 @@ namespace UnityEngine
 				Coroutines.RunAfterUpdate();
 				RunPhase("LateUpdate");
 				s_AfterLateUpdate = true;
+				GUIHost.BeginPass();
+				RunPhase("OnGUI");
+				GUIHost.EndPass();
 				Coroutines.RunEndOfFrame();
 				RunDestroys();
 				Application.RunPendingLoad();

@@ -22,7 +22,7 @@ namespace UnityEngine
 			get { return Application.s_QuitRequested; }
 		}
 
-		// Destroys every object, coroutine and Invoke; Time and frameCount back to 0; no pending loads or keys;
+		// Destroys every object, coroutine and Invoke; Time and frameCount back to 0; no pending loads, keys or GUI clicks;
 		// the data folder and the Resources folder as given; loadedLevelName ""; PlayerPrefs read again from
 		// the data folder.
 		public static void Reset(string persistentDataPath, string resourcesPath)
@@ -34,6 +34,7 @@ namespace UnityEngine
 			Application.Reset(persistentDataPath);
 			SystemInfo.Reset();
 			PlayerPrefs.Reload();
+			GUIHost.Reset();
 		}
 
 		// Runs one frame. HTTP requests in flight get up to a second of real time to finish first, so a
