@@ -45,12 +45,6 @@ public class GameServerKJTest : MonoBehaviour {
 	int page = 1;
 	int normalSize = 30;
 	int smallSize = 10;
-	/// <summary>
-	/// Picks between the first and second money API variants in the money tests. It is read there,
-	/// not set by the button pressed, so the "...2()" rows that share a method with a first-variant
-	/// row run that same method.
-	/// </summary>
-	int submoney = 1;
 
 	// Use this for initialization
 	void Awake() {
@@ -109,10 +103,10 @@ public class GameServerKJTest : MonoBehaviour {
 			new TestPair(4, "ConsumeSubmoney()", "TestConsumeSubmoney" ),
 			new TestPair(4, "AddSubmoney()", "TestAddSubmoney" ),
 
-			new TestPair(4, "GetMoneyChange2()", "TestMoneyChange" ),
+			new TestPair(4, "GetMoneyChange2()", "TestMoneyChange2" ),
 			new TestPair(4, "ChangeMoney2()", "TestChangeMoney2" ),
-			new TestPair(4, "ConsumeSubmoney2()", "TestConsumeSubmoney" ),
-			new TestPair(4, "AddSubmoney2()", "TestAddSubmoney" ),
+			new TestPair(4, "ConsumeSubmoney2()", "TestConsumeSubmoney2" ),
+			new TestPair(4, "AddSubmoney2()", "TestAddSubmoney2" ),
 
 			new TestPair(4, "GetItemList()", "TestGetItemList" ),
 			new TestPair(4, "GetTransferCode()", "TestGetTransferCode" ),
@@ -930,10 +924,14 @@ public class GameServerKJTest : MonoBehaviour {
 		}	
 	}
 
+	// The money tests take the variant: 1 for the first money API, 2 for the second (the "...2()" rows).
+	IEnumerator TestMoneyChange() { return _TestMoneyChange(1); }
+	IEnumerator TestMoneyChange2() { return _TestMoneyChange(2); }
+
 	/// <summary>
 	/// Both branches log under the "2" label, whichever variant ran.
 	/// </summary>
-	IEnumerator TestMoneyChange() {
+	IEnumerator _TestMoneyChange(int submoney) {
 		WWW www;
 		if (submoney == 1) {
 			www = NorvaNoServer.GetMoneyChange();
@@ -948,7 +946,10 @@ public class GameServerKJTest : MonoBehaviour {
 		}	
 	}
 
-	IEnumerator TestChangeMoney() {
+	IEnumerator TestChangeMoney() { return _TestChangeMoney(1); }
+	IEnumerator TestChangeMoney2() { return _TestChangeMoney(2); }
+
+	IEnumerator _TestChangeMoney(int submoney) {
 		string moneyId = "6001";
 		WWW www;
 		// Purchase flow, step one. The reply holds a purchase_id that step two needs.
@@ -979,7 +980,10 @@ public class GameServerKJTest : MonoBehaviour {
 		}
 	}
 
-	IEnumerator TestConsumeSubmoney() {
+	IEnumerator TestConsumeSubmoney() { return _TestConsumeSubmoney(1); }
+	IEnumerator TestConsumeSubmoney2() { return _TestConsumeSubmoney(2); }
+
+	IEnumerator _TestConsumeSubmoney(int submoney) {
 		WWW www;
 		if (submoney == 1) {
 			www = NorvaNoServer.ConsumeSubmoney();
@@ -1009,7 +1013,10 @@ public class GameServerKJTest : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator TestAddSubmoney() {
+	IEnumerator TestAddSubmoney() { return _TestAddSubmoney(1); }
+	IEnumerator TestAddSubmoney2() { return _TestAddSubmoney(2); }
+
+	IEnumerator _TestAddSubmoney(int submoney) {
 		WWW www;
 		if (submoney == 1) {
 			www = NorvaNoServer.AddSubmoney();
@@ -1348,35 +1355,35 @@ public class GameServerKJTest : MonoBehaviour {
 		}
 	}
 
-	IEnumerable TestFBInit() {
+	IEnumerator TestFBInit() {
 		NxFacebook.Init(OnInitComplete, OnHideUnity);
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestSetFBLogin() {
+	IEnumerator TestSetFBLogin() {
 		NxFacebook.Login(LoginCallback);
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestInviteFBFriend() {
+	IEnumerator TestInviteFBFriend() {
 		NxFacebook.InviteFriend("title test", "message");
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestPostFBFeed() {
+	IEnumerator TestPostFBFeed() {
 		NxFacebook.PostFeed("http://www.friendsmash.com/images/logo_large.jpg",
 		                    "http://www.studio.example", "link Name", "linkCaption test", string.Empty, FBResultCallback);
-		return null;
+		yield break;
 	}
 	
-	IEnumerable TestPostFBMsg() {
+	IEnumerator TestPostFBMsg() {
 		NxFacebook.PostMessage("wwwwwwwww", FBResultCallback);
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestPostFBScreenshot() {
+	IEnumerator TestPostFBScreenshot() {
 		StartCoroutine(TakeScreenshotCoroutine());
-		return null;
+		yield break;
 	}
 
 	/// <summary>
@@ -1390,9 +1397,9 @@ public class GameServerKJTest : MonoBehaviour {
 		NxFacebook.PostPhoto(screenshot, "test......test", FBResultCallback);
 	}
 
-	IEnumerable TestPostFBScore() {
+	IEnumerator TestPostFBScore() {
 		NxFacebook.SetScore(2000, null);
-		return null;
+		yield break;
 	}
 
 	IEnumerable TestSetFBLogout() {
@@ -1400,58 +1407,58 @@ public class GameServerKJTest : MonoBehaviour {
 		return null;
 	}
 
-	IEnumerable TestScCapture() {
+	IEnumerator TestScCapture() {
 		NxSocialNetwork.takeScreenshot();
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestScShareMsg() {
+	IEnumerator TestScShareMsg() {
 		NxSocialNetwork.SocialConnectorShare("Social Connector を導入", "https://github.com/anchan828/social-connector");
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestScShareImgMsg() {
+	IEnumerator TestScShareImgMsg() {
 		// Shares the file at this path; no file is written there by this class.
 		string path = Application.persistentDataPath + "/image.png";
 		NxSocialNetwork.SocialConnectorShare("Social Connector を導入", "https://github.com/anchan828/social-connector", path);
-		return null;
+		yield break;
 	}
 	
-	IEnumerable TestScShareFBMsg() {
+	IEnumerator TestScShareFBMsg() {
 		NxSocialNetwork.SocialConnectorShareFacebook("test message test");
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestScShareTwitterMsg() {
+	IEnumerator TestScShareTwitterMsg() {
 		NxSocialNetwork.SocialConnectorShareTwitter("test message test");
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestScShareLineMsg() {
+	IEnumerator TestScShareLineMsg() {
 		DebugHelper.Log("test share line");
 		// The text is URL-escaped as UTF-8 before it is handed over.
 		NxSocialNetwork.SocialConnectorShareLine(WWW.EscapeURL("test message test", Encoding.UTF8));
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestAuShareTwitterMsg() {
+	IEnumerator TestAuShareTwitterMsg() {
 		string message = "test #hashtag";
 		DebugHelper.Log(message);
 		// The message is appended to the query string as it stands.
 		NxSocialNetwork.OpenUrlTwitter("http://twitter.com/intent/tweet?text=" + message);
-		return null;
+		yield break;
 	}
 	
-	IEnumerable TestAuShareLineMsg() {
+	IEnumerator TestAuShareLineMsg() {
 		string message = "test";
 		DebugHelper.Log(message);
 		NxSocialNetwork.OpenUrlLine("http://line.naver.jp/R/msg/text/?" + message);
-		return null;
+		yield break;
 	}
 
-	IEnumerable TestAuShareMailMsg() {
+	IEnumerator TestAuShareMailMsg() {
 		NxSocialNetwork.OpenUrlMail("test subject", "test content");
-		return null;
+		yield break;
 	}
 
 	public static void OnInitComplete() {

@@ -2,7 +2,8 @@
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
-// quests and the story scenes, the card screens: inventory, fuse, educate and its result).
+// quests and the story scenes, the card screens: inventory, fuse, educate and its result). A scene named on
+// the command line is built alone instead of the title: the developer screen and the offer wall and ad screens.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,14 +37,25 @@ public static class Host
 		get { return Path.Combine(Settings.StartFolder, "Scene"); }
 	}
 
-	public static void Setup(Settings hostSettings)
+	/// <summary>
+	/// Starts in the title scene, or in the named scene alone (as the editor plays one scene).
+	/// </summary>
+	public static void Setup(Settings hostSettings, string scene = null)
 	{
 		settings = hostSettings;
 		Directory.CreateDirectory(settings.Persistent);
 		EngineHost.Reset(settings.Persistent, settings.Resources);
 		AndroidJavaRegistry.Clear();
 		AndroidJavaRegistry.Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer));
-		BuildTitle();
+		AndroidJavaRegistry.Register("net.metaps.sdk.UnityWrapper", typeof(MetapsUnityWrapper));
+		if (scene == null)
+		{
+			BuildTitle();
+			return;
+		}
+		EngineHost.SetLoadedLevel(scene);
+		PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, scene + ".json")));
+		ApplySettings();
 	}
 
 	public static void BuildTitle()
@@ -54,12 +66,18 @@ public static class Host
 			PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "ScreenTransition.json")));
 		}
 		GameObject online = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "NxOnline.json")));
+		ApplySettings();
+		GameObject uiRoot = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "UIRoot.json")));
+		online.GetComponent<KjOnlineInitialize>().TitlePanel = uiRoot.GetComponentInChildren<TitlePanel>();
+	}
+
+	// After OnlineConstants has initialised: its hosts and placeholder key give way to the settings.
+	private static void ApplySettings()
+	{
 		NxOnlineConstants.GameServerUrl = settings.GameServerUrl;
 		NxOnlineConstants.ApiUrl = settings.ApiServerUrl;
 		NxOnlineConstants.encryptionKey = settings.Key;
 		NxOnlineConstants.ivS = settings.IV;
-		GameObject uiRoot = PrefabLoader.Instantiate(File.ReadAllText(Path.Combine(SceneFolder, "UIRoot.json")));
-		online.GetComponent<KjOnlineInitialize>().TitlePanel = uiRoot.GetComponentInChildren<TitlePanel>();
 	}
 
 	/// <summary>

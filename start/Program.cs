@@ -1,5 +1,6 @@
-// The start: runs the game's title scene on the engine stand-in, with the game server stand-in in the
-// same process unless --no-server is given, and reads typed lines:
+// The start: runs the game's title scene (or, with --scene <name>, that scene alone, as the editor plays one
+// scene; --screen <width>x<height> sizes the screen) on the engine stand-in, with the game server stand-in in
+// the same process unless --no-server is given, and reads typed lines:
 //   click <path>, touch, hold <path>, type <path> <text>, key <KeyCode>, wait <seconds>, tree, quit
 using System;
 using System.IO;
@@ -17,11 +18,22 @@ public static class Program
 	{
 		string settingsFile = Path.Combine(Settings.StartFolder, "settings.json");
 		bool withServer = true;
+		string scene = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--settings" && i + 1 < args.Length)
 			{
 				settingsFile = args[++i];
+			}
+			else if (args[i] == "--scene" && i + 1 < args.Length)
+			{
+				scene = args[++i];
+			}
+			else if (args[i] == "--screen" && i + 1 < args.Length)
+			{
+				// <width>x<height>, as the editor's game view is sized for a device.
+				string[] size = args[++i].Split('x');
+				Screen.SetResolution(int.Parse(size[0]), int.Parse(size[1]), false);
 			}
 			else if (args[i] == "--no-server")
 			{
@@ -37,7 +49,7 @@ public static class Program
 			server.Start();
 		}
 
-		Host.Setup(settings);
+		Host.Setup(settings, scene);
 		Host.Run(2f);
 		Console.WriteLine("> commands: click <path> | touch | hold <path> | type <path> <text> | key <KeyCode> | wait <seconds> | tree | quit");
 		string line;
