@@ -22,6 +22,11 @@ public class NxFacebook : MonoBehaviour {
 	/// </summary>
 	/// <param name="callback">Callback.</param>
 	public static void Login(FacebookDelegate callback = null){
+		// The game's sharing logs in without initialising the SDK first: initialise, then log in.
+		if (!FB.IsInitialized) {
+			Init(() => Login(callback));
+			return;
+		}
 		// When a session already exists nothing is called, so the callback never fires; callers
 		// must not wait on it in that case.
 		if (!FB.IsLoggedIn) {

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook Unity SDK (FB, FBResult, namespace Facebook): nobody is signed in and nothing is
 // posted. Init completes at once; every call logs what it was asked ("[FB] Feed ...") and answers its callback
-// at once with the error "not signed in".
+// at once with the error "not signed in". Test-only: with TestSignIn, Login signs in (until Logout) and the
+// calls answer without an error (still nothing is sent).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,11 +22,25 @@ public class FBResult
 
 public sealed class FB
 {
-	public static bool IsLoggedIn { get { return false; } }
+	// Test-only: Login signs in. False by default.
+	public static bool TestSignIn;
+
+	private static bool isInitialized;
+	private static bool isLoggedIn;
+
+	public static bool IsInitialized { get { return isInitialized; } }
+
+	public static bool IsLoggedIn { get { return isLoggedIn; } }
+
+	public static void Reset()
+	{
+		TestSignIn = isInitialized = isLoggedIn = false;
+	}
 
 	public static void Init(Facebook.InitDelegate onInitComplete, Facebook.HideUnityDelegate onHideUnity = null, string authResponse = null)
 	{
 		Debug.Log("[FB] Init");
+		isInitialized = true;
 		if (onInitComplete != null) {
 			onInitComplete();
 		}
@@ -34,19 +49,21 @@ public sealed class FB
 	public static void Login(string scope = "", Facebook.FacebookDelegate callback = null)
 	{
 		Debug.Log("[FB] Login scope=" + scope);
-		NotSignedIn(callback);
+		isLoggedIn = TestSignIn;
+		Answer(callback);
 	}
 
 	public static void Logout()
 	{
 		Debug.Log("[FB] Logout");
+		isLoggedIn = false;
 	}
 
 	public static void AppRequest(string message, string[] to = null, string filters = "", string[] excludeIds = null,
 		int? maxRecipients = null, string data = "", string title = "", Facebook.FacebookDelegate callback = null)
 	{
 		Debug.Log("[FB] AppRequest title=" + title + " message=" + message);
-		NotSignedIn(callback);
+		Answer(callback);
 	}
 
 	public static void Feed(string toId = "", string link = "", string linkName = "", string linkCaption = "",
@@ -56,7 +73,7 @@ public sealed class FB
 	{
 		Debug.Log("[FB] Feed link=" + link + " linkName=" + linkName + " linkCaption=" + linkCaption
 			+ " linkDescription=" + linkDescription + " picture=" + picture);
-		NotSignedIn(callback);
+		Answer(callback);
 	}
 
 	public static void API(string query, Facebook.HttpMethod method, Facebook.FacebookDelegate callback = null, Dictionary<string, string> formData = null)
@@ -68,19 +85,21 @@ public sealed class FB
 			}
 		}
 		Debug.Log("[FB] API " + method + " " + query + fields);
-		NotSignedIn(callback);
+		Answer(callback);
 	}
 
 	public static void API(string query, Facebook.HttpMethod method, Facebook.FacebookDelegate callback, WWWForm formData)
 	{
-		Debug.Log("[FB] API " + method + " " + query + " (form)");
-		NotSignedIn(callback);
+		byte[] data = formData.data;
+		bool multipart = ((string)formData.headers["Content-Type"]).StartsWith("multipart");
+		Debug.Log("[FB] API " + method + " " + query + " " + (multipart ? "(multipart form, " + data.Length + " bytes)" : System.Text.Encoding.UTF8.GetString(data)));
+		Answer(callback);
 	}
 
-	private static void NotSignedIn(Facebook.FacebookDelegate callback)
+	private static void Answer(Facebook.FacebookDelegate callback)
 	{
 		if (callback != null) {
-			callback(new FBResult(string.Empty, "not signed in"));
+			callback(isLoggedIn ? new FBResult("{}", null) : new FBResult(string.Empty, "not signed in"));
 		}
 	}
 
