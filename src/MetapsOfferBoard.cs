@@ -40,6 +40,7 @@ public class MetapsOfferBoard : MonoBehaviour {
 		// Only the first instance is kept across scenes; later copies are destroyed at once.
 		if (Instance != null) {
 			DestroyImmediate(gameObject);
+			return;
 		} else {
 			DontDestroyOnLoad(gameObject); 
 			Instance = this;

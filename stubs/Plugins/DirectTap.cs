@@ -1,6 +1,8 @@
 // Stand-in for the DirectTap ad SDK's Android wrapper (DirectTapPluginAndroid and its builders): no ads are
-// shown or fetched and no event is raised; each call logs what it was asked
-// ("[DirectTap] Icon SetIconSize(75) Show: no ads here").
+// shown or fetched; each call logs what it was asked ("[DirectTap] Icon SetIconSize(75) Show: no ads here").
+// The events say so as the SDK does: a full or finish screen shown with a listener raises onShowNotPossible
+// with cause 0 (no applications), and the finish screen then asks isQuitOnShowNotPossible and quits the
+// application when it answers true; AdsIcon.Get raises onFailedToReceiveAds with cause 0.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,6 +20,17 @@ public class DirectTapPluginAndroid : MonoBehaviour
 	private static void Log(string text)
 	{
 		Debug.Log("[DirectTap] " + text);
+	}
+
+	// No applications to show (cause 0).
+	private static void ShowNotPossible(bool useListener, bool finish)
+	{
+		if (useListener && onShowNotPossible != null) {
+			onShowNotPossible(0);
+		}
+		if (finish && isQuitOnShowNotPossible != null && isQuitOnShowNotPossible(0)) {
+			Application.Quit();
+		}
 	}
 
 	public class DirectTapAd
@@ -103,19 +116,21 @@ public class DirectTapPluginAndroid : MonoBehaviour
 	public class FullScreen
 	{
 		private string asked = "FullScreen";
+		private bool useListener;
 
-		public FullScreen SetUseListener(bool use) { asked += " SetUseListener(" + use + ")"; return this; }
+		public FullScreen SetUseListener(bool use) { asked += " SetUseListener(" + use + ")"; useListener = use; return this; }
 		public FullScreen SetNoWait(bool noWait) { asked += " SetNoWait(" + noWait + ")"; return this; }
-		public void Show() { Log(asked + " Show: no ads here"); }
+		public void Show() { Log(asked + " Show: no ads here"); ShowNotPossible(useListener, false); }
 	}
 
 	public class FinishScreen
 	{
 		private string asked = "FinishScreen";
+		private bool useListener;
 
-		public FinishScreen SetUseListener(bool use) { asked += " SetUseListener(" + use + ")"; return this; }
+		public FinishScreen SetUseListener(bool use) { asked += " SetUseListener(" + use + ")"; useListener = use; return this; }
 		public FinishScreen SetNoWait(bool noWait) { asked += " SetNoWait(" + noWait + ")"; return this; }
-		public void Show() { Log(asked + " Show: no ads here"); }
+		public void Show() { Log(asked + " Show: no ads here"); ShowNotPossible(useListener, true); }
 	}
 
 	public class AdsIcon
@@ -123,6 +138,9 @@ public class DirectTapPluginAndroid : MonoBehaviour
 		public void Get()
 		{
 			Log("AdsIcon.Get: no ads here");
+			if (onFailedToReceiveAds != null) {
+				onFailedToReceiveAds(0);
+			}
 		}
 	}
 }
