@@ -1,8 +1,8 @@
 // Stand-in for the game's PHP game server and REST API server: listens on 127.0.0.1, decrypts the
 // form field "d" as NorvaNoServer.EncryptRJ256 encrypts it, logs each request with its parameters and
 // answers from files under the data folder named after the request path. Game-server replies are
-// encrypted as NorvaNoServer.DecryptRJ256 reads them; api/rest/ replies are plain JSON; assets/ and
-// _banner/ files are served as they are.
+// encrypted as NorvaNoServer.DecryptRJ256 reads them; api/rest/ replies are plain JSON; assets/, _banner/
+// and rss/ (the news feed) files are served as they are.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -177,7 +177,7 @@ namespace GameServerStandIn
 			}
 
 			string relative = path.TrimStart('/');
-			if (relative.StartsWith("assets/") || relative.StartsWith("_banner/"))
+			if (relative.StartsWith("assets/") || relative.StartsWith("_banner/") || relative.StartsWith("rss/"))
 			{
 				string file = Path.Combine(dataFolder, relative);
 				if (!File.Exists(file))
@@ -185,7 +185,7 @@ namespace GameServerStandIn
 					NotFound(context.Response, path);
 					return;
 				}
-				string type = relative.EndsWith(".jpg") ? "image/jpeg" : "application/octet-stream";
+				string type = relative.EndsWith(".jpg") ? "image/jpeg" : relative.EndsWith(".xml") ? "application/rss+xml" : "application/octet-stream";
 				Answer(context.Response, 200, type, File.ReadAllBytes(file));
 				return;
 			}
