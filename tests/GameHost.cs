@@ -62,9 +62,9 @@ public class GameHost : IDisposable
 
 	/// <summary>
 	/// Starts the program (again): the device keeps its files, the process state is new (the
-	/// statics a new process starts without are reset).
+	/// statics a new process starts without are reset). A scene named starts alone (--scene).
 	/// </summary>
-	public void Launch()
+	public void Launch(string scene = null)
 	{
 		NxWWW.sessionId = null;
 		NxWWW.secureTicket = null;
@@ -103,7 +103,23 @@ public class GameHost : IDisposable
 		NxPayment.billingSupportedResponse = false;
 		GoogleIAB.TestPurchaseAnswer = null;
 		typeof(ShopItem).GetMethod("InitMap", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		Host.Setup(Settings);
+		// Developer screen, sharing, offer wall and ads.
+		Screen.SetResolution(960, 640, false);
+		FB.Reset();
+		MetapsUnityWrapper.Reset();
+		MetapsOfferBoard.Instance = null;
+		SetStatic(typeof(MetapsPluginAndroid), "factory", null);
+		foreach (Type plugin in new[] { typeof(MetapsPluginAndroid), typeof(DirectTapPluginAndroid) })
+		{
+			foreach (FieldInfo field in plugin.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+			{
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType))
+				{
+					field.SetValue(null, null);
+				}
+			}
+		}
+		Host.Setup(Settings, scene);
 		Host.Run(1f);
 	}
 
