@@ -77,6 +77,7 @@ public class GameHost : IDisposable
 		KjUser.CurrentStory = null;
 		KjUser.CurrentQuest = KjUser.FreeRunQuest = KjUser.TutorialQuest = null;
 		KjUser.CurrentDialogId = null;
+		RankingInitializer.LastScene = string.Empty;
 		KjUser.ShowDialogInNetworkError = true;
 		KjUser.OwnCards = new List<BaseCard>();
 		KjUser.OwnCardInited = false;
