@@ -3,8 +3,8 @@
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
 // quests and the story scenes, the card screens: inventory, fuse, educate and its result, the mail box,
-// support). A scene named on the command line is built alone instead of the title: the developer screen and the
-// offer wall and ad screens.
+// support, the weekly ranking, the run). A scene named on the command line is built alone instead of the
+// title: the developer screen and the offer wall and ad screens.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,6 +32,7 @@ public static class Host
 		{ "MigyEditMovie", "MigyEditMovie.json" },
 		{ "MailCheck", "MailCheck.json" },
 		{ "Support", "Support.json" },
+		{ "Ranking", "Ranking.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
