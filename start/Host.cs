@@ -46,6 +46,7 @@ public static class Host
 		EngineHost.Reset(settings.Persistent, settings.Resources);
 		AndroidJavaRegistry.Clear();
 		AndroidJavaRegistry.Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer));
+		EngineHost.LevelLoading = level => BuildLoaded();
 		BuildTitle();
 	}
 
@@ -65,13 +66,19 @@ public static class Host
 		online.GetComponent<KjOnlineInitialize>().TitlePanel = uiRoot.GetComponentInChildren<TitlePanel>();
 	}
 
-	/// <summary>
-	/// One frame; a reload of the title scene builds it again, as the scene file would, and so does
-	/// a load of a scene in SceneFiles (its objects from the last load are gone).
-	/// </summary>
+	// One frame.
 	public static void Step()
 	{
 		EngineHost.Step();
+		BuildLoaded();
+	}
+
+	/// <summary>
+	/// A reload of the title scene builds it again, as the scene file would, and so does a load of a
+	/// scene in SceneFiles (its objects from the last load are gone).
+	/// </summary>
+	static void BuildLoaded()
+	{
 		string level = Application.loadedLevelName;
 		string file;
 		if (level == TitleSceneName && UnityEngine.Object.FindObjectOfType<KjOnlineInitialize>() == null)

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine's Application: an Android device build. There is no scene data: LoadLevel
 // destroys every root object not marked DontDestroyOnLoad, sets loadedLevelName, tells the console which
-// scene was loaded and sends OnLevelWasLoaded to the survivors; a load asked for during a frame happens at
-// the end of that frame. OpenURL, CaptureScreenshot and Quit only log (Quit also sets
-// EngineHost.QuitRequested). The data paths are set by EngineHost.Reset.
+// scene was loaded, lets the host build the scene (EngineHost.LevelLoading) and sends OnLevelWasLoaded; a
+// load asked for during a frame happens at the end of that frame. OpenURL, CaptureScreenshot and Quit only
+// log (Quit also sets EngineHost.QuitRequested). The data paths are set by EngineHost.Reset.
 using System;
 using System.Collections.Generic;
 
@@ -156,6 +156,10 @@ namespace UnityEngine
 			}
 			SetLevel(name);
 			Console.Out.WriteLine("[Scene] loaded " + name);
+			if (EngineHost.LevelLoading != null)
+			{
+				EngineHost.LevelLoading(name);
+			}
 			if (operation != null)
 			{
 				operation.m_IsDone = true;

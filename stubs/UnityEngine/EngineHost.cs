@@ -16,6 +16,10 @@ namespace UnityEngine
 			set { s_FrameStep = value; }
 		}
 
+		// Called with the scene's name when a scene is loaded, after the old scene's objects are gone and
+		// before OnLevelWasLoaded is sent: the host builds the scene's objects here, as Unity's exist by then.
+		public static Action<string> LevelLoading;
+
 		// Application.Quit was called.
 		public static bool QuitRequested
 		{
