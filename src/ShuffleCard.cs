@@ -6,4 +6,12 @@ using UnityEngine;
 public class ShuffleCard : MonoBehaviour
 {
 	public KeepButton KeepButton;
+	public UserCard UserCard;
+
+	// The card shown; null shows an empty place.
+	public BaseCard Card
+	{
+		get { return UserCard.Card; }
+		set { UserCard.Card = value; }
+	}
 }

@@ -3,7 +3,7 @@
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
 // quests and the story scenes, the card screens: inventory, fuse, educate and its result, the mail box,
-// support).
+// support, friend select and the pre-battle cards).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,6 +30,8 @@ public static class Host
 		{ "MigyEditMovie", "MigyEditMovie.json" },
 		{ "MailCheck", "MailCheck.json" },
 		{ "Support", "Support.json" },
+		{ "Friend", "Friend.json" },
+		{ "GamePrev", "GamePrev.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;

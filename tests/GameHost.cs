@@ -80,6 +80,12 @@ public class GameHost : IDisposable
 		KjUser.ShowDialogInNetworkError = true;
 		KjUser.OwnCards = new List<BaseCard>();
 		KjUser.OwnCardInited = false;
+		KjUser.Friend = null;
+		KjUser.BattleCards = new List<BaseCard>();
+		KjTutorial.isStartable = false;
+		LevelData.ResetValues();
+		LevelData.PlayerCharacs = new LevelData.PlayerCharacteristics();
+		LevelData.FriendCharacs = new LevelData.PlayerCharacteristics();
 		EducateInitializer.OriginMigi = null;
 		EducateInitializer.FuseCards = new List<BaseCard>();
 		InventoryFuseInitializer.OriginCard = InventoryFuseInitializer.TargetCard = null;
