@@ -3,8 +3,8 @@
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
 // quests and the story scenes, the card screens: inventory, fuse, educate and its result, the mail box,
-// support, the weekly ranking, the run). A scene named on the command line is built alone instead of the
-// title: the developer screen and the offer wall and ad screens.
+// support, the weekly ranking, friend select, the pre-battle cards, the run). A scene named on the command line
+// is built alone instead of the title: the developer screen and the offer wall and ad screens.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,8 @@ public static class Host
 		{ "MailCheck", "MailCheck.json" },
 		{ "Support", "Support.json" },
 		{ "Ranking", "Ranking.json" },
+		{ "Friend", "Friend.json" },
+		{ "GamePrev", "GamePrev.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
@@ -53,6 +55,7 @@ public static class Host
 		AndroidJavaRegistry.Clear();
 		AndroidJavaRegistry.Register("com.unity3d.player.UnityPlayer", typeof(UnityPlayer));
 		AndroidJavaRegistry.Register("net.metaps.sdk.UnityWrapper", typeof(MetapsUnityWrapper));
+		EngineHost.LevelLoading = level => BuildLoaded();
 		if (scene == null)
 		{
 			BuildTitle();
@@ -85,13 +88,19 @@ public static class Host
 		NxOnlineConstants.ivS = settings.IV;
 	}
 
-	/// <summary>
-	/// One frame; a reload of the title scene builds it again, as the scene file would, and so does
-	/// a load of a scene in SceneFiles (its objects from the last load are gone).
-	/// </summary>
+	// One frame.
 	public static void Step()
 	{
 		EngineHost.Step();
+		BuildLoaded();
+	}
+
+	/// <summary>
+	/// A reload of the title scene builds it again, as the scene file would, and so does a load of a
+	/// scene in SceneFiles (its objects from the last load are gone).
+	/// </summary>
+	static void BuildLoaded()
+	{
 		string level = Application.loadedLevelName;
 		string file;
 		if (level == TitleSceneName && UnityEngine.Object.FindObjectOfType<KjOnlineInitialize>() == null)
