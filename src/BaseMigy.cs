@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The player's Migi: its attack type and the levels of its six abilities, as the server sends
@@ -30,6 +32,15 @@ public class BaseMigy
 	public int[] Levels
 	{
 		get { return new int[] { str_lv, vit_lv, agi_lv, dex_lv, _int_lv, luk_lv }; }
+	}
+
+	/// <summary>
+	/// One of Migi's pictures (one for each attack type, named as their sprites), at random.
+	/// </summary>
+	public static Texture GetRandomTexture()
+	{
+		int type = UnityEngine.Random.Range(0, Enum.GetValues(typeof(MigyTypeSprite)).Length);
+		return AssetLoader.LoadAsset<Texture>("Textures_Game/" + (MigyTypeSprite)type, true);
 	}
 
 	public static BaseMigy DictToObject(Dictionary<string, object> dict)

@@ -28,6 +28,7 @@ public enum CardType
 	Active,		//アクティブ：効果範囲指定可能
 	Passive,	//パッシブ：効果範囲指定不可能
 	Leader,		//リーダー：その他
+	Member = Education,	// the education card, as the gacha names it
 }
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class CommunicatingPanel {
 
-	public enum ALPHA_MODE { ALPHA_NONE = 0, ALPHA_DEFAULT = 178, ALPHA_BLACK = 255, };
+	public enum ALPHA_MODE { ALPHA_NONE = 0, ALPHA_DEFAULT = 178, ALPHA_BLACK = 255, ALPHA_178 = ALPHA_DEFAULT, ALPHA_255 = ALPHA_BLACK, };
 	static GameObject diag = null;
 
 	public static ALPHA_MODE CurrentAlphaMode {

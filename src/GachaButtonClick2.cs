@@ -161,6 +161,7 @@ public class GachaButtonClick2 : MonoBehaviour {
 	IEnumerator IEGachaCllick()
 	{
 		CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
+		bool bought = false;
 		// APIコール「BuyGachaAsync（ガチャ購入）」
 		// 引数：①ガチャID ②回数 の２つ
 		yield return Common.MonoSingleton<KjUser>.instance.StartCoroutine(
@@ -176,6 +177,7 @@ public class GachaButtonClick2 : MonoBehaviour {
 					// success; otherwise the earlier values stay.
 					if ((bool)result[ "result" ] == true)
 					{
+						bought = true;
 						Dictionary<string, object> entryDict= result[ "entry" ] as Dictionary<string, object>;
 						List<object> inList = entryDict[ "cards" ] as List<object>;
 						KJGachaController2.ResultCards = BaseCard.ParseList(inList);
@@ -189,6 +191,12 @@ public class GachaButtonClick2 : MonoBehaviour {
 				true
 			)
 		);
+		// A refused draw stays on this screen.
+		if (!bought)
+		{
+			CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
+			yield break;
+		}
 		
 		// APIコール「BuyGachaAsync_end（ガチャ購入終了）」
 		// 引数：購入ID

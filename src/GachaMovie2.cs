@@ -340,11 +340,11 @@ public class GachaMovie2 : MonoBehaviour
 
 	void SkipButtonClick()
 	{
-		// Only the first skip press counts; it jumps to state 30, which abandons light spawning in
-		// progress only by State change.
+		// Only the first skip press counts; it stops the light spawning and jumps to state 30.
 		if (!skipFlag)
 		{
 			skipFlag = true;
+			StopAllCoroutines();
 			KjSoundMaster.Decide();
 			LightEffect.gameObject.SetActive(true);
 			TapInfo.SetActive(false);

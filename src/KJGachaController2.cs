@@ -89,9 +89,7 @@ public class KJGachaController2 : MonoBehaviour
 					DebugHelper.Log( "GetGachaList : " + json );
 
 					Dictionary<string, object> result = Prime31.JsonExtensions.dictionaryFromJson(json);
-					// Only the presence of "result" is checked, not its value, before reading
-					// "entry".
-					if( result.ContainsKey("result") )
+					if( result.ContainsKey("result") && (bool)result["result"] )
 					{
 						List<object> entryArray = result["entry"] as List<object>;
 						foreach( object obj in entryArray )

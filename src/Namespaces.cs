@@ -2,3 +2,5 @@
 namespace KJFramework.Net { }
 namespace Beltelio { }
 namespace NxNet { }
+namespace SgLib { }
+namespace SgLib.UI { }

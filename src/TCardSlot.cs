@@ -264,9 +264,10 @@ public class TCardSlot : MonoBehaviour
 			if (slot != null)
 			{
 
-				// Stays empty when the result is false or has no purchase_id, and GetTGachaEnd is
-				// still called with that value.
+				// Stays empty when the result has no purchase_id, and GetTGachaEnd is still called
+				// with that value.
 				string purchaseID = string.Empty;
+				bool drawn = false;
 				yield return StartCoroutine(
 					KjUser.CallAPIRoutine(() => NorvaNoServerKJ.GetTGacha(slot.slot_id),
 						(string json) =>
@@ -280,6 +281,7 @@ public class TCardSlot : MonoBehaviour
 
 							if ((bool)dict["result"])
 							{
+								drawn = true;
 								var entry = dict["entry"] as Dictionary<string, object>;
 
 								var cards = entry["cards"] as List<object>;
@@ -294,6 +296,12 @@ public class TCardSlot : MonoBehaviour
 								}
 							}
 						}));
+				// A refused collect stays on this screen.
+				if (!drawn)
+				{
+					CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
+					yield break;
+				}
 
 				yield return StartCoroutine(
 					KjUser.CallAPIRoutine(() => NorvaNoServerKJ.GetTGachaEnd(purchaseID),

@@ -67,11 +67,8 @@ public class TGachaMovieController : MonoBehaviour
 
 	private void BackButtonClick()
 	{
-		// OriginRoot is never assigned in this class, so it has to be set on the instance
-		// beforehand.
-		OriginRoot.gameObject.SetActive(true);
+		ScreenTransition.LoadLevel("CardOpen", 0.2f, true, false, null);
 		CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
-		Destroy(gameObject);
 
 	}
 
