@@ -2,7 +2,8 @@
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
-// quests and the story scenes, the card screens: inventory, fuse, educate and its result).
+// quests and the story scenes, the card screens: inventory, fuse, educate and its result, the gacha
+// and its result movie, the treasure boxes and their movie).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,10 @@ public static class Host
 		{ "InventoryFuse", "InventoryFuse.json" },
 		{ "Educate", "Educate.json" },
 		{ "MigyEditMovie", "MigyEditMovie.json" },
+		{ "Gacha", "Gacha.json" },
+		{ "GachaMovie2", "GachaMovie2.json" },
+		{ "CardOpen", "CardOpen.json" },
+		{ "TGachaMovie2", "TGachaMovie2.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
