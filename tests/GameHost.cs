@@ -84,6 +84,10 @@ public class GameHost : IDisposable
 		EducateInitializer.FuseCards = new List<BaseCard>();
 		InventoryFuseInitializer.OriginCard = InventoryFuseInitializer.TargetCard = null;
 		InventoryFuseInitializer.FuseCards = null;
+		KJGachaController2.ResultCards = new List<BaseCard>();
+		KJGachaController2.NowGachaType = BaseGacha.UseCostType.Crystal;
+		CardOpenPanel.ResultCards = new List<BaseCard>();
+		CardOpenPanel.StartSlotTarget = CardOpenPanel.FinishSlotTarget = null;
 		SetStatic(typeof(KjUser), "loginBonusChecked", false);
 		SetStatic(typeof(KjUser), "topicShown", false);
 		SetStatic(typeof(MainMenuController), "once", true);
