@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The player's Migi: its attack type and the levels of its six abilities, as the server sends
@@ -61,6 +63,15 @@ public class BaseMigy
 	public int GetFightPoint()
 	{
 		return PlayerCharacteristics.GetNaturalDamageFromCharacs(str_lv, agi_lv, _int_lv, AttackStyle) + PlayerCharacteristics.GetHPFromVIT(vit_lv);
+	}
+
+	/// <summary>
+	/// One of Migi's pictures (one for each attack type, named as their sprites), at random.
+	/// </summary>
+	public static Texture GetRandomTexture()
+	{
+		int type = UnityEngine.Random.Range(0, Enum.GetValues(typeof(MigyTypeSprite)).Length);
+		return AssetLoader.LoadAsset<Texture>("Textures_Game/" + (MigyTypeSprite)type, true);
 	}
 
 	public static BaseMigy DictToObject(Dictionary<string, object> dict)

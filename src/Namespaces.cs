@@ -6,3 +6,5 @@ namespace Ability.Normal { }
 namespace Extensions { }
 namespace gamestate { }
 namespace BulletXNA.BulletCollision { }
+namespace SgLib { }
+namespace SgLib.UI { }

@@ -2,8 +2,9 @@
 // builds the title scene's objects from the descriptions in Scene/, applies the settings once
 // OnlineConstants has initialised, and builds a scene again whenever the game loads one that has a
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
-// quests and the story scenes, the card screens: inventory, fuse, educate and its result, the mail box,
-// support, the weekly ranking, friend select, the pre-battle cards, the run). A scene named on the command line
+// quests and the story scenes, the card screens: inventory, fuse, educate and its result, the gacha
+// and its result movie, the treasure boxes and their movie, the mail box, support, the weekly ranking,
+// friend select, the pre-battle cards, the run). A scene named on the command line
 // is built alone instead of the title: the developer screen and the offer wall and ad screens.
 using System;
 using System.Collections.Generic;
@@ -35,6 +36,10 @@ public static class Host
 		{ "Ranking", "Ranking.json" },
 		{ "Friend", "Friend.json" },
 		{ "GamePrev", "GamePrev.json" },
+		{ "Gacha", "Gacha.json" },
+		{ "GachaMovie2", "GachaMovie2.json" },
+		{ "CardOpen", "CardOpen.json" },
+		{ "TGachaMovie2", "TGachaMovie2.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
