@@ -367,4 +367,21 @@ public class GraphicsTests : IDisposable
 		Frames(1);
 		Assert.Equal("Girl", root.GetComponent<AvatarController>().CurrentCharacter.name);
 	}
+	[Fact]
+	public void AvatarCreatorBuildsThePartsInOrderAndAnimatesThem()
+	{
+		GameObject root = Build(@"{ 'name': 'Creator', 'components': [ { 'type': 'AvatarCreator', 'fields': {
+			'Body': { 'ref': 'Parts/B' }, 'RightArm': { 'ref': 'Parts/A' }, 'Head': { 'ref': 'Parts/H' }, 'Hair': { 'ref': 'Parts/R' }, 'Leg': { 'ref': 'Parts/L' } } } ],
+			'children': [ { 'name': 'Parts', 'active': false, 'children': [ { 'name': 'B' }, { 'name': 'A' }, { 'name': 'H' }, { 'name': 'R' }, { 'name': 'L' } ] } ] }");
+		Frames(1);
+		Assert.False(GUIHost.Click("Create Body"));
+		foreach (string caption in new[] { "Create Head", "Create Body", "Create Leg", "Create Hair", "Add move" })
+		{
+			Assert.True(GUIHost.Click(caption));
+			Frames(2);
+		}
+		Assert.Equal(5, root.transform.childCount);
+		Assert.NotNull(root.transform.Find("H(Clone)").GetComponent<Animator>());
+		Assert.Null(root.transform.Find("A(Clone)"));
+	}
 }
