@@ -10,7 +10,7 @@ public class RunStartTests
 	/// <summary>
 	/// A new player into the main menu (no notices, no login bonus), then the quest screen.
 	/// </summary>
-	private static void StartToQuests(GameHost game)
+	internal static void StartToQuests(GameHost game)
 	{
 		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
 		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
@@ -23,7 +23,7 @@ public class RunStartTests
 	/// <summary>
 	/// From the quest screen, free run to friend select with its list filled.
 	/// </summary>
-	private static void FreeRunToFriendSelect(GameHost game)
+	internal static void FreeRunToFriendSelect(GameHost game)
 	{
 		game.Until(QuestPanelOpen);
 		game.Tap("Quest/FreeRun");
@@ -33,7 +33,7 @@ public class RunStartTests
 	/// <summary>
 	/// The n-th (from 1) player of friend select taken along, to the dealt battle cards.
 	/// </summary>
-	private static void ChooseAndWaitForCards(GameHost game, int n)
+	internal static void ChooseAndWaitForCards(GameHost game, int n)
 	{
 		game.Tap("Grid/FriendPanel(Clone)[" + n + "]/BG/SelectButton");
 		game.Until(() => Application.loadedLevelName == "GamePrev" && HandReady());
@@ -41,19 +41,19 @@ public class RunStartTests
 
 	// The quest panel has slid in: its centred quest is the current one until free run or the
 	// prologue is tapped.
-	private static bool QuestPanelOpen()
+	internal static bool QuestPanelOpen()
 	{
 		GameObject panel = GameHost.Find("Quest/QuestPanel");
 		return panel != null && panel.transform.localPosition.x == 0f;
 	}
 
-	private static int FriendCount()
+	internal static int FriendCount()
 	{
 		FriendSellectPanel panel = Object.FindObjectOfType<FriendSellectPanel>();
 		return panel != null ? panel.FriendsObjects.Count : 0;
 	}
 
-	private static bool HandReady()
+	internal static bool HandReady()
 	{
 		GamePrev screen = Object.FindObjectOfType<GamePrev>();
 		return screen != null && screen.ShufflePanel.ShuffleButton.Enabled;
