@@ -177,7 +177,7 @@ public class BattleResult : MonoBehaviour
             int prevValueLvl = KjUser.GetLvlForExp(Mathf.CeilToInt(currValue));
             // Advances 50 experience points per second whatever the gain, so large gains take
             // longer.
-            currValue += 50 * Time.deltaTime;
+            currValue = Mathf.Min(currValue + 50 * Time.deltaTime, expTo);
             int currValueLvl = KjUser.GetLvlForExp(Mathf.CeilToInt(currValue));
 
             GetExpLabel.text = (Mathf.CeilToInt(currValue) - expFrom).ToString();
@@ -198,6 +198,7 @@ public class BattleResult : MonoBehaviour
         }
 
         updateExpDisplay(expTo);
+        GetExpLabel.text = (expTo - expFrom).ToString();
         waitLock--;
     }
 
