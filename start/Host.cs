@@ -4,7 +4,7 @@
 // description there (the title, the asset download, maintenance, the main menu, the login bonus, the
 // quests and the story scenes, the card screens: inventory, fuse, educate and its result, the gacha
 // and its result movie, the treasure boxes and their movie, the mail box, support, the weekly ranking,
-// friend select, the pre-battle cards, the run). A scene named on the command line
+// friend select, the pre-battle cards, the run, the battle result). A scene named on the command line
 // is built alone instead of the title: the developer screen and the offer wall and ad screens.
 using System;
 using System.Collections.Generic;
@@ -40,6 +40,7 @@ public static class Host
 		{ "GachaMovie2", "GachaMovie2.json" },
 		{ "CardOpen", "CardOpen.json" },
 		{ "TGachaMovie2", "TGachaMovie2.json" },
+		{ "BattleResult", "BattleResult.json" },
 	};
 	private static GameObject sceneRoot;
 	private static string sceneRootLevel;
