@@ -254,4 +254,41 @@ public class RunnerTests
 			Assert.Equal(1, game.Requests("clear=0,"));
 		}
 	}
+	[Fact]
+	public void TheLevelsEndClearsTheQuestWithTheClearWindowSavesAWinAndOpensTheResult()
+	{
+		using (GameHost game = new GameHost())
+		{
+			// Quest 2-2 asks for one item; its level ends at 40 m.
+			game.EditData(Details, "\"main_value\":\"3\"", "\"main_value\":\"1\"");
+			QuestRun(game);
+			LevelData.DistanceForEachLevel = 40f;
+			game.Until(() => Phase() == PhaseManager.Phases.Clear);
+			game.Run(1.5f);
+			Assert.True(GameHost.Shown("ClearWindow/Window/Letter0"));
+			Assert.True(Common.MonoSingleton<QuestWatcher>.instance.IsMainQuestCompleted());
+			game.Until(() => Application.loadedLevelName == "BattleResult");
+			Assert.Equal(1, game.Requests("saveOtpEnd.php"));
+			Assert.Equal(1, game.Requests("clear=1,"));
+		}
+	}
+
+	[Fact]
+	public void AFreeRunGoesOnToItsNextLevelWithStrongerEnemies()
+	{
+		using (GameHost game = new GameHost())
+		{
+			FreeRun(game);
+			LevelData.DistanceForEachLevel = 40f;
+			game.Until(() => Phase() == PhaseManager.Phases.LoadNextLevel || Phase() == PhaseManager.Phases.Wait);
+			game.Until(() => Phase() == PhaseManager.Phases.Start);
+			Assert.Equal(1, StageTheme.Instance.totalLevelIndex);
+			Assert.True(GameHost.Shown("UI/StageTitle"));
+			Assert.True(Player.position.x < 20f);
+			Assert.Equal(1.25f, LevelData.EnemyHPStart, 2);
+			LevelData.DistanceForEachLevel = 500f;
+			game.Until(() => Phase() == PhaseManager.Phases.Game);
+			Assert.Equal(0, game.Requests("saveOtp.php"));
+		}
+	}
 }

@@ -28,9 +28,10 @@ namespace UnityEngine
 
 		// Destroys every object, coroutine and Invoke; Time and frameCount back to 0; no pending loads, keys or GUI clicks;
 		// the data folder and the Resources folder as given; loadedLevelName ""; PlayerPrefs read again from
-		// the data folder.
+		// the data folder. A device opens as many connections to a host as its scripts ask for (.NET allows two).
 		public static void Reset(string persistentDataPath, string resourcesPath)
 		{
+			System.Net.ServicePointManager.DefaultConnectionLimit = 64;
 			EngineCore.Clear();
 			Resources.Reset(resourcesPath);
 			Time.Reset();
