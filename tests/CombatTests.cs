@@ -98,4 +98,69 @@ public class CombatTests
 			}
 		}
 	}
+	[Fact]
+	public void MigiSentOutRunsAheadStrikesAnEnemyAndComesBackOnATap()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.EditData("api/game/load.php.json", "\"atk_type\":0", "\"atk_type\":2");
+			QuestRunAmongParasites(game);
+			AttackMigiController owner = Player.GetComponent<AttackMigiController>();
+			AIParasite parasite = Ahead<AIParasite>();
+			RunnerTests.TouchAt(game, 860, 300);
+			Assert.False(owner.IsMigiAttached);
+			Assert.True(GameHost.Shown("UI/MigiTimer"));
+			MigiController migi = Object.FindObjectOfType<MigiController>();
+			game.Run(0.5f);
+			Assert.True(migi.transform.position.x > Player.position.x + 1f);
+
+			game.Until(() => parasite.GetComponent<Characteristics>().CurrentHP < parasite.GetComponent<Characteristics>().MaxHP, 3f);
+			RunnerTests.TouchAt(game, 860, 300);
+			game.Until(() => owner.IsMigiAttached, 3f);
+			Assert.True(migi == null);
+			Assert.False(GameHost.Shown("UI/MigiTimer"));
+		}
+	}
+
+	[Fact]
+	public void MigiComesBackByItselfAfterTwentySeconds()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.EditData("api/game/load.php.json", "\"atk_type\":0", "\"atk_type\":2");
+			QuestRunAmongParasites(game);
+			Player.GetComponent<PlayerController>().PauseMovement();
+			AttackMigiController owner = Player.GetComponent<AttackMigiController>();
+			RunnerTests.TouchAt(game, 860, 300);
+			game.Run(19.5f);
+			Assert.False(owner.IsMigiAttached);
+			game.Until(() => owner.IsMigiAttached, 3f);
+		}
+	}
+	[Fact]
+	public void EnemiesAndObstaclesHurtThePlayerWhoBlinksUnhurtForAWhile()
+	{
+		using (GameHost game = new GameHost())
+		{
+			QuestRunAmongParasites(game);
+			PlayerCharacteristics player = PlayerCharacteristics.GetInstance;
+			InvincibilityController invincibility = Player.GetComponent<InvincibilityController>();
+			// The first parasite (attack 1) runs into the player.
+			game.Until(() => player.CurrentHP < player.MaxHP);
+			float hit = Time.time;
+			Assert.Equal(player.MaxHP - 1, player.CurrentHP);
+			Assert.True(invincibility.IsInvicible);
+			Assert.True(Player.GetComponent<ModelController>().ModelHelper.BodyAlphaController.enabled);
+			game.Run(1f);
+			Assert.Equal((float)player.CurrentHP / player.MaxHP, GameHost.Find("UI/HPGauge").GetComponent<UISlider>().value, 2);
+			game.Until(() => !invincibility.IsInvicible, 2f);
+			Assert.InRange(Time.time - hit, 1.9f, 2.1f);
+
+			// The obstacle at column 34 (attack 1) goes when it hurts.
+			AIObstacle obstacle = Ahead<AIObstacle>();
+			int hp = player.CurrentHP;
+			game.Until(() => !obstacle.gameObject.activeSelf, 3f);
+			Assert.Equal(hp - 1, player.CurrentHP);
+		}
+	}
 }
