@@ -31,9 +31,10 @@ public abstract class ASkill
 		recastTimer = RecastTime;
 	}
 
+	// A skill used up for good (a rescue) is in use no more.
 	public bool IsInUse
 	{
-		get { return inUse; }
+		get { return inUse && IsUsable; }
 	}
 
 	// The share of the effect time gone by; -1 when not in use.

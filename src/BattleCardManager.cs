@@ -54,7 +54,7 @@ public static class BattleCardManager
 	static IEnumerable<ASkill> Active()
 	{
 		ActiveSkills.RemoveAll(skill => skill.Player == null);
-		return ActiveSkills.ToArray();
+		return ActiveSkills.FindAll(skill => skill.IsInUse);
 	}
 
 	/// <summary>

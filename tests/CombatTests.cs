@@ -163,4 +163,48 @@ public class CombatTests
 			Assert.Equal(hp - 1, player.CurrentHP);
 		}
 	}
+	[Fact]
+	public void TheSkillBarLaunchesTheCardsSkillsForTheirTimeThenRecastsThem()
+	{
+		using (GameHost game = new GameHost())
+		{
+			// Battle cards: Card 2 (switch to the rope), Card 3 (passive: rescue at 5 HP), Card 1
+			// (attack up 25 %); the leader Card 1, the helper's leader Card 3.
+			QuestRunAmongParasites(game);
+			Player.GetComponent<PlayerController>().PauseMovement();
+			for (int i = 0; i < 5; i++)
+			{
+				Assert.True(GameHost.Shown("SkillBar/Skill" + i));
+			}
+			Assert.Equal(2, BattleCardManager.GetCardCount(BattleCardManager.CardTarget.RescueFromHPDeath));
+
+			TouchScreen.Tap("SkillBar/Skill2");
+			TouchScreen.Tap("SkillBar/Skill0");
+			game.Run(0.1f);
+			Assert.Equal(0.25f, BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp), 2);
+			Assert.Equal(AttackController.AttackStyle.RANGED, Player.GetComponent<AttackController>().CurrentStyle);
+			game.Run(5f);
+			Assert.Equal(0f, BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp), 2);
+			Assert.Equal(AttackController.AttackStyle.NEAR, Player.GetComponent<AttackController>().CurrentStyle);
+			TouchScreen.Tap("SkillBar/Skill2");
+			game.Run(5f);
+			Assert.Equal(0f, BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp), 2);
+			// A third of its recast is done: the radial shows the two thirds to go.
+			Assert.InRange(GameHost.Find("Skill2/Radial").GetComponent<UISprite>().fillAmount, 0.6f, 0.7f);
+			// The leader's own attack up is still there to launch.
+			TouchScreen.Tap("SkillBar/Skill3");
+			game.Run(0.1f);
+			Assert.Equal(0.25f, BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp), 2);
+
+			// Each rescue card saves the player from death once.
+			PlayerCharacteristics player = PlayerCharacteristics.GetInstance;
+			player.SubHP(player.MaxHP, false);
+			Assert.Equal(5, player.CurrentHP);
+			player.SubHP(player.MaxHP, false);
+			Assert.Equal(5, player.CurrentHP);
+			player.SubHP(player.MaxHP, false);
+			Assert.Equal(0, player.CurrentHP);
+			game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.DeathAnim);
+		}
+	}
 }
