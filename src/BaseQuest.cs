@@ -34,6 +34,8 @@ public class BaseQuest
 	public AQuest.QuestComparators bonus_comparator;
 	// The hero's model for the quest; empty for the usual one.
 	public string characterModel;
+	// The boss (an Enemies row) of a boss stage; empty for a stage of maps.
+	public string boss_id;
 	public int Level;
 	// The quest's stages (Stages table), run one after the other; the current one.
 	public List<string> StageIds = new List<string>();
@@ -76,6 +78,7 @@ public class BaseQuest
 		quest.bonus_value = JsonHelper.GetInt(dict, "bonus_value");
 		quest.bonus_comparator = (AQuest.QuestComparators)JsonHelper.GetInt(dict, "bonus_comparator");
 		quest.characterModel = JsonHelper.GetString(dict, "character_model");
+		quest.boss_id = JsonHelper.GetString(dict, "boss_id");
 		quest.Level = JsonHelper.GetInt(dict, "level");
 		string stages = JsonHelper.GetString(dict, "stage_id");
 		if (!string.IsNullOrEmpty(stages))

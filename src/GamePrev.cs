@@ -69,6 +69,8 @@ public class GamePrev : MonoBehaviour
 		LevelData.ResetValues();
 		LevelData.LoadPlayerCharacs(KjUser.User.Migy);
 		LevelData.LoadFriendCharacs(KjUser.Friend != null ? KjUser.Friend.Migy : null);
+		LevelData.IsBossMode = !string.IsNullOrEmpty(KjUser.CurrentQuest.boss_id);
+		LevelData.BossId = KjUser.CurrentQuest.boss_id ?? string.Empty;
 		ScreenTransition.LoadLevel(DistanceManager.RunnerScene);
 	}
 }

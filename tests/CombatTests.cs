@@ -207,4 +207,52 @@ public class CombatTests
 			game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.DeathAnim);
 		}
 	}
+	[Fact]
+	public void ABossStageWarnsOpensWithItsAnimationAndTheBeatenBossCompletesTheQuest()
+	{
+		using (GameHost game = new GameHost())
+		{
+			// The first event's quest: its boss, whose defeat is the quest.
+			RunStartTests.StartToQuests(game);
+			game.Until(RunStartTests.QuestPanelOpen);
+			game.Tap("StoryPanel/ToButton");
+			EngineHost.PressKey(KeyCode.Escape);
+			game.Run(0.5f);
+			game.Tap("StoryPanel/ToButton");
+			game.Tap("EventPanel/Grid/EventItem(Clone)[1]");
+			game.Until(RunStartTests.QuestPanelOpen);
+			game.Tap("QuestPanel/StartButton");
+			game.Until(() => Application.loadedLevelName == "Friend" && RunStartTests.FriendCount() == 3);
+			RunStartTests.ChooseAndWaitForCards(game, 1);
+			game.Tap("StartButton");
+			game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.Game, 15f);
+			Assert.True(LevelData.IsBossMode);
+			Assert.False(GameHost.Shown("UI/GoAnim"));
+
+			BossPhaseManager phases = BossPhaseManager.GetInstance;
+			game.Until(() => GameHost.Shown("ParasiteDetector/CutIn"), 3f);
+			Assert.Equal("BattleScreen_Boss_Warning", GameHost.Text("CutIn/Label"));
+			Assert.True(RunnerInputManager.IgnoreInput);
+			game.Until(() => phases.GetCurrentPhase() == BossPhaseManager.Phases.StartBoss, 3f);
+			Assert.True(GameHost.Shown("UI/BossStartAnim"));
+			game.Until(() => phases.GetCurrentPhase() == BossPhaseManager.Phases.Game, 6f);
+			Assert.False(GameHost.Shown("UI/BossStartAnim"));
+
+			// The boss rushes at the player, who strikes it when it comes in reach.
+			AIBoss boss = Object.FindObjectOfType<AIBoss>();
+			Assert.Equal(15, boss.GetComponent<Characteristics>().MaxHP);
+			for (int i = 0; i < 200 && boss.gameObject.activeSelf; i++)
+			{
+				if (boss.transform.position.x - Player.position.x < 2.5f)
+				{
+					RunnerTests.TouchAt(game, 860, 300);
+				}
+				game.Run(0.1f);
+			}
+			Assert.Equal(BossPhaseManager.Phases.End, phases.GetCurrentPhase());
+			Assert.Equal(0.5f, Time.timeScale);
+			game.Until(() => Application.loadedLevelName == "BattleResult", 15f);
+			Assert.Equal(1, game.Requests("clear=1,"));
+		}
+	}
 }

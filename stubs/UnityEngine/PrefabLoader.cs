@@ -15,6 +15,8 @@
 // field's component type on it, such as its Transform); {"resource": "path", "type": "Texture2D"} for
 // Resources.Load; any other JSON object builds a new instance of the field's type (or of "$type") and sets
 // its fields the same way (NGUI's EventDelegate lists). An unknown type or field is logged and skipped.
+// A described component's public arrays and lists that the description leaves out are empty, not null,
+// as Unity's serialization leaves them.
 // Build makes an inactive template (a prefab: no script runs on it); Instantiate makes live objects.
 using System;
 using System.Collections;
@@ -174,6 +176,7 @@ namespace UnityEngine
 						component = go.AddComponent(type);
 					}
 					described.Add(component);
+					EmptyLists(component);
 					if (entry.ContainsKey("enabled") && entry["enabled"] != null && entry["enabled"].IsBoolean)
 					{
 						Behaviour behaviour = component as Behaviour;
@@ -205,6 +208,19 @@ namespace UnityEngine
 				}
 			}
 			return go;
+		}
+
+		static void EmptyLists(Component component)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				Type type = field.FieldType;
+				bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+				if ((type.IsArray || list) && field.GetValue(component) == null)
+				{
+					field.SetValue(component, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+				}
+			}
 		}
 
 		static GameObject MakePrefabInstance(JsonData data, Transform parent, List<PendingFields> pending)
