@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// A power-up on the way: its effect is the number of its item id ("it_000003" is the fourth
-/// effect, as ItemEffectUI shows "it_00000" and the number).
+/// effect, as ItemEffectUI shows "it_00000" and the number; the tutorial's cure is "it_000001").
 /// </summary>
 public class Item : MonoBehaviour
 {
 	public enum ItemElement
 	{
-		Cure,
 		SpeedDown,
+		Cure,
 		SpeedUp,
 		Invincible,
 		AttackUp,

@@ -25,7 +25,7 @@ public static class RunnerConstants
 
 	public static readonly Dictionary<Color, SpawnTableManager.ItemType> PairColorItemType = new Dictionary<Color, SpawnTableManager.ItemType>
 	{
-		{ new Color(0f, 1f, 0f), SpawnTableManager.ItemType.it_000000 },
+		{ new Color(0f, 1f, 0f), SpawnTableManager.ItemType.it_000001 },
 		{ new Color(0f, 1f, 1f), SpawnTableManager.ItemType.it_000002 },
 		{ new Color(0f, 128 / 255f, 0f), SpawnTableManager.ItemType.it_001001 },
 	};

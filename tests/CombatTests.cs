@@ -35,6 +35,10 @@ public class CombatTests
 	{
 		using (GameHost game = new GameHost())
 		{
+			// Parasites of 5 HP, which a blow kills before they reach the player (a parasite that
+			// runs into the player dies without its drop); DEX 100 keeps the blow at its full damage.
+			game.EditData("api/game/getEnemyData.php.json", "\"hp\":\"10\"", "\"hp\":\"5\"");
+			game.EditData("api/game/load.php.json", "\"dex_lv\":1", "\"dex_lv\":100");
 			QuestRunAmongParasites(game);
 			// Past the map's coins (columns 5-7) first.
 			game.Until(() => Player.position.x > 18f);
@@ -45,20 +49,15 @@ public class CombatTests
 			game.Until(() => parasite.transform.position.x - Player.position.x < 3f);
 			RunnerTests.TouchAt(game, 860, 300);
 			game.Run(0.2f);
-			Assert.True(enemy.CurrentHP < enemy.MaxHP);
-			Assert.Equal(enemy.MaxHP - enemy.CurrentHP, Common.MonoSingleton<DistanceManager>.instance.CumulatedDamage);
-
-			for (int i = 0; i < 10 && parasite.gameObject.activeSelf; i++)
-			{
-				RunnerTests.TouchAt(game, 860, 300);
-				game.Run(0.2f);
-			}
+			Assert.Equal(0, enemy.CurrentHP);
+			Assert.Equal(enemy.MaxHP, Common.MonoSingleton<DistanceManager>.instance.CumulatedDamage);
 			Assert.False(parasite.gameObject.activeSelf);
 			Assert.Equal(1, Common.MonoSingleton<DistanceManager>.instance.CurrentTotalKill);
 			// Its coin lies where it died, and the player runs into it.
 			game.Until(() => drops.CoinObtained == coins + 1, 1f);
 		}
 	}
+
 	/// <summary>
 	/// A tap on the object, where the screen shows it.
 	/// </summary>
@@ -212,7 +211,9 @@ public class CombatTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			// The first event's quest: its boss, whose defeat is the quest.
+			// The first event's quest: its boss, whose defeat is the quest. DEX 100 keeps the blows
+			// at their full damage.
+			game.EditData("api/game/load.php.json", "\"dex_lv\":1", "\"dex_lv\":100");
 			RunStartTests.StartToQuests(game);
 			game.Until(RunStartTests.QuestPanelOpen);
 			game.Tap("StoryPanel/ToButton");

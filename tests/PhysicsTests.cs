@@ -28,6 +28,7 @@ public class PhysicsTests : IDisposable
 	public PhysicsTests()
 	{
 		EngineHost.Reset(Path.Combine(Path.GetTempPath(), "physicstest-none"), null);
+		Screen.SetResolution(960, 640, false);
 	}
 
 	public void Dispose()

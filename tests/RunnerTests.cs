@@ -155,7 +155,7 @@ public class RunnerTests
 			Assert.Equal(1f, controller.SpeedFactor, 2);
 			items.StartItem(Item.ItemElement.SpeedDown, 5f);
 			Assert.Equal(0.75f, controller.SpeedFactor, 2);
-			Assert.Equal("it_000001", EffectIcon(0).spriteName);
+			Assert.Equal("it_000000", EffectIcon(0).spriteName);
 
 			characs.SubHP(5, false);
 			int hurt = characs.CurrentHP;
