@@ -84,6 +84,7 @@ public class GameHost : IDisposable
 		KjUser.Friend = null;
 		KjUser.BattleCards = new List<BaseCard>();
 		KjTutorial.isStartable = false;
+		TutorialManager.WaitingForSkill = false;
 		LevelData.ResetValues();
 		LevelData.PlayerCharacs = new LevelData.PlayerCharacteristics();
 		LevelData.FriendCharacs = new LevelData.PlayerCharacteristics();

@@ -182,7 +182,7 @@ public class RunStartTests
 	/// <summary>
 	/// Waits until the tutorial waits for a tap on its back panel, then taps it; the message shown.
 	/// </summary>
-	private static string TapThrough(GameHost game)
+	internal static string TapThrough(GameHost game)
 	{
 		game.Until(() => TutorialCore.instance.TutorialPanel != null && TutorialCore.instance.TutorialPanel.BackPanelClicked != null);
 		string message = GameHost.Shown("TutorialPanel(Clone)/Introduction") ? GameHost.Text("TutorialPanel(Clone)/Introduction/Message") : null;
