@@ -6,7 +6,6 @@ using Xunit;
 public class TutorialRunTests
 {
 	private const string User = "api/game/load.php.json";
-	private const string Cards = "api/card/getCardList.php@min_val=1.json";
 
 	/// <summary>
 	/// A new player through the menu tutorial (friend select, the battle cards) into its run.
@@ -61,8 +60,6 @@ public class TutorialRunTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			// The hand's first card has a skill.
-			game.EditData(Cards, "\"cd_type\":\"1\"}", "\"cd_type\":\"1\",\"targets\":\"1:10\",\"recast_time\":\"30\",\"effect_time\":\"5\"}");
 			IntoTheTutorialRun(game);
 			PlayerCharacteristics hero = RunnerTests.Player.GetComponent<PlayerCharacteristics>();
 			DistanceManager records = Common.MonoSingleton<DistanceManager>.instance;

@@ -139,22 +139,84 @@ namespace UnityEngine
 			return p.x <= p.y && p.x <= p.z ? 0 : p.y <= p.z ? 1 : 2;
 		}
 
+		// A step's colliders. Those of no body stand still during the step: their boxes are taken once and
+		// found by the columns, Cell wide along x, that they cover; those of a body are always looked at.
+		class World
+		{
+			const float Cell = 4F;
+
+			public List<Collider> Colliders;
+			public Rigidbody[] Owners;
+			Bounds[] m_Boxes;
+			List<int> m_Moving = new List<int>();
+			Dictionary<int, List<int>> m_Columns = new Dictionary<int, List<int>>();
+
+			public World(List<Collider> colliders)
+			{
+				Colliders = colliders;
+				Owners = new Rigidbody[colliders.Count];
+				m_Boxes = new Bounds[colliders.Count];
+				for (int i = 0; i < colliders.Count; i++)
+				{
+					Owners[i] = Body(colliders[i]);
+					if ((object)Owners[i] != null)
+					{
+						m_Moving.Add(i);
+						continue;
+					}
+					m_Boxes[i] = colliders[i].bounds;
+					for (int c = Column(m_Boxes[i].min.x); c <= Column(m_Boxes[i].max.x); c++)
+					{
+						List<int> column;
+						if (!m_Columns.TryGetValue(c, out column))
+							m_Columns[c] = column = new List<int>();
+						column.Add(i);
+					}
+				}
+			}
+
+			static int Column(float x)
+			{
+				return (int)Math.Floor(x / Cell);
+			}
+
+			public Bounds Box(int i)
+			{
+				return (object)Owners[i] != null ? Colliders[i].bounds : m_Boxes[i];
+			}
+
+			// The colliders that may come within margin of the box along x, in order.
+			public List<int> Near(Bounds box, float margin)
+			{
+				List<int> near = new List<int>(m_Moving);
+				for (int c = Column(box.min.x - margin); c <= Column(box.max.x + margin); c++)
+				{
+					List<int> column;
+					if (m_Columns.TryGetValue(c, out column))
+						near.AddRange(column);
+				}
+				near.Sort();
+				for (int k = near.Count - 1; k > 0; k--)
+					if (near[k] == near[k - 1])
+						near.RemoveAt(k);
+				return near;
+			}
+		}
+
 		internal static void Step(float dt)
 		{
 			List<Rigidbody> bodies = new List<Rigidbody>();
 			List<Collider> colliders = LiveColliders(bodies);
 			if (bodies.Count == 0 && s_Contacts.Count == 0)
 				return;
-			Rigidbody[] owners = new Rigidbody[colliders.Count];
-			for (int i = 0; i < colliders.Count; i++)
-				owners[i] = Body(colliders[i]);
+			World world = new World(colliders);
 			foreach (Rigidbody body in bodies)
 				if (!body.isKinematic)
-					Move(body, dt, colliders, owners);
-			Report(colliders, owners);
+					Move(body, dt, world);
+			Report(world);
 		}
 
-		static void Move(Rigidbody body, float dt, List<Collider> colliders, Rigidbody[] owners)
+		static void Move(Rigidbody body, float dt, World world)
 		{
 			Vector3 velocity = body.velocity + body.TakePending();
 			if (body.useGravity)
@@ -168,9 +230,8 @@ namespace UnityEngine
 				if (step == 0F)
 					continue;
 				t.position = With(t.position, axis, Get(t.position, axis) + step);
-				ForEachSolidPair(body, colliders, owners, (a, b) =>
+				ForEachSolidPair(body, world, Mathf.Abs(step), (ba, bb) =>
 				{
-					Bounds ba = a.bounds, bb = b.bounds;
 					if (LeastPenetration(ba, bb) <= Epsilon)
 						return;
 					float depth = step > 0F ? Get(ba.max, axis) - Get(bb.min, axis) : Get(bb.max, axis) - Get(ba.min, axis);
@@ -181,9 +242,8 @@ namespace UnityEngine
 					velocity = With(velocity, axis, 0F);
 				});
 			}
-			ForEachSolidPair(body, colliders, owners, (a, b) =>
+			ForEachSolidPair(body, world, 0F, (ba, bb) =>
 			{
-				Bounds ba = a.bounds, bb = b.bounds;
 				Vector3 p = Penetration(ba, bb);
 				int axis = LeastAxis(p);
 				if (Get(p, axis) <= Epsilon)
@@ -202,34 +262,39 @@ namespace UnityEngine
 			return Get(p, LeastAxis(p));
 		}
 
-		// The body's solid colliders against the solid colliders of other bodies and of none.
-		static void ForEachSolidPair(Rigidbody body, List<Collider> colliders, Rigidbody[] owners, Action<Collider, Collider> action)
+		// The body's solid colliders against the solid colliders of other bodies and of none (their boxes,
+		// the body's taken anew for each pair as the action moves it).
+		static void ForEachSolidPair(Rigidbody body, World world, float margin, Action<Bounds, Bounds> action)
 		{
+			List<Collider> colliders = world.Colliders;
 			for (int i = 0; i < colliders.Count; i++)
 			{
-				if ((object)owners[i] != (object)body || colliders[i].isTrigger)
+				if ((object)world.Owners[i] != (object)body || colliders[i].isTrigger)
 					continue;
-				for (int j = 0; j < colliders.Count; j++)
+				foreach (int j in world.Near(colliders[i].bounds, margin + Skin))
 				{
-					if ((object)owners[j] != (object)body && !colliders[j].isTrigger)
-						action(colliders[i], colliders[j]);
+					if ((object)world.Owners[j] != (object)body && !colliders[j].isTrigger)
+						action(colliders[i].bounds, world.Box(j));
 				}
 			}
 		}
 
-		static void Report(List<Collider> colliders, Rigidbody[] owners)
+		static void Report(World world)
 		{
+			List<Collider> colliders = world.Colliders;
+			Rigidbody[] owners = world.Owners;
 			Dictionary<Pair, Contact> now = new Dictionary<Pair, Contact>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				if ((object)owners[i] == null)
 					continue;
-				for (int j = 0; j < colliders.Count; j++)
+				Bounds box = colliders[i].bounds;
+				foreach (int j in world.Near(box, Skin))
 				{
 					// Colliders of one body never meet; a pair of two bodies is taken once.
 					if ((object)owners[j] == (object)owners[i] || ((object)owners[j] != null && j < i))
 						continue;
-					Contact contact = Touch(colliders[i], colliders[j], owners[i], owners[j]);
+					Contact contact = Touch(colliders[i], colliders[j], box, world.Box(j), owners[i], owners[j]);
 					if (contact != null)
 						now[new Pair(colliders[i], colliders[j])] = contact;
 				}
@@ -256,19 +321,19 @@ namespace UnityEngine
 			}
 		}
 
-		static Contact Touch(Collider a, Collider b, Rigidbody bodyA, Rigidbody bodyB)
+		static Contact Touch(Collider a, Collider b, Bounds ba, Bounds bb, Rigidbody bodyA, Rigidbody bodyB)
 		{
-			Bounds ba = a.bounds, bb = b.bounds;
 			Vector3 p = Penetration(ba, bb);
 			int axis = LeastAxis(p);
+			bool trigger = a.isTrigger || b.isTrigger;
+			if (trigger ? Get(p, axis) <= 0F : (!Dynamic(bodyA) && !Dynamic(bodyB)) || Get(p, axis) <= -Skin)
+				return null;
 			Contact contact = new Contact();
 			contact.A = a;
 			contact.B = b;
-			contact.Trigger = a.isTrigger || b.isTrigger;
-			if (contact.Trigger)
-				return Get(p, axis) > 0F ? contact : null;
-			if ((!Dynamic(bodyA) && !Dynamic(bodyB)) || Get(p, axis) <= -Skin)
-				return null;
+			contact.Trigger = trigger;
+			if (trigger)
+				return contact;
 			// Faces touch; edges and corners do not.
 			for (int i = 0; i < 3; i++)
 				if (i != axis && Get(p, i) <= Epsilon)
