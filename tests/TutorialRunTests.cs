@@ -13,6 +13,8 @@ public class TutorialRunTests
 	internal static void IntoTheTutorialRun(GameHost game)
 	{
 		game.EditData(User, "\"tutorial\":99", "\"tutorial\":0");
+		// DEX 100 keeps the blows at their full damage, so that one blow opens the chest.
+		game.EditData(User, "\"dex_lv\":1", "\"dex_lv\":100");
 		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
 		game.SignUp("Shinichi");
 		game.Until(() => Application.loadedLevelName == "MainMenu", 40f);
