@@ -233,6 +233,7 @@ public class RunnerTests
 			TouchScreen.Tap("DeathHUD/ContinueButton");
 			game.Until(() => Phase() == PhaseManager.Phases.Game);
 			Assert.Equal(1, game.Requests("consumeMoney.php {item_cd=1010, item_name=continue, item_unit_price=5,"));
+			Assert.Equal(95, KjUser.User.money);
 			Assert.False(GameHost.Shown("UI/DeathHUD"));
 			game.Until(() => !PlayerDeathController.IsPlayerDead);
 			Assert.Equal(Player.GetComponent<PlayerCharacteristics>().MaxHP, Player.GetComponent<PlayerCharacteristics>().CurrentHP);
