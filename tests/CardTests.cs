@@ -10,23 +10,11 @@ public class CardTests
 	private const string MasterCards = "api/card/getCardList.php@min_val=1.json";
 
 	/// <summary>
-	/// A new player into the main menu (no login bonus), the news closed.
-	/// </summary>
-	private static void StartToMenu(GameHost game)
-	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)/CloseButton"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-	}
-
-	/// <summary>
 	/// From the main menu's power-up menu into the fuse screen, past its two help pages.
 	/// </summary>
 	private static void OpenFuse(GameHost game)
 	{
-		StartToMenu(game);
+		game.StartToMenu();
 		game.Tap("Icons/PowerUpIcon");
 		game.Tap("PowerUpMenu(Clone)/Grid/fuse");
 		game.Until(() => Application.loadedLevelName == "InventoryFuse" && GameHost.Shown("BasePanel/Grid/Card00"));
@@ -39,7 +27,7 @@ public class CardTests
 	/// </summary>
 	private static void OpenEducate(GameHost game)
 	{
-		StartToMenu(game);
+		game.StartToMenu();
 		game.Tap("Icons/TrainingIcon");
 		game.Until(() => Application.loadedLevelName == "Educate" && GameHost.Shown("RookieHelpPanel/CloseButton"));
 		game.Tap("RookieHelpPanel/CloseButton");
@@ -50,7 +38,7 @@ public class CardTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.Tap("Icons/PowerUpIcon");
 			game.Tap("PowerUpMenu(Clone)/Grid/inventory");
 			game.Until(() => Application.loadedLevelName == "Inventory" && GameHost.Shown("InventoryPanel/Grid/Card05"));

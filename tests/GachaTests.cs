@@ -15,18 +15,6 @@ public class GachaTests
 	private const string Page1 = "GachaPage(Clone)[1]";
 	private const string Page2 = "GachaPage(Clone)[2]";
 
-	/// <summary>
-	/// A new player into the main menu (no login bonus), the news closed.
-	/// </summary>
-	private static void StartToMenu(GameHost game)
-	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)/CloseButton"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-	}
-
 	private static bool Centred(string page)
 	{
 		GameObject go = GameHost.Find(page);
@@ -80,7 +68,7 @@ public class GachaTests
 		using (GameHost game = new GameHost())
 		{
 			game.EditData(GachaList, "\"image_prefix\":\"co_\",\"banner\":\"tips_1.jpg\"", "\"image_prefix\":\"co_\",\"banner\":\"none.jpg\"");
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			Assert.Equal("Crystal gacha", GameHost.Text(Page1 + "/BackBG/TitleBar/Title"));
 			Assert.Equal("50", GameHost.Text(Page1 + "/OnceButton/Price"));
@@ -115,7 +103,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			game.EditData("api/card/getUserCardList.php.json", "\n]}", ",\n{\"card_uniq_id\":\"7\",\"card_id\":\"cr_000202\"}\n]}");
 			ToCoinGacha(game);
@@ -147,7 +135,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			ToCoinGacha(game);
 			DrawToMovie(game, Page2, "ManyButton");
@@ -176,7 +164,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			ToCoinGacha(game);
 			DrawToMovie(game, Page2, "OnceButton");
@@ -196,7 +184,7 @@ public class GachaTests
 		{
 			// Six cards in a box of six.
 			game.EditData(User, "\"max_cards\":50", "\"max_cards\":6");
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			game.Tap(Page1 + "/OnceButton");
 			game.TapDialog("OKButton");
@@ -228,7 +216,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			// 500 crystals for ten draws; the player has 100.
 			game.Tap(Page1 + "/ManyButton");
@@ -248,7 +236,7 @@ public class GachaTests
 		using (GameHost game = new GameHost())
 		{
 			game.WriteData(GachaList, "{\"result\":false}");
-			StartToMenu(game);
+			game.StartToMenu();
 			TextWriter console = Console.Error;
 			StringWriter errors = new StringWriter();
 			Console.SetError(errors);
@@ -273,7 +261,7 @@ public class GachaTests
 		using (GameHost game = new GameHost())
 		{
 			game.WriteData(Draw, "{\"result\":false}");
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenGacha(game);
 			game.Tap(Page1 + "/OnceButton");
 			game.TapDialog("OKButton");
@@ -299,7 +287,7 @@ public class GachaTests
 		using (GameHost game = new GameHost())
 		{
 			game.EditData(Slots, "\"remain\":\"3600\"", "\"remain\":\"2\"");
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenBoxes(game);
 			Assert.Equal("x5", GameHost.Text("Boxes/TCard1/Glass"));
 			Assert.Equal("x2", GameHost.Text("Boxes/TCard1/Count"));
@@ -326,7 +314,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenBoxes(game);
 			game.WriteData("api/tcard/getUserTCards.php.json", "{\"result\":true,\"entry\":[{\"rare\":\"0\",\"cost\":\"5\",\"count\":\"1\"}]}");
 			game.EditData(Slots, "{\"slot_id\":\"3\",\"status\":\"0\",\"cost\":\"0\",\"remain\":\"0\"", "{\"slot_id\":\"3\",\"status\":\"1\",\"cost\":\"0\",\"remain\":\"3600\"");
@@ -350,7 +338,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenBoxes(game);
 			game.Tap("Slot3/Empty/BoxOpenIcon");
 			game.Tap("SelectTCardDialog/Cards/TCard3");
@@ -373,7 +361,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenBoxes(game);
 			game.EditData(Slots, "{\"slot_id\":\"2\",\"status\":\"1\"", "{\"slot_id\":\"2\",\"status\":\"2\"");
 			game.Tap("Slot2/Open/SpeedUpButton");
@@ -399,7 +387,7 @@ public class GachaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenBoxes(game);
 			game.Tap("Slot1/Open/FinishButton");
 			game.Until(() => Application.loadedLevelName == "TGachaMovie2" && GameHost.Shown("CardDetail(Clone)/Card/Name"));

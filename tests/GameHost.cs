@@ -265,6 +265,18 @@ public class GameHost : IDisposable
 		TapDialog("OKButton");
 	}
 
+	/// <summary>
+	/// A new player into the main menu with no notices and no login bonus, the news closed.
+	/// </summary>
+	public void StartToMenu()
+	{
+		WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
+		WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
+		SignUp("Shinichi");
+		Until(() => Application.loadedLevelName == "MainMenu" && Shown("Information(Clone)/CloseButton"), 40f);
+		Tap("Information(Clone)/CloseButton");
+	}
+
 	public string Tail()
 	{
 		string text = Output;

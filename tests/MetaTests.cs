@@ -8,18 +8,6 @@ public class MetaTests
 	private const string Mails = "api/message/getMessageList.php.json";
 	private const string FirstSupport = "UI Root/Support/Panel/Scroll/Grid/SupportMessage(Clone)";
 
-	/// <summary>
-	/// A new player through the title into the main menu, without login bonus and news.
-	/// </summary>
-	private static void StartToMenu(GameHost game)
-	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)/CloseButton"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-	}
-
 	private static void Search(GameHost game, string id)
 	{
 		game.Tap("FriendMenu(Clone)/SearchFriendButton");
@@ -29,14 +17,14 @@ public class MetaTests
 
 	private static void OpenMailBox(GameHost game)
 	{
-		StartToMenu(game);
+		game.StartToMenu();
 		game.Tap("Icons/PostIcon");
 		game.Until(() => GameHost.Shown("Grid/Mail_0"));
 	}
 
 	private static void OpenOptions(GameHost game)
 	{
-		StartToMenu(game);
+		game.StartToMenu();
 		game.Tap("Icons/OtherIcon");
 	}
 
@@ -50,7 +38,7 @@ public class MetaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.Tap("Icons/FriendIcon");
 			game.Tap("FriendMenu(Clone)/SearchFriendButton");
 			Assert.Equal("1001", GameHost.Text("SearchFriend(Clone)/UserID"));
@@ -75,7 +63,7 @@ public class MetaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.Tap("Icons/FriendIcon");
 			Search(game, "9999");
 			game.Until(() => GameHost.DialogContent() == "SearchFriendText4");

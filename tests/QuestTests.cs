@@ -11,20 +11,8 @@ public class QuestTests
 	/// </summary>
 	private static void StartToQuests(GameHost game)
 	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-		game.Tap("Icons/StoryIcon");
-		game.Until(QuestPanelOpen);
-	}
-
-	// The quest panel has slid in.
-	private static bool QuestPanelOpen()
-	{
-		GameObject panel = GameHost.Find("Quest/QuestPanel");
-		return panel != null && panel.transform.localPosition.x == 0f;
+		RunStartTests.StartToQuests(game);
+		game.Until(RunStartTests.QuestPanelOpen);
 	}
 
 	private static string Sprite(string path)
@@ -52,7 +40,7 @@ public class QuestTests
 			game.Run(0.5f);
 			Assert.Equal("btn_j01", Sprite("EventPanel/ToButton"));
 			game.Tap("EventPanel/Grid/EventItem(Clone)[1]");
-			game.Until(QuestPanelOpen);
+			game.Until(RunStartTests.QuestPanelOpen);
 			Assert.Equal("Event 1", GameHost.Text("QuestPanel/Title"));
 			Assert.Equal("ev_000002", KjUser.CurrentEvent.Id);
 
@@ -105,7 +93,7 @@ public class QuestTests
 
 			EngineHostKey(game, KeyCode.Escape);
 			game.Tap("StoryPanel/Grid/StoryItem(Clone)[1]");
-			game.Until(QuestPanelOpen);
+			game.Until(RunStartTests.QuestPanelOpen);
 			Assert.Equal(1, game.Requests("story_id=so_000002"));
 		}
 	}
@@ -189,7 +177,7 @@ public class QuestTests
 			Assert.Equal(1, game.Requests("game/getSpecialQuests.php"));
 			KjUser.User.tutorial = 0;
 			ScreenTransition.LoadLevel("Quest");
-			game.Until(() => Application.loadedLevelName == "Quest" && QuestPanelOpen());
+			game.Until(() => Application.loadedLevelName == "Quest" && RunStartTests.QuestPanelOpen());
 			game.Tap("Quest/Prologue");
 			game.Until(() => Application.loadedLevelName == "Friend");
 			Assert.Equal("qu_000001", KjUser.CurrentQuest.quest_id);

@@ -8,18 +8,6 @@ public class RankingTests
 	private const string Ranking = "api/ranking/getWeeklyScoreRanking.php.json";
 	private const string Rewards = "api/ranking/getWeeklyScoreRankingReward.php.json";
 
-	/// <summary>
-	/// A new player through the title into the main menu, without login bonus and news.
-	/// </summary>
-	private static void StartToMenu(GameHost game)
-	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)/CloseButton"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-	}
-
 	private static void OpenRanking(GameHost game)
 	{
 		game.Until(() => GameHost.Shown("Icons/ScoreIcon"));
@@ -43,7 +31,7 @@ public class RankingTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenRanking(game);
 			Assert.Equal(1, game.Requests("getWeeklyScoreRanking.php {type=self, range=10,"));
 			Assert.Equal("Kana", GameHost.Text("rank_0/NickName"));
@@ -89,7 +77,7 @@ public class RankingTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenRanking(game);
 			Back(game, "MainMenu");
 			OpenRanking(game);
@@ -104,7 +92,7 @@ public class RankingTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.Tap("Icons/StoryIcon");
 			game.Until(() => Application.loadedLevelName == "Quest" && GameHost.Shown("FreeRunPanel/ToButton"));
 			game.Run(0.5f);
@@ -125,7 +113,7 @@ public class RankingTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.WriteData(Ranking, "{\"result\":true,\"entry\":{\"best_score\":\"0\",\"ranking\":[]}}");
 			OpenRanking(game);
 			Assert.Equal("RankScoreiszero", GameHost.Text("Ranking/AddUp"));
@@ -144,7 +132,7 @@ public class RankingTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.EditData(Ranking, "{\"ranking\":\"1\",\"nickname\":\"Kana\"", "{\"ranking\":\"5\",\"nickname\":\"Kana\"");
 			game.WriteData(Rewards, "{\"result\":false}");
 			OpenRanking(game);

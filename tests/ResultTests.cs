@@ -10,30 +10,14 @@ public class ResultTests
 	private const string Save = "api/game/saveOtpEnd.php.json";
 
 	/// <summary>
-	/// A new player into the main menu (no notices, no login bonus), through the quest screen's free
-	/// run and friend select with the n-th (from 1) player taken along, to the dealt battle cards.
+	/// A new player through the quest screen's free run and friend select with the n-th (from 1)
+	/// player taken along, to the dealt battle cards.
 	/// </summary>
 	private static void ToBattleCards(GameHost game, int helper)
 	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-		FreeRunWith(game, helper);
-	}
-
-	/// <summary>
-	/// From the main menu, free run with the n-th player of friend select, to the dealt cards.
-	/// </summary>
-	private static void FreeRunWith(GameHost game, int helper)
-	{
-		game.Tap("Icons/StoryIcon");
-		game.Until(() => GameHost.Find("Quest/QuestPanel") != null && GameHost.Find("Quest/QuestPanel").transform.localPosition.x == 0f);
-		game.Tap("Quest/FreeRun");
-		game.Until(() => Application.loadedLevelName == "Friend" && GameHost.Shown("Grid/FriendPanel(Clone)[3]"));
-		game.Tap("Grid/FriendPanel(Clone)[" + helper + "]/BG/SelectButton");
-		game.Until(() => Application.loadedLevelName == "GamePrev" && UnityEngine.Object.FindObjectOfType<GamePrev>().ShufflePanel.ShuffleButton.Enabled);
+		RunStartTests.StartToQuests(game);
+		RunStartTests.FreeRunToFriendSelect(game);
+		RunStartTests.ChooseAndWaitForCards(game, helper);
 	}
 
 	/// <summary>

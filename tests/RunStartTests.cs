@@ -12,11 +12,7 @@ public class RunStartTests
 	/// </summary>
 	internal static void StartToQuests(GameHost game)
 	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
+		game.StartToMenu();
 		game.Tap("Icons/StoryIcon");
 	}
 

@@ -13,23 +13,11 @@ public class ShopTests
 	private const string Window = "MainShop(Clone)";
 
 	/// <summary>
-	/// A new player through the title into the main menu, the news closed.
-	/// </summary>
-	private static void StartToMenu(GameHost game)
-	{
-		game.WriteData("api/login/getInformation.php.json", "{\"result\":true,\"entry\":[]}");
-		game.WriteData("api/login/getLoginBonus.php.json", "{\"result\":false}");
-		game.SignUp("Shinichi");
-		game.Until(() => Application.loadedLevelName == "MainMenu" && GameHost.Shown("Information(Clone)"), 40f);
-		game.Tap("Information(Clone)/CloseButton");
-	}
-
-	/// <summary>
 	/// The device of a player who passed the age check earlier, born in May 1990.
 	/// </summary>
 	private static void StartToMenuAsAnAdult(GameHost game)
 	{
-		StartToMenu(game);
+		game.StartToMenu();
 		PlayerPrefs.SetInt("BuyFirstTime", 1);
 		PlayerPrefs.SetString("BirthDay", new DateTime(1990, 5, 1).ToString());
 	}
@@ -68,7 +56,7 @@ public class ShopTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			game.Tap("Icons/ShopIcon");
 			EnterBirth(game, "19x0", "5");
 			Assert.Equal("AGE_CHECK_ERROR", GameHost.DialogContent());
@@ -98,7 +86,7 @@ public class ShopTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			PlayerPrefs.SetInt("BuyFirstTime", 1);
 			DateTime nextMonth = DateTime.Today.AddMonths(1).AddYears(-20);
 			PlayerPrefs.SetString("BirthDay", new DateTime(nextMonth.Year, nextMonth.Month, 1).ToString());
@@ -202,7 +190,7 @@ public class ShopTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			StartToMenu(game);
+			game.StartToMenu();
 			OpenShop(game, "CoinButton");
 			game.Until(() => GameHost.Find("SilverShop/Item1/Price") != null && GameHost.Text("SilverShop/Item1/Price") == "1");
 			Assert.Equal("100枚", GameHost.Text("SilverShop/Item1/Num"));
