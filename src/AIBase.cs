@@ -57,7 +57,15 @@ public class AIBase : MonoBehaviour
 		}
 		if (characteristics.CurrentHP <= 0)
 		{
-			GetComponent<EnemyDeathController>().ForceDeath(true);
+			// Enemies die through their EnemyDeathController, obstacles through their ObstacleDeathController.
+			if (GetComponent<EnemyDeathController>() != null)
+			{
+				GetComponent<EnemyDeathController>().ForceDeath(true);
+			}
+			else
+			{
+				GetComponent<ObstacleDeathController>().ForceDeath(true);
+			}
 		}
 	}
 }

@@ -9,7 +9,7 @@ public class CameraFollowRunner : MonoBehaviour
 {
 	public Transform Target;
 	public bool following;
-	public float TargetXOffset = 8f;
+	public float TargetXOffset = 4f;
 	public float YOffset = 3f;
 	public float MinYOffset = 5f;
 	public float ScrollSpeed = 6f;

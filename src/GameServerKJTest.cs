@@ -1436,23 +1436,21 @@ public class GameServerKJTest : MonoBehaviour {
 
 	IEnumerator TestScShareLineMsg() {
 		DebugHelper.Log("test share line");
-		// The text is URL-escaped as UTF-8 before it is handed over.
-		NxSocialNetwork.SocialConnectorShareLine(WWW.EscapeURL("test message test", Encoding.UTF8));
+		NxSocialNetwork.SocialConnectorShareLine("test message test");
 		yield break;
 	}
 
 	IEnumerator TestAuShareTwitterMsg() {
 		string message = "test #hashtag";
 		DebugHelper.Log(message);
-		// The message is appended to the query string as it stands.
-		NxSocialNetwork.OpenUrlTwitter("http://twitter.com/intent/tweet?text=" + message);
+		NxSocialNetwork.OpenUrlTwitter(message);
 		yield break;
 	}
 	
 	IEnumerator TestAuShareLineMsg() {
 		string message = "test";
 		DebugHelper.Log(message);
-		NxSocialNetwork.OpenUrlLine("http://line.naver.jp/R/msg/text/?" + message);
+		NxSocialNetwork.OpenUrlLine(message);
 		yield break;
 	}
 

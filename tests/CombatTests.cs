@@ -55,6 +55,7 @@ public class CombatTests
 			Assert.Equal(1, Common.MonoSingleton<DistanceManager>.instance.CurrentTotalKill);
 			// Its coin lies where it died, and the player runs into it.
 			game.Until(() => drops.CoinObtained == coins + 1, 1f);
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 
@@ -206,6 +207,26 @@ public class CombatTests
 			game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.DeathAnim);
 		}
 	}
+	/// <summary>
+	/// The first event's quest, a boss stage, until play begins.
+	/// </summary>
+	private static void BossStageRun(GameHost game)
+	{
+		RunStartTests.StartToQuests(game);
+		game.Until(RunStartTests.QuestPanelOpen);
+		game.Tap("StoryPanel/ToButton");
+		EngineHost.PressKey(KeyCode.Escape);
+		game.Run(0.5f);
+		game.Tap("StoryPanel/ToButton");
+		game.Tap("EventPanel/Grid/EventItem(Clone)[1]");
+		game.Until(RunStartTests.QuestPanelOpen);
+		game.Tap("QuestPanel/StartButton");
+		game.Until(() => Application.loadedLevelName == "Friend" && RunStartTests.FriendCount() == 3);
+		RunStartTests.ChooseAndWaitForCards(game, 1);
+		game.Tap("StartButton");
+		game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.Game, 15f);
+	}
+
 	[Fact]
 	public void ABossStageWarnsOpensWithItsAnimationAndTheBeatenBossCompletesTheQuest()
 	{
@@ -214,19 +235,7 @@ public class CombatTests
 			// The first event's quest: its boss, whose defeat is the quest. DEX 100 keeps the blows
 			// at their full damage.
 			game.EditData("api/game/load.php.json", "\"dex_lv\":1", "\"dex_lv\":100");
-			RunStartTests.StartToQuests(game);
-			game.Until(RunStartTests.QuestPanelOpen);
-			game.Tap("StoryPanel/ToButton");
-			EngineHost.PressKey(KeyCode.Escape);
-			game.Run(0.5f);
-			game.Tap("StoryPanel/ToButton");
-			game.Tap("EventPanel/Grid/EventItem(Clone)[1]");
-			game.Until(RunStartTests.QuestPanelOpen);
-			game.Tap("QuestPanel/StartButton");
-			game.Until(() => Application.loadedLevelName == "Friend" && RunStartTests.FriendCount() == 3);
-			RunStartTests.ChooseAndWaitForCards(game, 1);
-			game.Tap("StartButton");
-			game.Until(() => RunnerTests.Phase() == PhaseManager.Phases.Game, 15f);
+			BossStageRun(game);
 			Assert.True(LevelData.IsBossMode);
 			Assert.False(GameHost.Shown("UI/GoAnim"));
 
@@ -254,6 +263,40 @@ public class CombatTests
 			Assert.Equal(0.5f, Time.timeScale);
 			game.Until(() => Application.loadedLevelName == "BattleResult", 15f);
 			Assert.Equal(1, game.Requests("clear=1,"));
+		}
+	}
+
+	[Fact]
+	public void MigiSentOutInABossStageRunsAheadOnTheBossGround()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.EditData("api/game/load.php.json", "\"atk_type\":0", "\"atk_type\":2");
+			BossStageRun(game);
+			game.Until(() => BossPhaseManager.GetInstance.GetCurrentPhase() == BossPhaseManager.Phases.Game, 12f);
+			RunnerTests.TouchAt(game, 860, 300);
+			MigiController migi = Object.FindObjectOfType<MigiController>();
+			game.Run(3f);
+			Assert.True(migi.transform.position.x > Player.position.x + 1f);
+			Assert.DoesNotContain("Exception", game.Output);
+		}
+	}
+
+	[Fact]
+	public void MigiStrikesAnObstacleToDeathBeforeThePlayerReachesIt()
+	{
+		using (GameHost game = new GameHost())
+		{
+			// DEX 100 keeps Migi's blows at their full damage.
+			game.EditData("api/game/load.php.json", "\"atk_type\":0", "\"atk_type\":2");
+			game.EditData("api/game/load.php.json", "\"dex_lv\":1", "\"dex_lv\":100");
+			QuestRunAmongParasites(game);
+			AIObstacle obstacle = Ahead<AIObstacle>();
+			RunnerTests.TouchAt(game, 860, 300);
+			game.Until(() => !obstacle.gameObject.activeSelf, 8f);
+			Assert.Equal(0, obstacle.GetComponent<Characteristics>().CurrentHP);
+			Assert.True(Player.position.x < obstacle.transform.position.x);
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 }

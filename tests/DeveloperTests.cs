@@ -174,8 +174,9 @@ public class DeveloperTests
 			Assert.Contains("[SocialConnector] Share text=Social Connector を導入 url=https://github.com/anchan828/social-connector textureUrl=" + Application.persistentDataPath + "/image.png", log);
 			Assert.Contains("[SocialConnector] PostMessage Facebook message=test message test", log);
 			Assert.Contains("[SocialConnector] PostMessage Twitter message=test message test", log);
-			Assert.Contains("[SocialConnector] PostMessage Line message=test%2Bmessage%2Btest", log);
-			Assert.Contains("[Application] OpenURL http://line.naver.jp/R/msg/text/?http%3A%2F%2Fline.naver.jp%2FR%2Fmsg%2Ftext%2F%3Ftest", log);
+			Assert.Contains("[SocialConnector] PostMessage Line message=test+message+test\n", log);
+			Assert.Contains("[Application] OpenURL http://twitter.com/intent/tweet?text=test+%23hashtag\n", log);
+			Assert.Contains("[Application] OpenURL http://line.naver.jp/R/msg/text/?test\n", log);
 			Assert.Contains("[Application] OpenURL mailto:?subject=test+subject&body=test+content", log);
 		}
 	}

@@ -22,6 +22,7 @@ public class GameHost : IDisposable
 	// The server stand-in writes from its own threads.
 	private readonly TextWriter synchronizedConsole;
 	private readonly TextWriter originalOut = Console.Out;
+	private readonly TextWriter originalError = Console.Error;
 
 	public GameHost()
 	{
@@ -33,6 +34,7 @@ public class GameHost : IDisposable
 		Settings.Persistent = Path.Combine(Folder, "device");
 		synchronizedConsole = TextWriter.Synchronized(console);
 		Console.SetOut(synchronizedConsole);
+		Console.SetError(synchronizedConsole);
 		StartServer();
 	}
 
@@ -286,6 +288,7 @@ public class GameHost : IDisposable
 	public void Dispose()
 	{
 		Console.SetOut(originalOut);
+		Console.SetError(originalError);
 		Server.Stop();
 		EngineHost.Reset(Settings.Persistent, Settings.Resources);
 		try

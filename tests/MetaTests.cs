@@ -130,6 +130,24 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void TheInvitesTwitterFacebookAndMailButtonsShareThePlayersCode()
+	{
+		using (GameHost game = new GameHost())
+		{
+			OpenOptions(game);
+			game.Tap("OtherMenu(Clone)/InvitationButton");
+			game.Until(() => GameHost.Text("InviteDialog(Clone)/PlayerCode") == "INV1001");
+			game.Tap("InviteDialog(Clone)/TwitterButton");
+			game.Tap("InviteDialog(Clone)/FacebookButton");
+			game.Tap("InviteDialog(Clone)/MailButton");
+			string log = game.Output;
+			Assert.Contains("[SocialConnector] PostMessage Twitter message=Code: INV1001\n", log);
+			Assert.Contains("linkName=Invitation linkCaption= linkDescription=Code: INV1001 picture=", log);
+			Assert.Contains("[Application] OpenURL mailto:?subject=Invitation&body=Code%3A+INV1001\n", log);
+		}
+	}
+
+	[Fact]
 	public void MailBoxListsReadsReceivesAndDeletesMails()
 	{
 		using (GameHost game = new GameHost())

@@ -82,6 +82,7 @@ public class RunnerTests
 			Assert.NotNull(GameObject.Find("GroundHoleLeft(Clone)"));
 			game.Run(2f);
 			Assert.Equal((int)Common.MonoSingleton<DistanceManager>.instance.CurrentTotalDistance + " m", GameHost.Text("UI/Distance"));
+			Assert.DoesNotContain("Exception", game.Output);
 		}
 	}
 	[Fact]

@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine's player loop and scene (not a Unity API): the live objects, the script
-// lifecycle in Unity's order (Awake+OnEnable, Start before the first Update, FixedUpdate and the physics
+// lifecycle in Unity's order (Awake+OnEnable in the project's script execution order, Start before the first Update, FixedUpdate and the physics
 // step, Update, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, Destroy at the end of the frame, then a
 // requested level load), and the searches behind Find/FindObjectOfType/GetComponent*. EngineHost drives it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -51,30 +52,62 @@ namespace UnityEngine
 			}
 		}
 
-		// go has just become active in the scene: wake its scripts and those of its active children.
-		internal static void Activate(GameObject go)
+		// The project's script execution order (Unity keeps it as executionOrder in each script's .meta file):
+		// script class name -> order; scripts not named are at 0.
+		static Dictionary<string, int> s_ExecutionOrder = new Dictionary<string, int>();
+
+		// The scripts are in the folder that holds Resources.
+		internal static void ReadExecutionOrder(string resourcesPath)
 		{
-			if (!go.m_ActiveSelf || go.m_Destroyed)
+			s_ExecutionOrder.Clear();
+			if (string.IsNullOrEmpty(resourcesPath))
 			{
 				return;
 			}
-			foreach (Component component in go.m_Components.ToArray())
+			string scriptsFolder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(resourcesPath).TrimEnd('/', '\\'));
+			foreach (string meta in System.IO.Directory.GetFiles(scriptsFolder, "*.cs.meta", System.IO.SearchOption.AllDirectories))
 			{
-				if (!go.IsAlive)
+				foreach (string line in System.IO.File.ReadAllLines(meta))
 				{
-					return;
-				}
-				MonoBehaviour script = component as MonoBehaviour;
-				if ((object)script != null && !script.m_Destroyed)
-				{
-					WakeUp(script);
+					string[] parts = line.Trim().Split(':');
+					int order;
+					if (parts.Length == 2 && parts[0] == "executionOrder" && int.TryParse(parts[1].Trim(), out order))
+					{
+						s_ExecutionOrder[System.IO.Path.GetFileName(meta).Replace(".cs.meta", "")] = order;
+					}
 				}
 			}
-			foreach (Transform child in go.m_Transform.m_Children.ToArray())
+		}
+
+		static int ExecutionOrder(MonoBehaviour script)
+		{
+			int order;
+			return s_ExecutionOrder.TryGetValue(script.GetType().Name, out order) ? order : 0;
+		}
+
+		// go has just become active in the scene: wake its scripts and those of its active children, in the
+		// project's execution order, and in hierarchy order where that gives none.
+		internal static void Activate(GameObject go)
+		{
+			List<GameObject> objects = new List<GameObject>();
+			CollectActive(go, objects);
+			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
+			foreach (GameObject each in objects)
 			{
-				if (go.IsAlive)
+				foreach (Component component in each.m_Components)
 				{
-					Activate(child.m_GameObject);
+					MonoBehaviour script = component as MonoBehaviour;
+					if ((object)script != null)
+					{
+						scripts.Add(script);
+					}
+				}
+			}
+			foreach (MonoBehaviour script in scripts.OrderBy(ExecutionOrder).ToList())
+			{
+				if (!script.m_Destroyed && script.m_GameObject.IsAlive)
+				{
+					WakeUp(script);
 				}
 			}
 		}

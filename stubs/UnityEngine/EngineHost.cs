@@ -27,13 +27,15 @@ namespace UnityEngine
 		}
 
 		// Destroys every object, coroutine and Invoke; Time and frameCount back to 0; no pending loads, keys or GUI clicks;
-		// the data folder and the Resources folder as given; loadedLevelName ""; PlayerPrefs read again from
+		// the data folder and the Resources folder as given, the scripts' execution order from the .meta files
+		// beside that folder; loadedLevelName ""; PlayerPrefs read again from
 		// the data folder. A device opens as many connections to a host as its scripts ask for (.NET allows two).
 		public static void Reset(string persistentDataPath, string resourcesPath)
 		{
 			System.Net.ServicePointManager.DefaultConnectionLimit = 64;
 			EngineCore.Clear();
 			Resources.Reset(resourcesPath);
+			EngineCore.ReadExecutionOrder(resourcesPath);
 			Time.Reset();
 			Input.Reset();
 			Application.Reset(persistentDataPath);
