@@ -91,19 +91,7 @@ namespace UnityEngine
 		{
 			List<GameObject> objects = new List<GameObject>();
 			CollectActive(go, objects);
-			List<MonoBehaviour> scripts = new List<MonoBehaviour>();
-			foreach (GameObject each in objects)
-			{
-				foreach (Component component in each.m_Components)
-				{
-					MonoBehaviour script = component as MonoBehaviour;
-					if ((object)script != null)
-					{
-						scripts.Add(script);
-					}
-				}
-			}
-			foreach (MonoBehaviour script in scripts.OrderBy(ExecutionOrder).ToList())
+			foreach (MonoBehaviour script in objects.SelectMany(each => each.m_Components).OfType<MonoBehaviour>().OrderBy(ExecutionOrder).ToList())
 			{
 				if (!script.m_Destroyed && script.m_GameObject.IsAlive)
 				{
