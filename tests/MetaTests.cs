@@ -28,6 +28,16 @@ public class MetaTests
 		game.Tap("Icons/OtherIcon");
 	}
 
+	/// <summary>
+	/// The options' invitation dialog, once it shows the player's code.
+	/// </summary>
+	private static void OpenInvite(GameHost game)
+	{
+		OpenOptions(game);
+		game.Tap("OtherMenu(Clone)/InvitationButton");
+		game.Until(() => GameHost.Text("InviteDialog(Clone)/PlayerCode") == "INV1001");
+	}
+
 	private static int Count(string name)
 	{
 		return EngineHost.AllObjects(false).Count(go => go.name == name);
@@ -106,9 +116,7 @@ public class MetaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			OpenOptions(game);
-			game.Tap("OtherMenu(Clone)/InvitationButton");
-			game.Until(() => GameHost.Text("InviteDialog(Clone)/PlayerCode") == "INV1001");
+			OpenInvite(game);
 
 			game.Type("InviteDialog(Clone)/FriendCode", "WRONG");
 			game.Tap("InviteDialog(Clone)/CertificationButton");
@@ -134,9 +142,7 @@ public class MetaTests
 	{
 		using (GameHost game = new GameHost())
 		{
-			OpenOptions(game);
-			game.Tap("OtherMenu(Clone)/InvitationButton");
-			game.Until(() => GameHost.Text("InviteDialog(Clone)/PlayerCode") == "INV1001");
+			OpenInvite(game);
 			game.Tap("InviteDialog(Clone)/TwitterButton");
 			game.Tap("InviteDialog(Clone)/FacebookButton");
 			game.Tap("InviteDialog(Clone)/MailButton");
