@@ -47,10 +47,10 @@ public class AttackController : MonoBehaviour
     void Update()
     {
         // Each controller ignores input unless its style is active; when ignoreInput is set, all
-        // three accept input.
-        nearController.ignoreInput = (CurrentStyle != AttackStyle.NEAR) && !ignoreInput;
-        rangedController.ignoreInput = (CurrentStyle != AttackStyle.RANGED) && !ignoreInput;
-        migiController.ignoreInput = (CurrentStyle != AttackStyle.SEPARATED) && !ignoreInput;
+        // three ignore input.
+        nearController.ignoreInput = (CurrentStyle != AttackStyle.NEAR) || ignoreInput;
+        rangedController.ignoreInput = (CurrentStyle != AttackStyle.RANGED) || ignoreInput;
+        migiController.ignoreInput = (CurrentStyle != AttackStyle.SEPARATED) || ignoreInput;
 
         // Leaving the separated style while the companion is out recalls it instantly.
         if (migiController.ignoreInput && !migiController.IsMigiAttached)

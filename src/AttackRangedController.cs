@@ -181,9 +181,9 @@ public class AttackRangedController : MonoBehaviour
 		float xMax = infVector.x;
         AIBase[] parasites = FindObjectsOfType<AIBase>();
         
-		// Candidates lie between the player and the right screen edge; ordered by descending x, so
-		// the first is the one farthest right, not the nearest.
-		var newList = parasites.Where(obj => (obj.transform.position.x > xMin) && (obj.transform.position.x < xMax) && targetableEnemies.Contains(obj.Type)).OrderByDescending(obj => obj.transform.position.x);
+		// Candidates lie between the player and the right screen edge; ordered by ascending x, so
+		// the first is the nearest one.
+		var newList = parasites.Where(obj => (obj.transform.position.x > xMin) && (obj.transform.position.x < xMax) && targetableEnemies.Contains(obj.Type)).OrderBy(obj => obj.transform.position.x);
 		
 		if (newList.Count() > 0)
 		{

@@ -27,6 +27,7 @@ public class IKAnimator : MonoBehaviour
 		if(timer <= 0)
 		{
 			ikActive = isActive;
+			targetTimer = 0;
 		}
 		else
 		{

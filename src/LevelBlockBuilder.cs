@@ -138,8 +138,8 @@ public class LevelBlockBuilder : MonoBehaviour {
 			creationInPhase++;
 			if(currentPhase==0) {
 				prefab=MainGroundBlockPrefabs[Random.Range(0,MainGroundBlockPrefabs.Count)];
-				// Incrementing then halving keeps the ground count below 2 (0 -> 0.5 -> 0.75 ...).
-				creationInPhase/=2;
+				// A ground block counts half (1 - 0.5), so a ground phase runs longer than a fly phase.
+				creationInPhase-=0.5f;
 			} else if(currentPhase==1) {
 				prefab=MainFlyBlockPrefabs[Random.Range(0,MainFlyBlockPrefabs.Count)];
 				// Each fly block adds 3 in total, so after one fly block the switch chance below
@@ -149,7 +149,7 @@ public class LevelBlockBuilder : MonoBehaviour {
 		}
 
 
-		// The switch needs more than 2 blocks in the phase and a draw below count/10, so it grows
+		// The switch needs a count above 2 in the phase and a draw below count/10, so it grows
 		// likelier the longer a phase runs.
 		if(Random.Range(0f, 1f)<creationInPhase/10f && creationInPhase>2) {
 			currentPhase=currentPhase==0?1:0;

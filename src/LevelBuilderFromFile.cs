@@ -163,6 +163,7 @@ public class LevelBuilderFromFile : MonoBehaviour
         if (KjUser.CurrentQuest == null || KjUser.CurrentQuest.CurrentStage == null)
         {
             PhaseManager.GetInstance.EmergencyExit();
+            yield break;
         }
 
         Time.timeScale = 1;
@@ -551,6 +552,10 @@ public class LevelBuilderFromFile : MonoBehaviour
 
 			if (createdGround == false)
 				spawnHole(currentRow, lastGroundLine);
+
+			// The level's end is reached: the rest of the map is not read.
+			if (forceBreak)
+				break;
 		}
 
         RowCountFromLastFiles += (currentRow + 1);

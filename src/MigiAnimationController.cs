@@ -19,7 +19,7 @@ public class MigiAnimationController : MonoBehaviour
     }
 
     public Animation AnimationComponent;
-    private Animator[] Animators;
+    private Animator[] Animators = new Animator[0];
     public bool IsCombinedModel = true;
 
     private AnimationStates currentstate = AnimationStates.None;
@@ -38,8 +38,7 @@ public class MigiAnimationController : MonoBehaviour
         }
         else
         {
-            // Animators are gathered only for combined models; SetRunSpeed on a non-combined model
-            // iterates a null array.
+            // Animators are gathered only for combined models; a non-combined model keeps none.
             Animators = GetComponentsInChildren<Animator>();
         }
     }

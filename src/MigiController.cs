@@ -160,6 +160,7 @@ public class MigiController : MonoBehaviour {
         if (Mathf.Abs(currentGround.transform.position.x - localTransform.position.x) > size)
         {
             stateMachine.SetState((int)States.Jump);
+            return;
         }
 
         //sinon je saute de bloc en bloc
@@ -360,6 +361,10 @@ public class MigiController : MonoBehaviour {
 
     void OnTriggerStay(Collider collider)
     {
+        // On the way back to the player nothing it passes turns it aside.
+        if (stateMachine.GetState() == (int)States.Return)
+            return;
+
         // Layers 20 and 16 are the only ones checked; a hit without AIBase on itself falls back to
         // its parent.
         if ((collider.gameObject.layer == 20) || (collider.gameObject.layer == 16))

@@ -37,7 +37,7 @@ public class ParasiteDetector : MonoBehaviour
     {
         Parasites.Add(transform);
         // Keeps the list ordered by x ascending so index 0 is the nearest enemy still ahead.
-        Parasites.Sort((x, y) => (x.position.x > y.position.x) ? 1 : -1);
+        Parasites.Sort((x, y) => x.position.x.CompareTo(y.position.x));
     }
 
     bool shouldDisplayCutIn()

@@ -30,8 +30,12 @@ public class PersistentController : MonoBehaviour
 
     private void OnDestroy()
     {
-        DestroyInstanceGameObject();
-        _instance = null;
+        // A duplicate destroying itself in Awake leaves the surviving instance and its parent alone.
+        if (_instance == this)
+        {
+            DestroyInstanceGameObject();
+            _instance = null;
+        }
     }
 
     /// <summary>

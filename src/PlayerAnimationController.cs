@@ -210,9 +210,9 @@ public class PlayerAnimationController : MonoBehaviour {
 					SetHitMode();
 				}
 				
-				// While attacking, only the hit overlay above may change; the base layer state is
-				// left as it is.
-				if (currentstate == AnimationStates.Attack) {
+				// While an animator plays the attack, only the hit overlay above may change; its
+				// base layer state is left as it is.
+				if (anim.GetCurrentAnimatorStateInfo(0).IsName(AnimationStates.Attack.ToString())) {
 					continue;
 				}
 				if (!anim.GetCurrentAnimatorStateInfo(0).IsName(newState.ToString())) {

@@ -307,7 +307,7 @@ public class PlayerController : MonoBehaviour {
 		}
 		
 		// Reset every physics step; OnCollisionStay then builds it again from the contact normals.
-		forward = Vector3.right;
+		forward = Vector3.zero;
 	}
 		
 

@@ -107,10 +107,10 @@ public class ResizeToScreen : MonoBehaviour
         newPos.y = (UpdateY) ? newPos.y : localTransform.position.y;
 
         // Lifts the image by CameraPosFactor per unit the camera rises above MinYOffset; a camera
-        // below that gives no shift.
+        // below that gives no shift, and a height kept fixed (UpdateY off) is not lifted again.
         float camOffset = CameraTransform.position.y - CameraRunner.MinYOffset;
         camOffset = Mathf.Max(0, camOffset);
-        newPos.y += camOffset * CameraPosFactor;
+        newPos.y += (UpdateY) ? camOffset * CameraPosFactor : 0;
 
         localTransform.position = newPos;
 

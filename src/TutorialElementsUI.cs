@@ -22,12 +22,12 @@ public class TutorialElementsUI : MonoBehaviour
 	public float			FullMaskAlpha = 0.5f;
 	
 	/// <summary>
-	/// Fades in over 0.2s only if hidden; any pending auto-disable is cancelled so a recent
-	/// fade-out cannot switch it off again.
+	/// Fades in over 0.2s only if hidden or still fading out; any pending auto-disable is cancelled
+	/// so a recent fade-out cannot switch it off again.
 	/// </summary>
 	private void	setVisible(GameObject target, float alphaTarget = 1)
 	{
-		if ( ! target.activeSelf )
+		if ( ! target.activeSelf || target.GetComponent<AutoDisable>().AutoDisableObject )
 		{
 			target.GetComponent<AutoDisable>().AutoDisableObject = false;
 			TweenAlpha	tween = target.GetComponent<TweenAlpha>();

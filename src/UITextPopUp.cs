@@ -58,8 +58,8 @@ public class UITextPopUp : MonoBehaviour
 		var tweeners = GetComponentsInChildren<TweenAlpha>();
 		foreach (var tweener in tweeners) {
 			tweener.PlayReverse();
-			// Uses the delay and duration of the last tween found, not the largest.
-			maxDelay = tweener.delay + tweener.duration;
+			// The longest delay and duration among the tweens, so every fade ends first.
+			maxDelay = Mathf.Max(maxDelay, tweener.delay + tweener.duration);
 		}
 		
 		// Disabling the component stops LateUpdate, so DestroyObj runs only once.

@@ -236,8 +236,7 @@ public class UITextPopUpManager : MonoBehaviour
 		currTextObj.GetComponent<UITextPopUp>().SetInitPos(targetTransform.position);
 
 		// CoinRaceEvent : Don't move with character
-		if(type != TextType.Coin && useTargetTransform)
-			currTextObj.GetComponent<UITextPopUp>().TargetTransform = targetTransform;
+		currTextObj.GetComponent<UITextPopUp>().TargetTransform = (type != TextType.Coin && useTargetTransform) ? targetTransform : null;
 	}
 
 	public void GenerateTextPopup(TextType type, string text, Transform targetTransform)

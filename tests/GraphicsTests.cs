@@ -298,6 +298,10 @@ public class GraphicsTests : IDisposable
 		Near(new Vector3(0f, 4f, -8f), picture.position);
 		Near(new Vector3(high2 * 2f, high2, high2), picture.localScale);
 		Near(Vector3.forward, picture.forward);
+		// Its height once kept fixed stays where it is.
+		picture.GetComponent<ResizeToScreen>().UpdateY = false;
+		Frames(3);
+		Near(new Vector3(0f, 4f, -8f), picture.position);
 
 		Assert.Equal(853, ui.GetComponent<UIRoot>().manualHeight);
 		Assert.Equal(88, Get<UISprite>(ui, "NGUI_LeftBorder/Border").width);
