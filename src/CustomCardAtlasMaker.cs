@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Holds at most one generated atlas at a time; each new creation destroys the previous texture,
-/// UIAtlas and container.
+/// material, UIAtlas and container.
 /// </summary>
 public static class CustomCardAtlasMaker {
 
@@ -29,6 +29,12 @@ public static class CustomCardAtlasMaker {
         GameObject.Destroy(LastCreatedAtlas);
 
         LastCreatedAtlas = null;
+
+        // The list overload's atlas owns the material it was given.
+        if (LastCreatedUIAtlas != null)
+        {
+            GameObject.Destroy(LastCreatedUIAtlas.spriteMaterial);
+        }
 
         GameObject.Destroy(LastCreatedUIAtlas);
 
@@ -174,6 +180,12 @@ public static class CustomCardAtlasMaker {
                 newSprite.height = Mathf.RoundToInt(rect.height);
 
                 newSpriteList.Add(newSprite);
+            }
+
+            // The per-sprite copies are packed into generatedTex and are no longer needed.
+            foreach (Texture2D texture in textureList)
+            {
+                GameObject.Destroy(texture);
             }
 
 

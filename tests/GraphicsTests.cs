@@ -189,10 +189,13 @@ public class GraphicsTests : IDisposable
 				texture.GetPixels(copy.x, texture.height - copy.y - copy.height, copy.width, copy.height));
 		}
 
+		// The next atlas releases the packed one with its material.
 		GameObject container = CustomCardAtlasMaker.AtlasContainer;
+		Material material = packed.spriteMaterial;
 		CustomCardAtlasMaker.CreateCustomAtlas(atlas, "cr_b");
 		Frames(1);
 		Assert.True(container == null);
+		Assert.True(material == null);
 		Assert.Null(CustomCardAtlasMaker.LastCreatedUIAtlas);
 		Assert.Equal(source.GetPixels(4, 0, 4, 4), CustomCardAtlasMaker.LastCreatedAtlas.GetPixels());
 	}
