@@ -136,7 +136,7 @@ public class InventoryPanel : MonoBehaviour
 	{
 		foreach (UserCard uc in cards)
 		{
-			if (uc.IsSelected && uc.Tag.Number > tagNumber)
+			if (uc.IsSelected && uc.Tag != null && uc.Tag.Number > tagNumber)
 			{
 				uc.Tag.Number--;
 			}

@@ -6,7 +6,7 @@ public class ShopItemListPanel : MonoBehaviour
 {
     public List<ItemCode> Items = new List<ItemCode>();
 
-    void Await()
+    void Awake()
     {
         Initialize();
     }

@@ -372,7 +372,7 @@ public class UserCard : MonoBehaviour {
 
                 InventoryPanel ip = transform.GetComponentInParent<InventoryPanel>();
                 if (ip != null) {
-                    ip.UpdateSelectedCard(Tag.Number);
+                    ip.UpdateSelectedCard(Tag != null ? Tag.Number : 0);
                 }
 
                 if (SelectedPanel != null) {
