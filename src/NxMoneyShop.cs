@@ -602,7 +602,7 @@ public class NxMoneyShop : MonoBehaviour {
 		} else {
 			if (!shopBase.ConfirmationDialog_IsOpen()) {
 				if (delayCount <= 0) {
-					OpenErrorDialog("Error_NetworkConnection", shopBase.status, backStatus);
+					OpenErrorDialog("Error_NetworkConnection", shopBase.status, back);
 					delayCount = NxOnlineConstants.ConfirmDelayCount;
 				} else {
 					delayCount--;

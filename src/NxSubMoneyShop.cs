@@ -200,9 +200,8 @@ public class NxSubMoneyShop : MonoBehaviour {
             Debug.Log("ChangeMoneyEnd(): www.error=" + www.error);
         }
         
-        // lastMoneyId is set by Purchase. A second purchase started before this one ends will
-        // overwrite it.
-        shopBase.SubMoneyShop_DonePurchase(lastMoneyId);
+        // The id this change was started with, even if a later purchase has begun meanwhile.
+        shopBase.SubMoneyShop_DonePurchase(moneyId);
         
         // close dialogs and goes to initial status 
         shopBase.CloseAllDialogs();

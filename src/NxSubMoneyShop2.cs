@@ -200,9 +200,8 @@ public class NxSubMoneyShop2 : MonoBehaviour {
             Debug.Log("ChangeMoney2End(): www.error=" + www.error);
         }
         
-        // lastMoneyId is set by Purchase. A purchase started before this one ends will overwrite
-        // it.
-        shopBase.SubMoneyShop2_DonePurchase(lastMoneyId);
+        // The id this change was started with, even if a later purchase has begun meanwhile.
+        shopBase.SubMoneyShop2_DonePurchase(moneyId);
         
         // close dialogs and goes to initial status 
         shopBase.CloseAllDialogs();
