@@ -82,8 +82,8 @@ public class DirectTapSample : MonoBehaviour {
     /// The events are static, so a handler left attached would still be called after this component
     /// is gone.
     /// </summary>
-    private void OnDisable() {
-        writeLog("OnDisable");
+    private void OnDestroy() {
+        writeLog("OnDestroy");
         DirectTapPluginAndroid.onStartWaiting -= DirectTapOnStartWaiting;
         DirectTapPluginAndroid.onShow -= DirectTapOnShow;
         DirectTapPluginAndroid.onShowNotPossible -= DirectTapOnShowNotPossible;

@@ -50,8 +50,8 @@ public class Sample : MonoBehaviour {
 		MetapsPluginAndroid.finalizeOfferOnError += MetapsFinalizeOfferOnError;
 	}
 	
-	void OnDisable() {
-		writeLog("OnDisable");
+	void OnDestroy() {
+		writeLog("OnDestroy");
 		// You must set method to null if the scene transfer is occured.
 		MetapsPluginAndroid.retrievePoints -= MetapsRetrivePoints;
 		MetapsPluginAndroid.finalizeOfferOnError -= MetapsFinalizeOfferOnError;
