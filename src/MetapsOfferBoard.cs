@@ -59,8 +59,8 @@ public class MetapsOfferBoard : MonoBehaviour {
 		MetapsPluginAndroid.finalizeOfferOnError += MetapsFinalizeOfferOnError;
 	}
 	
-	void OnDisable() {
-		writeLog("OnDisable");
+	void OnDestroy() {
+		writeLog("OnDestroy");
 		// You must set method to null if the scene transfer is occured.
 		MetapsPluginAndroid.retrievePoints -= MetapsRetrivePoints;
 		MetapsPluginAndroid.finalizeOfferOnError -= MetapsFinalizeOfferOnError;
