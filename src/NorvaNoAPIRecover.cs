@@ -41,13 +41,14 @@ public class NorvaNoAPIRecover : MonoBehaviour
 		if (PlayerPrefs.HasKey (PLAYER_PREFS_KEY_SAVE_API)) {
 			
 			list_api = Deserialize<LinkedList<string>> (PlayerPrefs.GetString (PLAYER_PREFS_KEY_SAVE_API));
+			// Each re-sent request is stored again by CallGameServerAPI until its reply is read.
+			PlayerPrefs.DeleteKey(PLAYER_PREFS_KEY_SAVE_API);
 			
 			while (list_api.Count > 0) {
 				NxAPIObject api_object = new NxAPIObject (list_api.First.Value);
 				DebugHelper.Log ("NorvaNoAPIRecover- Prepare to re-send " + api_object.url + " with "
 					+ api_object.data + " count:" + list_api.Count);
 				list_api.RemoveFirst ();
-				PlayerPrefs.SetString (PLAYER_PREFS_KEY_SAVE_API, Serialize<LinkedList<string>> (list_api));
 
 				if (api_object.url.Equals (string.Empty) || api_object.data.Equals (string.Empty))
 					continue;
@@ -61,7 +62,6 @@ public class NorvaNoAPIRecover : MonoBehaviour
                     {
                     }, true));
 			}
-			PlayerPrefs.DeleteKey(PLAYER_PREFS_KEY_SAVE_API);
 			PlayerPrefs.Save();
 		}
 
@@ -260,12 +260,11 @@ public class NorvaNoAPIRecover : MonoBehaviour
 				(string json) =>
 				{
 					Debug.Log("Save() :" + json);
+					PlayerPrefs.DeleteKey (PLAYER_PREFS_KEY_SAVE_DATA);
+					PlayerPrefs.Save ();
 				}, true));
 				
 			}
-
-			PlayerPrefs.DeleteKey (PLAYER_PREFS_KEY_SAVE_DATA);
-			PlayerPrefs.Save ();
 		}
 	}
 

@@ -209,6 +209,10 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 		yield break;
 	}
 
+	void OnDestroy() {
+		NxOnline.getSecureTicketEvent -= gotSecureTicket;
+	}
+
 	/// <summary>
 	/// Networkチェック
 	/// </summary>	
@@ -778,6 +782,10 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 		yield return www;
 		Debug.Log("DoGetVersionInfo(): www.text=" + www.text);
 		Debug.Log("www.error=" + www.error);
+		if (www.error != null) {
+			ConfirmationDialogOpen(NxWWW.GetErrorCode(www.error), Status.GetVersionInfo, Status.GetVersionInfo);
+			yield break;
+		}
 		
 		string versionFromServer = string.Empty;
 
@@ -820,7 +828,7 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 	}
 	
 	private void OnApplicationFocus(bool focusStatus) {
-		OnApplicationPause(focusStatus);
+		OnApplicationPause(!focusStatus);
 	}
 
 	private void accessData(JSONObject obj) {

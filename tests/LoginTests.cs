@@ -1,5 +1,6 @@
 // Login against the game server stand-in: secure ticket, login, version check, player info,
 // notices, errors, account transfer and the replay of unsent saves (issue: the login).
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -73,6 +74,20 @@ public class LoginTests
 	}
 
 	[Fact]
+	public void VersionInfoErrorShowsTheDialogAndRetryGoesOn()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.Server.SetStatus("/api/login/getVersionInfo.php", 500);
+			game.SignUp("Shinichi");
+			game.Until(() => GameHost.DialogContent() == "Error_InternalServerError");
+			game.Server.ClearStatus();
+			game.TapDialog("OKButton");
+			game.Until(() => game.Requests("getPerson.php") == 1);
+		}
+	}
+
+	[Fact]
 	public void NetworkErrorWhileTheServerIsDownIsRetried()
 	{
 		using (GameHost game = new GameHost())
@@ -115,6 +130,8 @@ public class LoginTests
 			game.Tap("TapStartButton");
 			game.Until(() => game.Requests("login/login.php") == 2);
 			Assert.False(GameHost.Shown("SelectPanel"));
+			// The title left behind no longer answers the ticket.
+			Assert.Equal(2, game.Output.Split('\n').Count(line => line.StartsWith("gotSecureTicket: ")));
 		}
 	}
 
@@ -164,6 +181,51 @@ public class LoginTests
 			game.Until(() => NxWWW.sessionId != null);
 			game.Run(2f);
 			Assert.Equal(3, game.Requests("game/save.php"));
+		}
+	}
+
+	[Fact]
+	public void ReplayThatFailsIsKeptForTheNextLogin()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.SignUp("Shinichi");
+			game.Until(() => NxWWW.sessionId != null);
+			NorvaNoServer.CallGameServerAPI("game/save.php", "kills=3");
+			game.Until(() => game.Requests("game/save.php") == 1);
+
+			game.Server.SetStatus("/api/game/save.php", 500);
+			game.Launch();
+			game.Tap("TapStartButton");
+			game.Until(() => game.Requests("game/save.php") == 2);
+			game.Server.ClearStatus();
+
+			game.Launch();
+			game.Tap("TapStartButton");
+			game.Until(() => game.Requests("game/save.php {kills=3") == 3);
+		}
+	}
+
+	[Fact]
+	public void StoredRunResultIsKeptUntilItsSaveIsSent()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.SignUp("Shinichi");
+			game.Until(() => NxWWW.sessionId != null);
+			NorvaNoAPIRecover.SetSaveData(5, 1, 2, 300, 40, 90, "1", true, false, 0, 0, 7);
+			// No one-time code comes back.
+			game.WriteData("api/game/saveOtp.php.json", "");
+			game.Launch();
+			game.Tap("TapStartButton");
+			game.Until(() => game.Requests("game/saveOtp.php") == 1);
+			game.Run(1f);
+			Assert.Equal(0, game.Requests("game/saveOtpEnd.php"));
+
+			game.WriteData("api/game/saveOtp.php.json", "{\"result\":true,\"otp\":\"standin-otp-0001\"}");
+			game.Launch();
+			game.Tap("TapStartButton");
+			game.Until(() => game.Requests("game/saveOtpEnd.php {kills=5, combos=2, distance=300, civil_kills=1") == 1);
 		}
 	}
 }
