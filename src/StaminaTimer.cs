@@ -40,6 +40,11 @@ public class StaminaTimer : MonoBehaviour
 			if(ierrcode == 100)
 				Maintenance.Show();
 
+			// Re-arms the check only after a response arrives, so no more than one request is
+			// in flight at a time. A false result leaves NextStaUpTime in the past, so Update
+			// asks again.
+			checktimeonce = true;
+
 			if ((bool)dict["result"])
 			{
 				Dictionary<string, object> stadict = dict["entry"] as Dictionary<string, object>;
@@ -57,10 +62,6 @@ public class StaminaTimer : MonoBehaviour
 				// no part. With current_time 12:00:00 and sta_end_time 12:04:30 the next check
 				// comes 270 seconds from now.
 				NextStaUpTime = Time.realtimeSinceStartup + (float)(sta_end_time - current_time).TotalSeconds;
-
-				// Re-arms the check only after a response arrives, so no more than one request is
-				// in flight at a time.
-				checktimeonce = true;
 
 				// A zero increase leaves the cached stamina untouched and fires no event.
 				if (KjUser.User != null && StaUpped != null && stamina_increase != 0)

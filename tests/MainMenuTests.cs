@@ -143,6 +143,19 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void StaminaTimerAsksAgainAfterAFalseResult()
+	{
+		using (GameHost game = new GameHost())
+		{
+			game.WriteData("api/stamina/checkStamina.php.json", "{\"result\":false}");
+			StartToMenuWithoutBonus(game);
+			game.Until(() => game.Requests("checkStamina.php") >= 1);
+			game.WriteData("api/stamina/checkStamina.php.json", "{\"result\":true,\"entry\":{\"stamina\":9,\"stamina_increase\":1,\"current_time\":\"2015-01-01 12:00:00\",\"sta_end_time\":\"2015-01-01 12:01:00\"}}");
+			game.Until(() => KjUser.User.sta == 9);
+		}
+	}
+
+	[Fact]
 	public void MaintenanceFoundByTheStaminaTimerOpensItsScreen()
 	{
 		using (GameHost game = new GameHost())
