@@ -600,7 +600,7 @@ public class NorvaNoServer : MonoBehaviour
 	}
 
 	public static WWW TransferAccount(string code) {
-		string json = "code=" + code;
+		string json = "code=" + WWW.EscapeURL(code);
 		return CallGameServerAPI("account/transferAccount.php", json);
 	}
 
@@ -712,7 +712,7 @@ public class NorvaNoServer : MonoBehaviour
 				string k = (string)obj.keys [i];
 				JSONObject j = (JSONObject)obj.list [i];
 				if (k == "entry") {
-					sub = accessJson (j, key);
+					sub = accessJson (j, key) ?? sub;
 				} else if (k == key) {					
 					if (j.type == JSONObject.Type.STRING) {
 						return j.str;
@@ -722,7 +722,7 @@ public class NorvaNoServer : MonoBehaviour
 						return j.b ? "true" : "false";
 					}					
 				} else if(k == "card") {
-					sub = accessJson(j, key);
+					sub = accessJson(j, key) ?? sub;
 				}
 
 
@@ -730,7 +730,7 @@ public class NorvaNoServer : MonoBehaviour
 			break;
 		case JSONObject.Type.ARRAY:
 			foreach (JSONObject j in obj.list) {
-				sub = accessJson (j, key);
+				sub = accessJson (j, key) ?? sub;
 			}
 			break;
 		}

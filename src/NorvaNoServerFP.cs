@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 public class NorvaNoServerFP : MonoBehaviour {
@@ -146,7 +147,7 @@ public class NorvaNoServerFP : MonoBehaviour {
 	public static WWW Save(int level, float percent, int attack, int score, int best_score, int animal_slot_1, int animal_slot_2, int animal_slot_3) {
 		WWWForm form = new WWWForm();
 		Hashtable header = NxWWW.AddHeaders(form);
-		string from = "level=" + level + "&percent=" + percent + "&attack=" + attack + "&score=" + score +
+		string from = "level=" + level + "&percent=" + percent.ToString(CultureInfo.InvariantCulture) + "&attack=" + attack + "&score=" + score +
 			"&best_score=" + best_score + "&animal_slot_1=" + animal_slot_1 + "&animal_slot_2=" + animal_slot_2 + "&animal_slot_3=" + animal_slot_3;
 		form.AddField("d", NorvaNoServer.EncryptRJ256(NxOnlineConstants.encryptionKey, NxOnlineConstants.ivS, from));
 		byte[] data = form.data;
@@ -157,7 +158,7 @@ public class NorvaNoServerFP : MonoBehaviour {
 	public static WWW SaveSummary(int slotId, string userName, string areaClear, int clearCount, long money, double time, float speed, float attack, float defense, float recovery, float life, float tax, int tutorial) {
 		WWWForm form = new WWWForm();
 		Hashtable header = NxWWW.AddHeaders(form);
-		string from = "slot_id=" + slotId + "&user_name=" + userName + "&area_clear=" + areaClear + "&clear_count=" + clearCount + "&money=" + money + "&time=" + time + "&speed=" + speed + "&attack=" + attack + "&defense=" + defense + "&recovery=" + recovery + "&life=" + life + "&tax=" + tax + "&tutorial=" + tutorial;
+		string from = "slot_id=" + slotId + "&user_name=" + WWW.EscapeURL(userName) + "&area_clear=" + areaClear + "&clear_count=" + clearCount + "&money=" + money + "&time=" + time.ToString(CultureInfo.InvariantCulture) + "&speed=" + speed.ToString(CultureInfo.InvariantCulture) + "&attack=" + attack.ToString(CultureInfo.InvariantCulture) + "&defense=" + defense.ToString(CultureInfo.InvariantCulture) + "&recovery=" + recovery.ToString(CultureInfo.InvariantCulture) + "&life=" + life.ToString(CultureInfo.InvariantCulture) + "&tax=" + tax.ToString(CultureInfo.InvariantCulture) + "&tutorial=" + tutorial;
 		form.AddField("d", NorvaNoServer.EncryptRJ256(NxOnlineConstants.encryptionKey, NxOnlineConstants.ivS, from));
 		byte[] data = form.data;
 		WWW www = new WWW(NxOnlineConstants.GameServerUrl + "/api/game/save_summary.php" + "?session=" + NxWWW.sessionId, data, header);
@@ -167,7 +168,7 @@ public class NorvaNoServerFP : MonoBehaviour {
 	public static WWW GetReward(string reward_id, string param) {
 		WWWForm form = new WWWForm();
 		Hashtable header = NxWWW.AddHeaders(form);
-		string from = "reward_id=" + reward_id + "&param=" + param;
+		string from = "reward_id=" + WWW.EscapeURL(reward_id) + "&param=" + param;
 		form.AddField("d", NorvaNoServer.EncryptRJ256(NxOnlineConstants.encryptionKey, NxOnlineConstants.ivS, from));
 		byte[] data = form.data;
 		WWW www = new WWW(NxOnlineConstants.GameServerUrl + "/api/reward/getReward.php" + "?session=" + NxWWW.sessionId, data, header);

@@ -255,8 +255,8 @@ public class NorvaNoServerKJ : MonoBehaviour
 		string	param =
 			"user_id=" + userID +
 			"&type=" + (int)type +
-			"&title=" + title +
-			"&message=" + message;
+			"&title=" + WWW.EscapeURL(title) +
+			"&message=" + WWW.EscapeURL(message);
 		param +=
 			"&attach_id=" + attachID +
 			"&attach_count=" + attachCount;
@@ -314,7 +314,7 @@ public class NorvaNoServerKJ : MonoBehaviour
 	public static WWW	GetInvitationReward(string invitationCode)
 	{
 		string	param =
-			"inv_code=" + invitationCode;
+			"inv_code=" + WWW.EscapeURL(invitationCode);
 		return NorvaNoServer.CallGameServerAPI("invitation/getInvitationReward.php", param);
 	}
 
@@ -548,11 +548,9 @@ public class NorvaNoServerKJ : MonoBehaviour
 	{
 		List <Dictionary<string, string>> list = new List <Dictionary<string, string>> ();
 		GetListOfDictionaryFromJson(list, json);
-		// ii is set once and never reset, so a row without team_id that follows a row with one
-		// overwrites that earlier team slot.
-		int ii = -1;
 		foreach (Dictionary<string, string> dic in list)
 		{
+			int ii = -1;
 			List<int> innerlist = new List<int>();
 			foreach (KeyValuePair<string, string> kvp in dic)
 			{
@@ -955,7 +953,7 @@ public class NorvaNoServerKJ : MonoBehaviour
 	{
 		string clientVersion = NxOnlineConstants.GameCientVersion;
 		// The client version is sent with each support message.
-		string param = "word=" + word +
+		string param = "word=" + WWW.EscapeURL(word) +
 				"&ver=" + clientVersion;
 		return NorvaNoServer.CallGameServerAPI("contact/addSupport.php", param);
 	}
@@ -979,9 +977,8 @@ public class NorvaNoServerKJ : MonoBehaviour
 	
 	public static WWW SetNickname(string nickname)
 	{
-		// Text values here and in the other calls are concatenated without URL-encoding, so a "&"
-		// or "=" in the text changes the parameters that are sent.
-		string param = "nickname=" + nickname;
+		// Text the user types is URL-encoded, so a "&" or "=" in it stays part of the value.
+		string param = "nickname=" + WWW.EscapeURL(nickname);
 		return NorvaNoServer.CallGameServerAPI("game/setNickname.php", param);
 	}
 }

@@ -311,6 +311,12 @@ public class MetaTests
 			Assert.Equal("", GameHost.Find("Support/Panel/Input").GetComponent<UIInput>().value);
 			Assert.False(TouchScreen.Tap("Support/Panel/SendButton"));
 			game.TapDialog("OKButton");
+			// The text reaches the server whole.
+			game.Type("Support/Panel/Input", "Tea & cake = 1");
+			game.Tap("Support/Panel/SendButton");
+			game.Until(() => GameHost.DialogContent() == "SUPPORT_SENDOK_CONTENT");
+			Assert.Equal(1, game.Requests("addSupport.php {word=Tea & cake = 1, ver="));
+			game.TapDialog("OKButton");
 
 			game.WriteData("api/contact/getSupportList.php.json", "{\"result\":true,\"entry\":{\"entry\":[]}}");
 			ScreenTransition.LoadLevel("Support");

@@ -306,7 +306,8 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>
-		/// The client's plaintext "k=v&amp;k2=v2", whose values are not escaped.
+		/// The client's plaintext "k=v&amp;k2=v2", read as PHP's parse_str reads it: names and values
+		/// are urldecoded ('+' is a space).
 		/// </summary>
 		static List<KeyValuePair<string, string>> ParsePlain(string text)
 		{
@@ -318,7 +319,7 @@ namespace GameServerStandIn
 					continue;
 				}
 				int eq = pair.IndexOf('=');
-				list.Add(new KeyValuePair<string, string>(eq < 0 ? pair : pair.Substring(0, eq), eq < 0 ? string.Empty : pair.Substring(eq + 1)));
+				list.Add(new KeyValuePair<string, string>(Unescape(eq < 0 ? pair : pair.Substring(0, eq)), Unescape(eq < 0 ? string.Empty : pair.Substring(eq + 1))));
 			}
 			return list;
 		}
