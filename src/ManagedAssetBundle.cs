@@ -21,7 +21,7 @@ internal class ManagedAssetBundle : MonoBehaviour
 				tipsCount++;
 			}
 		}
-		int tipsRand = UnityEngine.Random.Range(1, tipsCount);
+		int tipsRand = UnityEngine.Random.Range(0, tipsCount);
 		string tipsformat = string.Format("{0:D3}", tipsRand);
 		this.TipsText.text = Localization.instance.Get(baseLoc + tipsformat);
 		base.StartCoroutine(this.IEGetServer());
@@ -111,7 +111,7 @@ internal class ManagedAssetBundle : MonoBehaviour
 				tipsCount++;
 			}
 		}
-		string tipsformat = string.Format("{0:D3}", UnityEngine.Random.Range(1, tipsCount));
+		string tipsformat = string.Format("{0:D3}", UnityEngine.Random.Range(0, tipsCount));
 		this.TipsText.text = Localization.instance.Get(baseLoc + tipsformat);
 	}
 

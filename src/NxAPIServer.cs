@@ -190,7 +190,7 @@ public class NxAPIServer : MonoBehaviour
         try
         {
             // Build the URL
-            webreq = (HttpWebRequest)WebRequest.Create(NxOnlineConstants.ApiUrl + WWW.EscapeURL("/api/rest/people/@me/@self"));
+            webreq = (HttpWebRequest)WebRequest.Create(NxOnlineConstants.ApiUrl + "api/rest/people/" + WWW.EscapeURL("@me") + "/" + WWW.EscapeURL("@self"));
             webreq.Method = "GET";
             // Ticket and game id go in a Cookie with quoted values here, not as form fields as in
             // Login.

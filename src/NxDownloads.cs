@@ -141,6 +141,7 @@ public class NxDownloads : NxMonoSingleton<NxDownloads> {
 		xDoc.XmlResolver = null;
 		xDoc.LoadXml(www.text);
 		int cnt = 0;
+		downloads.Clear();
 		foreach (XmlNode xn in xDoc.SelectSingleNode("downloads").ChildNodes) {
 			Debug.Log("" + cnt + ":::");
 			AssetBundleInfo info;
