@@ -32,8 +32,8 @@ public class PlayerSpeedController : MonoBehaviour
 
 		Ranks.Sort( delegate(SpeedRank x, SpeedRank y) {
 			// Ranks are sorted by ascending time so the scan can stop at the first rank not yet
-			// reached; the comparer never returns 0.
-			return x.TimeForRank > y.TimeForRank ? 1 : -1;
+			// reached.
+			return x.TimeForRank.CompareTo(y.TimeForRank);
 		}
 		);
 	}
