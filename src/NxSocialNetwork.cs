@@ -94,6 +94,7 @@ public class NxSocialNetwork : MonoBehaviour {
 
 	public static void OpenUrlMail(string subject, string content)
 	{
-		Application.OpenURL("mailto:?" + "subject=" + WWW.EscapeURL(subject) + "&body=" + WWW.EscapeURL(content));		
+		// A mail client shows '+' as it is, so spaces go as %20.
+		Application.OpenURL("mailto:?" + "subject=" + WWW.EscapeURL(subject).Replace("+", "%20") + "&body=" + WWW.EscapeURL(content).Replace("+", "%20"));		
 	}
 }

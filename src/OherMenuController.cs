@@ -100,9 +100,8 @@ public class OherMenuController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// commonDialog is shared by name change, serial code, invitation and sound dialogs, so
-	/// whichever was created first is reused here while it still exists and only its callbacks are
-	/// rewired.
+	/// commonDialog is shared by name change, serial code, invitation and sound dialogs, so while
+	/// another of them still exists no name change dialog opens.
 	/// </summary>
 	private IEnumerator IEChangeUserName()
 	{
@@ -111,11 +110,11 @@ public class OherMenuController : MonoBehaviour
 		{
 			commonDialog = (UnityEngine.Object.Instantiate(NameChangeDialog) as GameObject);
 			PrefabController.SetParent(commonDialog, ParentPanel);
+			ConfirmDialog confirm = commonDialog.GetComponent<ConfirmDialog>();
+			confirm.target = base.gameObject;
+			confirm.yesFunction = "ChangeName";
+			confirm.noFunction = "No";
 		}
-		ConfirmDialog confirm = commonDialog.GetComponent<ConfirmDialog>();
-		confirm.target = base.gameObject;
-		confirm.yesFunction = "ChangeName";
-		confirm.noFunction = "No";
 		// The latch stays set for 0.3 seconds after the dialog opens so the same tap cannot reach
 		// the menu again.
 		yield return new WaitForSeconds(0.3f);

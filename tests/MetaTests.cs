@@ -149,7 +149,7 @@ public class MetaTests
 			string log = game.Output;
 			Assert.Contains("[SocialConnector] PostMessage Twitter message=Code: INV1001\n", log);
 			Assert.Contains("linkName=Invitation linkCaption= linkDescription=Code: INV1001 picture=", log);
-			Assert.Contains("[Application] OpenURL mailto:?subject=Invitation&body=Code%3A+INV1001\n", log);
+			Assert.Contains("[Application] OpenURL mailto:?subject=Invitation&body=Code%3A%20INV1001\n", log);
 		}
 	}
 
@@ -440,7 +440,13 @@ public class MetaTests
 		using (GameHost game = new GameHost())
 		{
 			OpenOptions(game);
+			// The sound dialog open, no name change opens; once it is closed, one does.
+			game.Tap("OtherMenu(Clone)/BGMSEButton");
 			game.Tap("OtherMenu(Clone)/ChangeUserNameButton");
+			Assert.Null(GameHost.Find("NameChangeDialog(Clone)"));
+			game.Tap("SoundDialog(Clone)/CloseButton");
+			game.Tap("OtherMenu(Clone)/ChangeUserNameButton");
+			Assert.True(GameHost.Shown("NameChangeDialog(Clone)"));
 			game.Tap("OtherMenu(Clone)/SerialCodeButton");
 			Assert.Null(GameHost.Find("SerialCodeDialog(Clone)"));
 			game.Tap("OtherMenu(Clone)/GetUserTransferCodeButton");
