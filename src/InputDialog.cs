@@ -91,8 +91,8 @@ public class InputDialog : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Drops every surrogate pair, which covers all characters outside the BMP, along with the
-	/// listed symbols and U+FE0F. Digits and '#' are kept unless a keycap mark (U+20E3) follows them.
+	/// Drops every surrogate pair, which covers all characters outside the BMP, and a high
+	/// surrogate left alone at the end, along with the listed symbols and U+FE0F. Digits and '#' are kept unless a keycap mark (U+20E3) follows them.
 	/// </summary>
 	private string DeleteEmoji(string original)
 	{
@@ -114,7 +114,7 @@ public class InputDialog : MonoBehaviour
 			{
 				//지금 읽은 문자가 상위 대리 문자라면
 				//다음 글자를 더 읽어서 문자 코드를 보강한다.
-				int lowerSurrogateChar = chars[i + 1];
+				int lowerSurrogateChar = (i + 1 < chars.Length) ? chars[i + 1] : 0;
 				DebugHelper.Log("skip " + utf16num.ToString("x2") + "-" + lowerSurrogateChar.ToString("x2"));
 				i++;
 				

@@ -77,6 +77,9 @@ public class TitleTests
 			game.SignUpUntilNickname();
 			game.Type("InputDialog(Clone)/Input", "Mi\u2600gi1\u20E3\uD83D\uDE00");
 			Assert.Equal("Migi", TouchScreen.Find("InputDialog(Clone)/Input").GetComponent<UIInput>().value);
+			// A high surrogate left alone at the end goes too.
+			game.Type("InputDialog(Clone)/Input", "Migi\uD83D");
+			Assert.Equal("Migi", TouchScreen.Find("InputDialog(Clone)/Input").GetComponent<UIInput>().value);
 		}
 	}
 }
