@@ -62,7 +62,10 @@ public class StoryInitializer : BaseInitializer
 		StoryPanel.Init(KjUser.Storys);
 		EventPanel.Init(KjUser.Events);
 		// イベントが一つも無い場合はEVENTボタンを表示しない
-		StoryPanel.ToButton.gameObject.SetActive(KjUser.Events.Count != 0);
+		if (KjUser.Events.Count == 0)
+		{
+			StoryPanel.ToButton.gameObject.SetActive(false);
+		}
 
 
 		// A current event takes priority; the panel switches to events before the item is clicked

@@ -201,6 +201,8 @@ public class RunStartTests
 			}
 			game.Tap("Icons/StoryIcon");
 			game.Until(() => GameHost.Shown("TutorialPanel(Clone)/Prologue") && QuestPanelOpen());
+			// The events are not offered during the tutorial.
+			Assert.False(GameHost.Shown("StoryPanel/ToButton"));
 			game.Tap("Prologue");
 
 			game.Until(() => Application.loadedLevelName == "Friend");
