@@ -179,8 +179,8 @@ public class ScenarioController : MonoBehaviour
 				scenarioFadeFlag = true;
 				FadePanel.SetActive(true);
 				EventDelegate eve = new EventDelegate(this, "onFinished");
-				// Listeners are added on every fade and never removed, so they build up on the
-				// shared tween.
+				// Each listener runs once, so none build up on the shared tween.
+				eve.oneShot = true;
 				FadePanel.GetComponent<TweenAlpha>().onFinished.Add(eve);
 				FadePanel.GetComponent<TweenAlpha>().from = 0f;
 				FadePanel.GetComponent<TweenAlpha>().to = 1f;
@@ -220,6 +220,7 @@ public class ScenarioController : MonoBehaviour
 	{
 		DebugHelper.Log("onFinished");
 		EventDelegate eve = new EventDelegate(this, "onFinished2");
+		eve.oneShot = true;
 		FadePanel.GetComponent<TweenAlpha>().onFinished.Add(eve);
 		FadePanel.GetComponent<TweenAlpha>().from = 1f;
 		FadePanel.GetComponent<TweenAlpha>().to = 0f;

@@ -154,6 +154,8 @@ public class QuestTests
 			Assert.True(GameHost.Shown("Story/FadePanel"));
 			game.Until(() => GameHost.Text("TextBox/Text") == "Quest line 2");
 			Assert.False(GameHost.Shown("Story/FadePanel"));
+			// The fade leaves no listener on its tween to fire at the next one.
+			Assert.Empty(Object.FindObjectOfType<ScenarioController>().FadePanel.GetComponent<TweenAlpha>().onFinished);
 
 			game.Touch();
 			game.Touch();
