@@ -125,16 +125,19 @@ public class ScreenTransition : MonoBehaviour
 			DontDestroyOnLoad(gameObject);
 
 			// Clears NeedWait on every tween finish. The panel is hidden only when the tween plays
-			// in reverse.
-			EventDelegate.Add(Tweener.onFinished, () =>
+			// in reverse. An instance made in code has no tween.
+			if (Tweener != null)
 			{
-				NeedWait = false;
-				// フェードアウトが完了したらパネルを無効化（ボタン押せるように）
-				if (Tweener.direction == AnimationOrTween.Direction.Reverse && Panel != null)
+				EventDelegate.Add(Tweener.onFinished, () =>
 				{
-					Panel.SetActive(false);
-				}
-			});
+					NeedWait = false;
+					// フェードアウトが完了したらパネルを無効化（ボタン押せるように）
+					if (Tweener.direction == AnimationOrTween.Direction.Reverse && Panel != null)
+					{
+						Panel.SetActive(false);
+					}
+				});
+			}
 		}
 		else
 		{
@@ -181,7 +184,7 @@ public class ScreenTransition : MonoBehaviour
 	{
 		// パネルが動いているとき($Panel.activeSelf)
 		// パネルが動き始めてから0.1秒くらいたったら(Time.realtimeSinceStartup - starttime > ShortWait)
-		if (Panel.activeSelf && Time.realtimeSinceStartup - starttime > ShortWait
+		if (Panel != null && Panel.activeSelf && Time.realtimeSinceStartup - starttime > ShortWait
 			&& needloading && showmigy)
 		{
 			if (LoadingImage != null)
@@ -252,15 +255,19 @@ public class ScreenTransition : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs forward from 1 to 0, not in reverse, so the onFinished check does not hide Panel.
+	/// Plays the fade from 0 to 1 in reverse, from 1, so the onFinished check hides Panel at the end.
 	/// </summary>
 	public void ForceFadeOut(float fadeOutTime = 0.5f)
 	{
-		Tweener.from = 1;
-		Tweener.to = 0;
+		if (Tweener == null)
+		{
+			return;
+		}
+		Tweener.from = 0;
+		Tweener.to = 1;
 		Tweener.duration = fadeOutTime;
+		Tweener.PlayReverse();
 		Tweener.ResetToBeginning();
-		Tweener.PlayForward();
 
 		if (LoadingImage != null)
 		{

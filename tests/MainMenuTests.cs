@@ -67,6 +67,9 @@ public class MainMenuTests
 			game.Tap("Information(Clone)/CloseButton");
 			game.Tap("PostIcon/NewMessage(Clone)/Icon/icon");
 			game.Until(() => Application.loadedLevelName == "MailCheck");
+			// The fade-out ends with the transition's panel put away.
+			game.Run(1f);
+			Assert.False(GameHost.Shown("ScreenTransition/Panel"));
 
 			ScreenTransition.LoadLevel("MainMenu");
 			game.Until(() => GameHost.Shown("Icons/PostIcon/NewMessage(Clone)"));
