@@ -13,11 +13,15 @@ public class IntroductionPanel : MonoBehaviour
 		}
 		else
 		{
-			// Deactivates the panel once the reverse tween ends. The true argument removes the
-			// handler after one run, so repeated hides do not stack handlers.
+			// Deactivates the panel once the reverse tween ends; a show before then plays forward,
+			// and the panel stays. The true argument removes the handler after one run, so
+			// repeated hides do not stack handlers.
 			EventDelegate.Add(Tweener.onFinished, delegate()
 			{
-				gameObject.SetActive(false);
+				if (Tweener.direction == AnimationOrTween.Direction.Reverse)
+				{
+					gameObject.SetActive(false);
+				}
 			}, true);
 			Tweener.PlayReverse();
 		}

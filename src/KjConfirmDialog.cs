@@ -69,9 +69,7 @@ public class KjConfirmDialog : MonoBehaviour
 
 			if (confirmDialgObject == null)
 			{
-				// Unlike the OKCancel path, this fallback assigns the loaded asset itself and does
-				// not instantiate it.
-				confirmDialgObject = Resources.Load<UnityEngine.Object>(PrefabOKDialog) as GameObject;
+				confirmDialgObject = Instantiate(Resources.Load<UnityEngine.Object>(PrefabOKDialog)) as GameObject;
 			}
 			break;
 		case DialogMode.OKCancel:

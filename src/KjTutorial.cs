@@ -149,9 +149,11 @@ public class KjTutorial : MonoBehaviour {
 		tutorial.Step = 0;
 		while(tutorial.Step < 81){
 			// Panels are recreated per scene, so wait while the new scene's panel is still
-			// missing.
-			if(tutorial.TutorialPanel == null)
+			// missing; step 80 goes on through the battle scenes, which have none.
+			if(tutorial.TutorialPanel == null && tutorial.Step != 80){
 				yield return new WaitForSeconds(waitforframe);
+				continue;
+			}
 
 			if(st == null)
 				st = GameObject.FindObjectOfType<ScreenTransition>();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Shows alert, message and progress dialogs, all built from the NxDialogAlert prefab. Opening a
 /// message or progress dialog closes the other two, and opening an alert closes the message and
-/// progress dialogs.
+/// progress dialogs and an earlier alert.
 /// </summary>
 public class NxDialog : MonoBehaviour
 {
@@ -44,6 +44,7 @@ public class NxDialog : MonoBehaviour
 	/// </summary>
 	/// <param name="message">メッセージ.</param>
 	public void Alert( string message ) {
+		if( alert != null ) OnAlertOKClick();
 		if( msgDlg != null ) CloseMessageDialog();
 		if( progressDlg != null ) CloseProgressDialog();
 

@@ -97,7 +97,9 @@ public class NxFacebook : MonoBehaviour {
 		// ReadPixels copies from the active render target, so this should run after the frame has
 		// finished rendering, or the capture may be incomplete.
 		tex.Apply();
-		return tex.EncodeToPNG();
+		byte[] png = tex.EncodeToPNG();
+		UnityEngine.Object.Destroy(tex);
+		return png;
 	}
 
 	/// <summary>

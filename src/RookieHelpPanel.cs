@@ -72,14 +72,15 @@ public class RookieHelpPanel : BaseDialog {
 	}
 
 	/// <summary>
-	/// Awake has already refreshed with the old values, so the new count and prefix only apply
-	/// after the next page change.
+	/// Starts again at page 1 with the new count and prefix, also when Awake has already run.
 	/// </summary>
 	public void Show(int count, string pref) {
 		MaxPageCount = count;
 		TexturePref = pref;
+		currentid = 1;
 
 		this.gameObject.SetActive (true);
+		Refresh();
 		StartCoroutine (ShowRookieHelpRoutine ()); 
 	}
 

@@ -110,7 +110,14 @@ namespace Common.MessageFeed
 
 				doc = new XmlDocument();
 				doc.XmlResolver = null;
-				doc.Load(reader);
+				try
+				{
+					doc.Load(reader);
+				}
+				finally
+				{
+					reader.Close();
+				}
 
 				for (int i = 0; i < doc.ChildNodes.Count; i++)
 				{
