@@ -124,15 +124,15 @@ public class ScreenTransition : MonoBehaviour
 			mInstance = this;
 			DontDestroyOnLoad(gameObject);
 
-			// Clears NeedWait on every tween finish. The panel is hidden only when the tween plays
-			// in reverse. An instance made in code has no tween.
+			// Clears NeedWait on every tween finish. The panel is hidden only when the tween has
+			// faded it out (ForceFadeOut runs from 1 to 0). An instance made in code has no tween.
 			if (Tweener != null)
 			{
 				EventDelegate.Add(Tweener.onFinished, () =>
 				{
 					NeedWait = false;
 					// フェードアウトが完了したらパネルを無効化（ボタン押せるように）
-					if (Tweener.direction == AnimationOrTween.Direction.Reverse && Panel != null)
+					if (Tweener.value == 0f && Panel != null)
 					{
 						Panel.SetActive(false);
 					}
@@ -255,7 +255,7 @@ public class ScreenTransition : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the fade from 0 to 1 in reverse, from 1, so the onFinished check hides Panel at the end.
+	/// Runs forward from 1 to 0; the onFinished check hides Panel at the end.
 	/// </summary>
 	public void ForceFadeOut(float fadeOutTime = 0.5f)
 	{
@@ -263,11 +263,11 @@ public class ScreenTransition : MonoBehaviour
 		{
 			return;
 		}
-		Tweener.from = 0;
-		Tweener.to = 1;
+		Tweener.from = 1;
+		Tweener.to = 0;
 		Tweener.duration = fadeOutTime;
-		Tweener.PlayReverse();
 		Tweener.ResetToBeginning();
+		Tweener.PlayForward();
 
 		if (LoadingImage != null)
 		{
