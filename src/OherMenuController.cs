@@ -142,15 +142,20 @@ public class OherMenuController : MonoBehaviour
 		// Takes the first UIInput under whichever dialog commonDialog currently holds.
 		UIInput SerialCodeInput = commonDialog.GetComponentInChildren<UIInput>();
 		yield return new WaitForSeconds(0.3f);
+		bool changed = false;
 		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(SerialCodeInput.value), delegate(string json)
 		{
 			DebugHelper.Log(json);
+			changed = (bool)JsonExtensions.dictionaryFromJson(json)["result"];
 		}));
 		CommunicatingPanel.SetPanelActive(false);
 		isInAction = false;
-		// The local name is updated after the call regardless of what the response contains.
-		KjUser.User.Name = SerialCodeInput.value;
-		KjUser.RefreshStatus();
+		// The local name is updated only when the server has taken the new one.
+		if (changed)
+		{
+			KjUser.User.Name = SerialCodeInput.value;
+			KjUser.RefreshStatus();
+		}
 	}
 
 	private void Contact()

@@ -330,6 +330,14 @@ public class MetaTests
 			game.Until(() => GameHost.Text("StatusBar/Nickname") == "Migi");
 			Assert.Equal(1, game.Requests("setNickname.php {nickname=Migi,"));
 			Assert.Null(GameHost.Find("NameChangeDialog(Clone)"));
+			// A name the server refuses is not shown.
+			game.WriteData("api/game/setNickname.php.json", "{\"result\":false}");
+			game.Tap("OtherMenu(Clone)/ChangeUserNameButton");
+			game.Type("NameChangeDialog(Clone)/Input", "Gotou");
+			game.Tap("NameChangeDialog(Clone)/yesButton");
+			game.Until(() => game.Requests("setNickname.php {nickname=Gotou,") == 1);
+			game.Run(1f);
+			Assert.Equal("Migi", GameHost.Text("StatusBar/Nickname"));
 
 			game.Tap("OtherMenu(Clone)/SerialCodeButton");
 			game.Type("SerialCodeDialog(Clone)/Input", "SERIAL2015");
