@@ -177,7 +177,7 @@ public class DeveloperTests
 			Assert.Contains("[SocialConnector] PostMessage Line message=test+message+test\n", log);
 			Assert.Contains("[Application] OpenURL http://twitter.com/intent/tweet?text=test+%23hashtag\n", log);
 			Assert.Contains("[Application] OpenURL http://line.naver.jp/R/msg/text/?test\n", log);
-			Assert.Contains("[Application] OpenURL mailto:?subject=test+subject&body=test+content", log);
+			Assert.Contains("[Application] OpenURL mailto:?subject=test%20subject&body=test%20content", log);
 		}
 	}
 
