@@ -124,17 +124,20 @@ public class ScreenTransition : MonoBehaviour
 			mInstance = this;
 			DontDestroyOnLoad(gameObject);
 
-			// Clears NeedWait on every tween finish. The panel is hidden only when the tween plays
-			// in reverse.
-			EventDelegate.Add(Tweener.onFinished, () =>
+			// Clears NeedWait on every tween finish. The panel is hidden only when the tween has
+			// faded it out (ForceFadeOut runs from 1 to 0). An instance made in code has no tween.
+			if (Tweener != null)
 			{
-				NeedWait = false;
-				// フェードアウトが完了したらパネルを無効化（ボタン押せるように）
-				if (Tweener.direction == AnimationOrTween.Direction.Reverse && Panel != null)
+				EventDelegate.Add(Tweener.onFinished, () =>
 				{
-					Panel.SetActive(false);
-				}
-			});
+					NeedWait = false;
+					// フェードアウトが完了したらパネルを無効化（ボタン押せるように）
+					if (Tweener.value == 0f && Panel != null)
+					{
+						Panel.SetActive(false);
+					}
+				});
+			}
 		}
 		else
 		{
@@ -181,7 +184,7 @@ public class ScreenTransition : MonoBehaviour
 	{
 		// パネルが動いているとき($Panel.activeSelf)
 		// パネルが動き始めてから0.1秒くらいたったら(Time.realtimeSinceStartup - starttime > ShortWait)
-		if (Panel.activeSelf && Time.realtimeSinceStartup - starttime > ShortWait
+		if (Panel != null && Panel.activeSelf && Time.realtimeSinceStartup - starttime > ShortWait
 			&& needloading && showmigy)
 		{
 			if (LoadingImage != null)
@@ -252,10 +255,14 @@ public class ScreenTransition : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Runs forward from 1 to 0, not in reverse, so the onFinished check does not hide Panel.
+	/// Runs forward from 1 to 0; the onFinished check hides Panel at the end.
 	/// </summary>
 	public void ForceFadeOut(float fadeOutTime = 0.5f)
 	{
+		if (Tweener == null)
+		{
+			return;
+		}
 		Tweener.from = 1;
 		Tweener.to = 0;
 		Tweener.duration = fadeOutTime;
