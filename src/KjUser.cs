@@ -398,6 +398,8 @@ public class KjUser : Common.MonoSingleton<KjUser>
 			{
 				yield return null;
 			}
+			// The retry keeps its own copy for replay, so the failed attempt's goes.
+			yield return instance.StartCoroutine(NorvaNoAPIRecover.RemoveRequest(www));
 		}
 	}
 

@@ -53,10 +53,10 @@ public class NorvaNoAPIRecover : MonoBehaviour
 				if (api_object.url.Equals (string.Empty) || api_object.data.Equals (string.Empty))
 					continue;
 				
-				WWW www = NorvaNoServer.CallGameServerAPI (api_object.url, api_object.data);
+				// Each try, a retry after the error dialog included, sends the request anew.
 				Common.MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine (() => 
 				{
-					return www;
+					return NorvaNoServer.CallGameServerAPI (api_object.url, api_object.data);
 				}, 
                     (string json) =>
                     {

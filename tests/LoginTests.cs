@@ -198,11 +198,16 @@ public class LoginTests
 			game.Launch();
 			game.Tap("TapStartButton");
 			game.Until(() => game.Requests("game/save.php") == 2);
+			// The error dialog's OK sends the replay again.
+			game.Tap("KjConfirmOKDialog(Clone)[1]/OKButton");
+			game.Until(() => game.Requests("game/save.php") == 3);
 			game.Server.ClearStatus();
 
 			game.Launch();
 			game.Tap("TapStartButton");
-			game.Until(() => game.Requests("game/save.php {kills=3") == 3);
+			game.Until(() => game.Requests("game/save.php {kills=3") == 4);
+			game.Run(1f);
+			Assert.Equal(4, game.Requests("game/save.php"));
 		}
 	}
 
