@@ -51,8 +51,8 @@ public class LevelBlockBuilder : MonoBehaviour {
 			return;
 
 		Vector3 spawnPosition=newBlock.GetComponent<StageBlock>().LeftJoint.transform.position+Vector3.up*2.2f;
-		GameObject obj=SceneryPrefabs[Random.Range(0,SceneryPrefabs.Count)];
-		GameObject newObj=Instantiate(obj, spawnPosition, Quaternion.identity) as GameObject;
+		GameObject prefab=SceneryPrefabs[Random.Range(0,SceneryPrefabs.Count)];
+		GameObject newObj=Instantiate(prefab, spawnPosition, Quaternion.identity) as GameObject;
 		if(SceneryParent!=null) {
 			newObj.transform.parent=SceneryParent.transform;
 		}
@@ -67,14 +67,14 @@ public class LevelBlockBuilder : MonoBehaviour {
 			return;
 		}
 
-		Collider[] col=newBlock.GetComponentsInChildren<Collider>();
-		GameObject parentObj=col[Random.Range(0,col.Length)].gameObject;
+		Collider[] colliders=newBlock.GetComponentsInChildren<Collider>();
+		GameObject parentObj=colliders[Random.Range(0,colliders.Length)].gameObject;
 		Vector3 spawnPosition=parentObj.transform.position;
 		// Places the item 3.5 units above the top of a randomly chosen collider.
 		spawnPosition.y+=parentObj.collider.bounds.extents.y+3.5f;
-		GameObject obj=ItemsPrefabs[Random.Range(0,ItemsPrefabs.Count)];
-		GameObject newObj=Instantiate(obj, spawnPosition, Quaternion.identity) as GameObject;
-		newObj.name=obj.name;
+		GameObject prefab=ItemsPrefabs[Random.Range(0,ItemsPrefabs.Count)];
+		GameObject newObj=Instantiate(prefab, spawnPosition, Quaternion.identity) as GameObject;
+		newObj.name=prefab.name;
 		if(ItemParent!=null) {
 			newObj.transform.parent=ItemParent.transform;
 		}
@@ -86,14 +86,14 @@ public class LevelBlockBuilder : MonoBehaviour {
 			return;
 
 		ObstacleSpawner[] allObstaclesSpawners=newBlock.GetComponentsInChildren<ObstacleSpawner>();
-		foreach(ObstacleSpawner obstSp in allObstaclesSpawners) {
+		foreach(ObstacleSpawner obstacleSpawner in allObstaclesSpawners) {
 			if(Random.Range(0f, 1f)<ObstacleSpawnProbability) {
 				// Each passing spawner places at a randomly chosen spawner, which may be one
 				// already used.
 				GameObject parentObj=allObstaclesSpawners[Random.Range(0,allObstaclesSpawners.Length)].gameObject;
 				Vector3 spawnPosition=parentObj.transform.position;
-				GameObject obj=ObstaclePrefabs[Random.Range(0,ObstaclePrefabs.Count)];
-				GameObject newObj=Instantiate(obj, spawnPosition, Quaternion.identity) as GameObject;
+				GameObject prefab=ObstaclePrefabs[Random.Range(0,ObstaclePrefabs.Count)];
+				GameObject newObj=Instantiate(prefab, spawnPosition, Quaternion.identity) as GameObject;
 				if(ObstacleParent!=null) {
 					newObj.transform.parent=ObstacleParent.transform;
 				}
@@ -103,20 +103,20 @@ public class LevelBlockBuilder : MonoBehaviour {
 	}
 
 	private void AddEnemy(GameObject newBlock) {
-		EnemySpawner[] enSp=newBlock.GetComponentsInChildren<EnemySpawner>();
-		foreach(EnemySpawner eSp in enSp) {
+		EnemySpawner[] enemySpawners=newBlock.GetComponentsInChildren<EnemySpawner>();
+		foreach(EnemySpawner enemySpawner in enemySpawners) {
 			if(Random.Range(0f, 1f)<EnemySpawnProbability) {
-				List<GameObject> tmpEnemyPrefabs=DummyEnemyPrefabs;
+				List<GameObject> enemyPrefabs=DummyEnemyPrefabs;
 				if(Random.Range(0f, 1f)<ParasiteSpawnProbability) {
-					tmpEnemyPrefabs=ParasitePrefabs;
+					enemyPrefabs=ParasitePrefabs;
 				}
-				if(tmpEnemyPrefabs.Count<=0)
+				if(enemyPrefabs.Count<=0)
 					continue;
 
-				GameObject parentObj=eSp.gameObject;
+				GameObject parentObj=enemySpawner.gameObject;
 				Vector3 spawnPosition=parentObj.transform.position;
-				GameObject obj=tmpEnemyPrefabs[Random.Range(0,tmpEnemyPrefabs.Count)];
-				GameObject newObj=Instantiate(obj, spawnPosition, Quaternion.identity) as GameObject;
+				GameObject prefab=enemyPrefabs[Random.Range(0,enemyPrefabs.Count)];
+				GameObject newObj=Instantiate(prefab, spawnPosition, Quaternion.identity) as GameObject;
 				if(EnemyParent!=null) {
 					newObj.transform.parent=EnemyParent.transform;
 				}
