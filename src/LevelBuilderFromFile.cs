@@ -114,12 +114,12 @@ public class LevelBuilderFromFile : MonoBehaviour
         int i;
         for(i = 0; i < 20; ++i)
         {
-            GameObject obj = groundPool.AddToPoolFromPrefab(prefabGround);
-            obj.isStatic = false;
-            obj.SetActive(true);
+            GameObject ground = groundPool.AddToPoolFromPrefab(prefabGround);
+            ground.isStatic = false;
+            ground.SetActive(true);
             Vector3 pos = getPosFromCoordinates(i, 0);
-            InitGround(obj, pos);
-            groundList.Add(obj);
+            InitGround(ground, pos);
+            groundList.Add(ground);
         }
         RowCountFromLastFiles = i;
     }
@@ -608,27 +608,27 @@ public class LevelBuilderFromFile : MonoBehaviour
 
 	int checkElementsToDeactive(List<GameObject> objList)
 	{
-		int cnt = 0;
+		int count = 0;
 		for (int currentIndex = 0; currentIndex < objList.Count; currentIndex++)
 		{
 			if (objList[currentIndex] != null && !isElementInFrustrum(objList[currentIndex]) && objList[currentIndex].activeSelf)
 			{
 				objList[currentIndex].SetActive(false);
-				cnt++;
+				count++;
 			}
 		}
 
-		return cnt;
+		return count;
 	}
 
     void Update()
     {
         if (IsInBossMode)
         {
-            int i = 0;
-            i = checkElementsToDeactive(groundPool.Pool);
+            int deactivatedCount = 0;
+            deactivatedCount = checkElementsToDeactive(groundPool.Pool);
             RefreshGroundList();
-            for(; i > 0; i--)
+            for(; deactivatedCount > 0; deactivatedCount--)
             {
                 GameObject activeGround = groundPool.Get();
                 activeGround.SetActive(true);
