@@ -78,18 +78,18 @@ public static class LevelData
 
     private static int[] ShuffleArray(int count)
     {
-        int[] temp = new int[count];
+        int[] shuffled = new int[count];
 
-        for (int currentIndex = temp.Length - 1; currentIndex > 0; --currentIndex)
+        for (int currentIndex = shuffled.Length - 1; currentIndex > 0; --currentIndex)
         {
             int index = UnityEngine.Random.Range(0, currentIndex);
 
-            int tempIndex = temp[currentIndex];
-            temp[currentIndex] = temp[index];
-            temp[index] = tempIndex;
+            int swapped = shuffled[currentIndex];
+            shuffled[currentIndex] = shuffled[index];
+            shuffled[index] = swapped;
         }
 
-        return temp;
+        return shuffled;
     }
 
     public static void LoadRun()
