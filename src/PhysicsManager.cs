@@ -12,10 +12,10 @@ public class PhysicsManager : MonoBehaviour
 		public GameObject joint;
 		public GameObject parent;
 
-		public ConnectBone(GameObject j = null, GameObject p = null)
+		public ConnectBone(GameObject joint = null, GameObject parent = null)
 		{
-			joint = j;
-			parent = p;
+			this.joint = joint;
+			this.parent = parent;
 		}
 	}
 	public ConnectBone[] connect_bone_list;
