@@ -62,9 +62,9 @@ public class PlayerItemController : MonoBehaviour
         playerController = GetComponent<PlayerController>();
         deathController = GetComponent<PlayerDeathController>();
         animController = GetComponent<PlayerAnimationController>();
-        foreach (ItemEffect i in ItemEffects)
+        foreach (ItemEffect effect in ItemEffects)
         {
-            ResourceLoader.UploadObjectToVRAM(i.FXPrefab);
+            ResourceLoader.UploadObjectToVRAM(effect.FXPrefab);
         }
     }
 
