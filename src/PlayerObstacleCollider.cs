@@ -64,10 +64,10 @@ public class PlayerObstacleCollider : MonoBehaviour
 		}
 		else if( other.gameObject.layer == 23 )
 		{
-			GameObject go = other.transform.parent.gameObject;			
+			GameObject dropObject = other.transform.parent.gameObject;			
 			
-			Coin	coin = go.GetComponent<Coin>();
-			Card	card = go.GetComponent<Card>();
+			Coin	coin = dropObject.GetComponent<Coin>();
+			Card	card = dropObject.GetComponent<Card>();
 			
 			if (coin != null)
 			{
@@ -75,7 +75,7 @@ public class PlayerObstacleCollider : MonoBehaviour
 				// counted twice.
 				if (!coin.enabled) return;
 				
-				UITextPopUpManager.GetInstance.GenerateTextPopup (UITextPopUpManager.TextType.Coin, "+" + coin.Rate, go.transform);			
+				UITextPopUpManager.GetInstance.GenerateTextPopup (UITextPopUpManager.TextType.Coin, "+" + coin.Rate, dropObject.transform);			
 				DropManager.instance.AddMoney(coin);
 				UIManager.GetInstance.SetCoinAquiredCount( DropManager.instance.CoinObtained );
 				SoundMaster.PlaySound("SE/se_025_Get_Gold");
@@ -84,8 +84,8 @@ public class PlayerObstacleCollider : MonoBehaviour
 			}
 			else if (card != null)
 			{
-				GameObject	fx = Instantiate(ResourceLoader.GetInstance.FXCardGet, UITextPopUpManager.GetNGUIPos (go.transform.position), Quaternion.identity) as GameObject;
-				fx.GetComponent<CardFX>().From = UITextPopUpManager.GetNGUIPos (go.transform.position);
+				GameObject	fx = Instantiate(ResourceLoader.GetInstance.FXCardGet, UITextPopUpManager.GetNGUIPos (dropObject.transform.position), Quaternion.identity) as GameObject;
+				fx.GetComponent<CardFX>().From = UITextPopUpManager.GetNGUIPos (dropObject.transform.position);
 				
 				DropManager.instance.AddCard(card);
 				UIManager.GetInstance.SetCardAquiredCount( DropManager.instance.GetCardReceivedCount() );
