@@ -158,17 +158,17 @@ public class PlayerRespawnController : MonoBehaviour
 	{
 		if (isRespawning)
 		{
-			Vector3 vel = safePosition - localTransform.position;
+			Vector3 toSafePosition = safePosition - localTransform.position;
 			// Arrival is detected once the target lies behind the player on x; the flight speed is
 			// constant regardless of distance.
-			if ( vel.x < 0 )
+			if ( toSafePosition.x < 0 )
 			{
 				isRespawning = false;
 				RespawnFinish();
 			}
 			else
 			{
-				localTransform.position += vel.normalized * Time.deltaTime * Speed;
+				localTransform.position += toSafePosition.normalized * Time.deltaTime * Speed;
 				
 				if (!followCamera.following)
 				{
