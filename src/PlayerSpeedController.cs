@@ -62,10 +62,10 @@ public class PlayerSpeedController : MonoBehaviour
 	private void Update()
 	{
 		timer += Time.deltaTime;
-		int tmprank = getNewCurrentRank();
-		if( tmprank > currentRank )
+		int newRank = getNewCurrentRank();
+		if( newRank > currentRank )
 		{
-			currentRank = tmprank;
+			currentRank = newRank;
 			// Each new rank adds its factor once; skipping several ranks in one frame adds only
 			// the highest rank's factor.
 			controller.SpeedFactor += Ranks[currentRank].SpeedFactorToAdd;
