@@ -33,11 +33,11 @@ public class PoolManager
     /// <param name="prefab">Prefab.</param>
     public GameObject AddToPoolFromPrefab(GameObject prefab)
     {
-        GameObject go =  GameObject.Instantiate(prefab) as GameObject;
+        GameObject created =  GameObject.Instantiate(prefab) as GameObject;
         // Inactive objects count as free in Get.
-        go.SetActive(false);
-        Pool.Add(go);
-        return go;
+        created.SetActive(false);
+        Pool.Add(created);
+        return created;
     }
 
 
@@ -47,22 +47,22 @@ public class PoolManager
     /// <returns>The get.</returns>
     public GameObject Get()
     {
-        GameObject go = null;
+        GameObject found = null;
 
         // Returns the first inactive object; callers must activate it themselves, or the same
         // object is handed out again.
-        foreach (GameObject obj in Pool) {
-            if (obj.activeSelf == false) {
-                go = obj;
+        foreach (GameObject pooled in Pool) {
+            if (pooled.activeSelf == false) {
+                found = pooled;
                 break;
             }
         }
 
-        if (go == null) {
+        if (found == null) {
             // Grows the pool when all are in use; the prefab must be set first by
             // GeneratePoolFromPrefab.
-            go = AddToPoolFromPrefab(Prefab);
+            found = AddToPoolFromPrefab(Prefab);
         }
-        return go;
+        return found;
     }
 }
