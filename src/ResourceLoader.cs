@@ -108,15 +108,15 @@ public class ResourceLoader : MonoBehaviour
         // Sprites are matched by name against each item's "image" entry. A name that is not in the
         // atlas maps to null. A key that appears twice in KjUser.Items makes Add throw.
         Sprite[] atlas = Resources.LoadAll<Sprite>("Atlases/Battle/3DUI/Battle3DUIAtlas");
-        foreach (var a in KjUser.Items)
+        foreach (var item in KjUser.Items)
         {
-            DropItemSprites.Add(a.Key, LoadSpriteAsset(atlas, a.Value["image"]));
+            DropItemSprites.Add(item.Key, LoadSpriteAsset(atlas, item.Value["image"]));
         }
 
         // Every object in ReferenceLoadables is walked so its textures are touched early. A null
         // entry would throw here.
-        foreach(GameObject o in ReferenceLoadables)
-            UploadObjectToVRAM(o);
+        foreach(GameObject loadable in ReferenceLoadables)
+            UploadObjectToVRAM(loadable);
 	}
 
     /// <summary>
@@ -125,10 +125,10 @@ public class ResourceLoader : MonoBehaviour
     private Sprite LoadSpriteAsset(Sprite[] sprites, string path)
     {
         Sprite found = null;
-        foreach (Sprite s in sprites)
-            if (s.name == path)
+        foreach (Sprite sprite in sprites)
+            if (sprite.name == path)
             {
-                found = s;
+                found = sprite;
                 break;
             }
         return found;
@@ -138,10 +138,10 @@ public class ResourceLoader : MonoBehaviour
 	/// Reads the main texture of every material on the object and its children, including inactive
 	/// ones. The width is stored but never used.
 	/// </summary>
-	static public void UploadObjectToVRAM(GameObject obj)
+	static public void UploadObjectToVRAM(GameObject target)
 	{
 		int texWidth = 0;
-		foreach (Renderer r in obj.GetComponentsInChildren<Renderer>(true)) 
+		foreach (Renderer r in target.GetComponentsInChildren<Renderer>(true)) 
 		{
 			foreach (Material m in r.sharedMaterials)
 			{
