@@ -19,22 +19,22 @@ public class SingleBlock : MonoBehaviour
 		if(StageTheme.Instance == null)
 			return;
 
-		Texture res = null;
+		Texture texture = null;
 
 		switch(type)
 		{
 		case BlockType.Normal1:
-			res = StageTheme.Instance.GetTexture(StageTheme.TextureType.SingleBlock1);
+			texture = StageTheme.Instance.GetTexture(StageTheme.TextureType.SingleBlock1);
 			break;
 		case BlockType.Normal2:
-			res = StageTheme.Instance.GetTexture(StageTheme.TextureType.SingleBlock2);
+			texture = StageTheme.Instance.GetTexture(StageTheme.TextureType.SingleBlock2);
 			break;
 		case BlockType.Fill:
-			res = StageTheme.Instance.GetTexture(StageTheme.TextureType.FillBlock);
+			texture = StageTheme.Instance.GetTexture(StageTheme.TextureType.FillBlock);
 			break;
 		}
 
-		mesh.materials[0].mainTexture = res;
+		mesh.materials[0].mainTexture = texture;
 
 		// Fill blocks are textured first, then hidden when the theme turns them off.
 		if(type == BlockType.Fill && !StageTheme.FillBlockEnabled)
