@@ -146,14 +146,14 @@ public class UIManager : MonoBehaviour
 		}
 	}
 	
-	public void OnDisplayDistance (float val)
+	public void OnDisplayDistance (float totalDistance)
 	{
 		if (KjUser.IsFreeRun()) {
 			// Distance is shown only in free run, truncated and grouped, e.g. 12345.6 gives
 			// "12,345 m".
-			var str = ((int)val).ToString("N0") + " m";
-			if (distance.text != str) {
-				distance.text = str;
+			var text = ((int)totalDistance).ToString("N0") + " m";
+			if (distance.text != text) {
+				distance.text = text;
 			}
 		}
 	}
