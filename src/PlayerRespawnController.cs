@@ -52,8 +52,7 @@ public class PlayerRespawnController : MonoBehaviour
 		localTransform.position = new Vector3(followCamera.transform.position.x - 20, 15, 0);
 		followCamera.SetFollowing(false, false);
 
-		Vector3 safePos = getSafePosition();
-		safePosition = safePos;
+		safePosition = getSafePosition();
 		animController.PlayAnim(PlayerAnimationController.AnimationStates.Fall, 0.2f);
 		GetComponent<InvincibilityController>().StopAllEffect();
 		GetComponent<PlayerSkillController>().RefreshUsableSkills();
