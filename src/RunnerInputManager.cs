@@ -138,8 +138,7 @@ public class RunnerInputManager : MonoBehaviour
 		bool found = GetTouchForFingerId(LastRopeFingerId, out t);
 		// Uses the position of the rope finger if it is still touching, and the mouse position
 		// otherwise.
-		Vector3 result = found ? new Vector3(t.position.x, t.position.y, 0.0f) : Input.mousePosition;
-		return result;
+		return found ? new Vector3(t.position.x, t.position.y, 0.0f) : Input.mousePosition;
 	}
 
 	public static bool IsPressingJump()
