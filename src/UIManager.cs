@@ -209,8 +209,7 @@ public class UIManager : MonoBehaviour
 		// The label is rebuilt only when HP changes. lastHP starts at -1 so the first frame always
 		// writes it.
 		if (currHp != lastHP) {
-			var str = string.Format("{0} / {1}", currHp, maxHp);
-			HPLable.text = str;
+			HPLable.text = string.Format("{0} / {1}", currHp, maxHp);
 
 			lastHP = currHp;
 		}
