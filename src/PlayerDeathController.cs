@@ -70,8 +70,7 @@ public class PlayerDeathController : MonoBehaviour
         // HP is set to 0 first, so the HP check in Update also sees the player as dead.
         characteristics.SetCurrentHP(0);
         RunnerInputManager.IgnoreInput = true;
-        CameraFollowRunner cam = Camera.main.GetComponent<CameraFollowRunner>();
-        cam.SetFollowing(false, true);
+        Camera.main.GetComponent<CameraFollowRunner>().SetFollowing(false, true);
         IsDead = true;
         GetComponent<AttackController>().CancelAttack();
         animController.PlayAnim(PlayerAnimationController.AnimationStates.Dead, 0);
