@@ -376,7 +376,7 @@ public class LevelBuilderFromFile : MonoBehaviour
                 prefabName = "Prefabs/GroundHoleRight";
         }
 
-        GameObject newGround = spawnGroundAtPos(prefabName, pos);
+        spawnGroundAtPos(prefabName, pos);
 
 #if DEBUG
         DebugHelper.Log("Spawning hole at " + pos.ToString());
