@@ -50,7 +50,7 @@ public class PersistentController : MonoBehaviour
             return;
         }
 
-        if (Application.loadedLevelName != "Runner00")
+        if (Application.loadedLevelName != DistanceManager.RunnerScene)
         {
             DestroyInstanceGameObject();
             DestroyImmediate(gameObject);
