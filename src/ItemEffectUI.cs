@@ -52,12 +52,12 @@ public class ItemEffectUI : MonoBehaviour
     /// <summary>
     /// 道具效果结束时，把响应的道具图标从ItemPanel中去掉
     /// </summary>
-    /// <param name="itemToAdd">道具代号</param>
-    public void StopEffect(Item.ItemElement itemToAdd)
+    /// <param name="itemToRemove">道具代号</param>
+    public void StopEffect(Item.ItemElement itemToRemove)
     {
-        if (DisplayedItems.Contains(itemToAdd))
+        if (DisplayedItems.Contains(itemToRemove))
         {
-            int index = DisplayedItems.FindIndex(x => x == itemToAdd);
+            int index = DisplayedItems.FindIndex(x => x == itemToRemove);
             // Removing from the middle shifts later items down, and updateDisplay then redraws
             // every slot so the icons stay contiguous.
             Sprites[index].enabled = false;
