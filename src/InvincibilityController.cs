@@ -14,7 +14,7 @@ public class InvincibilityController : MonoBehaviour
     public ParticleSystem SkyParticle;
     public GameObject[] VisualObjs;
 
-    TweenMeshAlpha TweenAlpha;
+    TweenMeshAlpha bodyAlpha;
     InvincibleFeedbacks currentFeedback;
     PlayerDeathController deathController;
 	ModelController modelController;
@@ -103,19 +103,19 @@ public class InvincibilityController : MonoBehaviour
 
     void StartBlinkEffect()
     {
-        TweenAlpha = modelController.ModelHelper.BodyAlphaController;
+        bodyAlpha = modelController.ModelHelper.BodyAlphaController;
         // PingPong loops the body alpha so the model blinks until stopped.
-        TweenAlpha.enabled = true;
-        TweenAlpha.style = UITweener.Style.PingPong;
-        TweenAlpha.PlayForward();
+        bodyAlpha.enabled = true;
+        bodyAlpha.style = UITweener.Style.PingPong;
+        bodyAlpha.PlayForward();
     }
 
     void StopBlinkingEffect()
     {
-		TweenAlpha = modelController.ModelHelper.BodyAlphaController;
+		bodyAlpha = modelController.ModelHelper.BodyAlphaController;
         // Switching to Once lets the current tween finish a single run and stop.
-        TweenAlpha.style = UITweener.Style.Once;
-        TweenAlpha.PlayForward();
+        bodyAlpha.style = UITweener.Style.Once;
+        bodyAlpha.PlayForward();
     }
 
     public void SetInvincible(float duration, InvincibleFeedbacks feedbackMode, bool resetTimer)
