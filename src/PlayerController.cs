@@ -271,7 +271,7 @@ public class PlayerController : MonoBehaviour {
 				// The landing effect spawns only on the frame the hero becomes grounded after a
 				// fast fall.
 				if (wasGrounded != IsGrounded && applyLandingFX && !ropeController.HasRopeActive(true)) {
-					GameObject landingGo = ResourceLoader.GetInstance.GetNewPolledLandingFX();
+					GameObject landingGo = ResourceLoader.GetInstance.GetNewPooledLandingFX();
 					Vector3 bottomPost = transform.position;
 					bottomPost.y = Mathf.Max(bottomPost.y, 0.5f);
 					landingGo.transform.position = bottomPost;

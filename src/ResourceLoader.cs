@@ -28,12 +28,12 @@ public class ResourceLoader : MonoBehaviour
     public GameObject DummyDeathFXPrefab = null;
 
     // POOLING VARIABLES. DECLARE ONE FOR EACH TYPE OF POLLED OBJECT.
-    private List<GameObject> DefaultGetItemFXPoll   = new List<GameObject>();
-    private List<GameObject> DefaultHitFXPoll       = new List<GameObject>();
-    private List<GameObject> CriticalHitFXPoll      = new List<GameObject>();
-    private List<GameObject> LandingFXPoll          = new List<GameObject>();
-    private List<GameObject> CoinItemPoll           = new List<GameObject>();
-    private List<GameObject> CardItemPoll           = new List<GameObject>();
+    private List<GameObject> DefaultGetItemFXPool   = new List<GameObject>();
+    private List<GameObject> DefaultHitFXPool       = new List<GameObject>();
+    private List<GameObject> CriticalHitFXPool      = new List<GameObject>();
+    private List<GameObject> LandingFXPool          = new List<GameObject>();
+    private List<GameObject> CoinItemPool           = new List<GameObject>();
+    private List<GameObject> CardItemPool           = new List<GameObject>();
     private List<GameObject> DefaultDeathFXPool = new List<GameObject>();
     private List<GameObject> DummyDeathFXPool = new List<GameObject>();
 
@@ -64,45 +64,45 @@ public class ResourceLoader : MonoBehaviour
         // Setup pool objects.
 
         // Get Item FX
-        while(DefaultGetItemFXPoll.Count < 5)
+        while(DefaultGetItemFXPool.Count < 5)
         {
-            AddNewElementInPoll(DefaultGetItemFXPoll, DefaultGetItemFXPrefab);
+            AddNewElementInPool(DefaultGetItemFXPool, DefaultGetItemFXPrefab);
         }
 
-        while (DefaultHitFXPoll.Count < 5)
+        while (DefaultHitFXPool.Count < 5)
         {
-            AddNewElementInPoll(DefaultHitFXPoll, DefaultHitFXPrefab);
+            AddNewElementInPool(DefaultHitFXPool, DefaultHitFXPrefab);
         }
 
-        while (CriticalHitFXPoll.Count < 3)
+        while (CriticalHitFXPool.Count < 3)
         {
-            AddNewElementInPoll(CriticalHitFXPoll, CriticalHitFXPrefab);
+            AddNewElementInPool(CriticalHitFXPool, CriticalHitFXPrefab);
         }
 
-        while (LandingFXPoll.Count < 5)
+        while (LandingFXPool.Count < 5)
         {
-            AddNewElementInPoll(LandingFXPoll, LandingFXPrefab);
+            AddNewElementInPool(LandingFXPool, LandingFXPrefab);
         }
 
         while (DefaultDeathFXPool.Count < 5)
         {
-            AddNewElementInPoll(DefaultDeathFXPool, DefaultDeathFXPrefab);
+            AddNewElementInPool(DefaultDeathFXPool, DefaultDeathFXPrefab);
         }
 
         while (DummyDeathFXPool.Count < 5)
         {
-            AddNewElementInPoll(DummyDeathFXPool, DummyDeathFXPrefab);
+            AddNewElementInPool(DummyDeathFXPool, DummyDeathFXPrefab);
         }
 
-        while (CoinItemPoll.Count < 5)
+        while (CoinItemPool.Count < 5)
         {
-            AddNewElementInPoll(CoinItemPoll, DropCoinPrefab);
+            AddNewElementInPool(CoinItemPool, DropCoinPrefab);
         }
 
 
-        while (CardItemPoll.Count < 5)
+        while (CardItemPool.Count < 5)
         {
-            AddNewElementInPoll(CardItemPoll, DropCardPrefab);
+            AddNewElementInPool(CardItemPool, DropCardPrefab);
         }
 
         // Sprites are matched by name against each item's "image" entry. A name that is not in the
@@ -161,9 +161,9 @@ public class ResourceLoader : MonoBehaviour
 
     /// <summary>
     /// Each new copy is created inactive and parented under this loader. Because of that, the pool
-    /// treats it as free until GetPolledObject activates it.
+    /// treats it as free until GetPooledObject activates it.
     /// </summary>
-    private GameObject AddNewElementInPoll(List<GameObject> currList, GameObject prefab)
+    private GameObject AddNewElementInPool(List<GameObject> currList, GameObject prefab)
     {
         GameObject newObject = Instantiate(prefab) as GameObject;
         UploadObjectToVRAM(newObject);
@@ -178,7 +178,7 @@ public class ResourceLoader : MonoBehaviour
     /// A copy is free only while it is inactive. Callers hand it back by deactivating it, since
     /// nothing here returns copies on its own.
     /// </summary>
-    private GameObject GetPolledObject(List<GameObject> currList, GameObject prefab)
+    private GameObject GetPooledObject(List<GameObject> currList, GameObject prefab)
     {
         GameObject objectReturned = null;
 
@@ -195,7 +195,7 @@ public class ResourceLoader : MonoBehaviour
 
         if(objectReturned == null)
         {
-            objectReturned = AddNewElementInPoll(currList, prefab);
+            objectReturned = AddNewElementInPool(currList, prefab);
         }
 
         if (objectReturned != null)
@@ -218,41 +218,41 @@ public class ResourceLoader : MonoBehaviour
         return objectReturned;
     }
 
-    public GameObject GetNewPolledItemFX()
+    public GameObject GetNewPooledItemFX()
     {
-        return GetPolledObject(DefaultGetItemFXPoll, DefaultGetItemFXPrefab);
+        return GetPooledObject(DefaultGetItemFXPool, DefaultGetItemFXPrefab);
     }
-    public GameObject GetNewPolledHitFX()
+    public GameObject GetNewPooledHitFX()
     {
-        return GetPolledObject(DefaultHitFXPoll, DefaultHitFXPrefab);
-    }
-
-    public GameObject GetNewPolledCriticalHitFX()
-    {
-        return GetPolledObject(CriticalHitFXPoll, CriticalHitFXPrefab);
+        return GetPooledObject(DefaultHitFXPool, DefaultHitFXPrefab);
     }
 
-    public GameObject GetNewPolledLandingFX()
+    public GameObject GetNewPooledCriticalHitFX()
     {
-        return GetPolledObject(LandingFXPoll, LandingFXPrefab);
+        return GetPooledObject(CriticalHitFXPool, CriticalHitFXPrefab);
+    }
+
+    public GameObject GetNewPooledLandingFX()
+    {
+        return GetPooledObject(LandingFXPool, LandingFXPrefab);
     }
 
     public GameObject GetDefaultDeathFX() 
     {
-        return GetPolledObject(DefaultDeathFXPool, DefaultDeathFXPrefab);
+        return GetPooledObject(DefaultDeathFXPool, DefaultDeathFXPrefab);
     }
     public GameObject GetDummyDeathFX()
     {
-        return GetPolledObject(DummyDeathFXPool, DummyDeathFXPrefab);
+        return GetPooledObject(DummyDeathFXPool, DummyDeathFXPrefab);
     }
-    public GameObject GetPolledDummyCoin()
+    public GameObject GetPooledDummyCoin()
     {
-        return GetPolledObject(CoinItemPoll, DropCoinPrefab);
+        return GetPooledObject(CoinItemPool, DropCoinPrefab);
     }
 
-    public GameObject GetPolledDummyCard()
+    public GameObject GetPooledDummyCard()
     {
-        return GetPolledObject(CardItemPoll, DropCardPrefab);
+        return GetPooledObject(CardItemPool, DropCardPrefab);
     }
 
     /// <summary>

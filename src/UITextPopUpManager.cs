@@ -35,13 +35,13 @@ public class UITextPopUpManager : MonoBehaviour
 	private GameObject ComboObj;
 	private GameObject CurrentUsedCoin;
 
-	private List<GameObject> DamageEnemyPoll = new List<GameObject>();
-	private List<GameObject> DamageCriticalEnemyPoll = new List<GameObject>();
-	private List<GameObject> DamagePlayerPoll = new List<GameObject>();
-	private List<GameObject> CoinPoll = new List<GameObject>();
-	private List<GameObject> HealPoll = new List<GameObject>();
-	private List<GameObject> ItemPoll = new List<GameObject>();
-	private List<GameObject> PenaltyDamagePlayerPoll = new List<GameObject>();
+	private List<GameObject> DamageEnemyPool = new List<GameObject>();
+	private List<GameObject> DamageCriticalEnemyPool = new List<GameObject>();
+	private List<GameObject> DamagePlayerPool = new List<GameObject>();
+	private List<GameObject> CoinPool = new List<GameObject>();
+	private List<GameObject> HealPool = new List<GameObject>();
+	private List<GameObject> ItemPool = new List<GameObject>();
+	private List<GameObject> PenaltyDamagePlayerPool = new List<GameObject>();
 
 	private static UITextPopUpManager _instance = null;
 
@@ -74,32 +74,32 @@ public class UITextPopUpManager : MonoBehaviour
 
 		// Each pool starts with five hidden instances. Only the first of each pool, plus the combo
 		// object, is passed to UploadObjectToVRAM.
-		while(DamageEnemyPoll.Count < 5)
-			addToPollList(DamageEnemyPoll, DamageEnemyPrefab);
-		while(DamageCriticalEnemyPoll.Count < 5)
-			addToPollList(DamageCriticalEnemyPoll, DamageCriticalEnemyPrefab);
-		while(DamagePlayerPoll.Count < 5)
-			addToPollList(DamagePlayerPoll, DamagePlayerPrefab);
-		while(CoinPoll.Count < 5)
-			addToPollList(CoinPoll, CoinPrefab);
-		while(HealPoll.Count < 5)
-			addToPollList(HealPoll, HealPrefab);
-		while(ItemPoll.Count < 5)
-			addToPollList(ItemPoll, ItemPrefab);
-		while(PenaltyDamagePlayerPoll.Count < 5)
-			addToPollList(PenaltyDamagePlayerPoll, PenaltyDamagePlayerPrefab);
+		while(DamageEnemyPool.Count < 5)
+			addToPoolList(DamageEnemyPool, DamageEnemyPrefab);
+		while(DamageCriticalEnemyPool.Count < 5)
+			addToPoolList(DamageCriticalEnemyPool, DamageCriticalEnemyPrefab);
+		while(DamagePlayerPool.Count < 5)
+			addToPoolList(DamagePlayerPool, DamagePlayerPrefab);
+		while(CoinPool.Count < 5)
+			addToPoolList(CoinPool, CoinPrefab);
+		while(HealPool.Count < 5)
+			addToPoolList(HealPool, HealPrefab);
+		while(ItemPool.Count < 5)
+			addToPoolList(ItemPool, ItemPrefab);
+		while(PenaltyDamagePlayerPool.Count < 5)
+			addToPoolList(PenaltyDamagePlayerPool, PenaltyDamagePlayerPrefab);
 
 		ResourceLoader.UploadObjectToVRAM(ComboObj);
-		ResourceLoader.UploadObjectToVRAM(DamageEnemyPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(DamageCriticalEnemyPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(DamagePlayerPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(CoinPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(HealPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(ItemPoll[0]);
-		ResourceLoader.UploadObjectToVRAM(PenaltyDamagePlayerPoll[0]);
+		ResourceLoader.UploadObjectToVRAM(DamageEnemyPool[0]);
+		ResourceLoader.UploadObjectToVRAM(DamageCriticalEnemyPool[0]);
+		ResourceLoader.UploadObjectToVRAM(DamagePlayerPool[0]);
+		ResourceLoader.UploadObjectToVRAM(CoinPool[0]);
+		ResourceLoader.UploadObjectToVRAM(HealPool[0]);
+		ResourceLoader.UploadObjectToVRAM(ItemPool[0]);
+		ResourceLoader.UploadObjectToVRAM(PenaltyDamagePlayerPool[0]);
 	}
 
-	void addToPollList(List<GameObject> currList, GameObject prefab)
+	void addToPoolList(List<GameObject> currList, GameObject prefab)
 	{
 		GameObject currObj = Instantiate(prefab) as GameObject;
 		currObj.transform.parent = transform;
@@ -111,7 +111,7 @@ public class UITextPopUpManager : MonoBehaviour
 	/// Returns the first inactive instance. If all are active, the pool grows by one, so pools have
 	/// no upper bound.
 	/// </summary>
-	GameObject getPolledItem(List<GameObject> currList, GameObject prefab)
+	GameObject getPooledItem(List<GameObject> currList, GameObject prefab)
 	{
 		GameObject currObj = null;
 		foreach(GameObject gObj in currList)
@@ -125,14 +125,14 @@ public class UITextPopUpManager : MonoBehaviour
 
 		if(currObj == null)
 		{
-			addToPollList(currList, prefab);
+			addToPoolList(currList, prefab);
 			currObj = currList[currList.Count - 1];
 		}
 
 		return currObj;
 	}
 
-	GameObject getPolledItem(TextType type)
+	GameObject getPooledItem(TextType type)
 	{
 		GameObject retObj = null;
 
@@ -151,19 +151,19 @@ public class UITextPopUpManager : MonoBehaviour
 
 		case TextType.DamageEnemy:
 		{
-			retObj = getPolledItem(DamageEnemyPoll, DamageEnemyPrefab);
+			retObj = getPooledItem(DamageEnemyPool, DamageEnemyPrefab);
 		}
 		break;
 		
 		case TextType.DamageCriticalEnemy:
 		{
-			retObj = getPolledItem(DamageCriticalEnemyPoll, DamageCriticalEnemyPrefab);
+			retObj = getPooledItem(DamageCriticalEnemyPool, DamageCriticalEnemyPrefab);
 		}
 		break;
 
 		case TextType.DamagePlayer:
 		{
-			retObj = getPolledItem(DamagePlayerPoll, DamagePlayerPrefab);
+			retObj = getPooledItem(DamagePlayerPool, DamagePlayerPrefab);
 		}
 		break;
 
@@ -174,7 +174,7 @@ public class UITextPopUpManager : MonoBehaviour
 				retObj = CurrentUsedCoin;
 			else
 			{
-				retObj = getPolledItem(CoinPoll, CoinPrefab);
+				retObj = getPooledItem(CoinPool, CoinPrefab);
 				CurrentUsedCoin = retObj;
 			}
 		}
@@ -182,7 +182,7 @@ public class UITextPopUpManager : MonoBehaviour
 		
 		case TextType.Heal:
 		{
-			retObj = getPolledItem(HealPoll, HealPrefab);
+			retObj = getPooledItem(HealPool, HealPrefab);
 		}
 		break;
 
@@ -190,13 +190,13 @@ public class UITextPopUpManager : MonoBehaviour
 		case TextType.Item:
 		case TextType.Skill:
 		{
-			retObj = getPolledItem(ItemPoll, ItemPrefab);
+			retObj = getPooledItem(ItemPool, ItemPrefab);
 		}
 		break;
 
 		case TextType.PenaltyDamagePlayer:
 		{
-			retObj = getPolledItem(PenaltyDamagePlayerPoll, PenaltyDamagePlayerPrefab);
+			retObj = getPooledItem(PenaltyDamagePlayerPool, PenaltyDamagePlayerPrefab);
 		}
 		break;
 		}
@@ -208,7 +208,7 @@ public class UITextPopUpManager : MonoBehaviour
 	{
 		GameObject currTextObj = null;
 
-		currTextObj = getPolledItem(type);
+		currTextObj = getPooledItem(type);
 
 		// CoinRaceEvent
 		if(type == TextType.Coin)
