@@ -114,11 +114,11 @@ public class UITextPopUpManager : MonoBehaviour
 	GameObject getPooledItem(List<GameObject> currList, GameObject prefab)
 	{
 		GameObject currObj = null;
-		foreach(GameObject gObj in currList)
+		foreach(GameObject pooled in currList)
 		{
-			if(!gObj.activeSelf)
+			if(!pooled.activeSelf)
 			{
-				currObj = gObj;
+				currObj = pooled;
 				break;
 			}
 		}
@@ -134,7 +134,7 @@ public class UITextPopUpManager : MonoBehaviour
 
 	GameObject getPooledItem(TextType type)
 	{
-		GameObject retObj = null;
+		GameObject popup = null;
 
 		switch(type)
 		{
@@ -145,25 +145,25 @@ public class UITextPopUpManager : MonoBehaviour
 			if(ComboObj == null)
 				ComboObj = Instantiate(ComboPrefab) as GameObject;
 
-			retObj = ComboObj;
+			popup = ComboObj;
 		}
 		break;
 
 		case TextType.DamageEnemy:
 		{
-			retObj = getPooledItem(DamageEnemyPool, DamageEnemyPrefab);
+			popup = getPooledItem(DamageEnemyPool, DamageEnemyPrefab);
 		}
 		break;
 		
 		case TextType.DamageCriticalEnemy:
 		{
-			retObj = getPooledItem(DamageCriticalEnemyPool, DamageCriticalEnemyPrefab);
+			popup = getPooledItem(DamageCriticalEnemyPool, DamageCriticalEnemyPrefab);
 		}
 		break;
 
 		case TextType.DamagePlayer:
 		{
-			retObj = getPooledItem(DamagePlayerPool, DamagePlayerPrefab);
+			popup = getPooledItem(DamagePlayerPool, DamagePlayerPrefab);
 		}
 		break;
 
@@ -171,18 +171,18 @@ public class UITextPopUpManager : MonoBehaviour
 		{
 			// to ensure that only one instance of coin will be present at any point of time
 			if(CurrentUsedCoin != null)
-				retObj = CurrentUsedCoin;
+				popup = CurrentUsedCoin;
 			else
 			{
-				retObj = getPooledItem(CoinPool, CoinPrefab);
-				CurrentUsedCoin = retObj;
+				popup = getPooledItem(CoinPool, CoinPrefab);
+				CurrentUsedCoin = popup;
 			}
 		}
 		break;
 		
 		case TextType.Heal:
 		{
-			retObj = getPooledItem(HealPool, HealPrefab);
+			popup = getPooledItem(HealPool, HealPrefab);
 		}
 		break;
 
@@ -190,18 +190,18 @@ public class UITextPopUpManager : MonoBehaviour
 		case TextType.Item:
 		case TextType.Skill:
 		{
-			retObj = getPooledItem(ItemPool, ItemPrefab);
+			popup = getPooledItem(ItemPool, ItemPrefab);
 		}
 		break;
 
 		case TextType.PenaltyDamagePlayer:
 		{
-			retObj = getPooledItem(PenaltyDamagePlayerPool, PenaltyDamagePlayerPrefab);
+			popup = getPooledItem(PenaltyDamagePlayerPool, PenaltyDamagePlayerPrefab);
 		}
 		break;
 		}
 
-		return retObj;
+		return popup;
 	}
 
 	public void GenerateTextPopup(TextType type, string text, Transform targetTransform, bool useTargetTransform)
