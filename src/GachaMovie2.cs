@@ -93,8 +93,8 @@ public class GachaMovie2 : MonoBehaviour
 
 			case 10:
 				TapInfo.SetActive(false);
-				Rigidbody aa = BoxcoverAnimator.GetComponent<Rigidbody>();
-				aa.AddForce(Vector3.up * moveSpeed * Time.deltaTime);
+				Rigidbody lidBody = BoxcoverAnimator.GetComponent<Rigidbody>();
+				lidBody.AddForce(Vector3.up * moveSpeed * Time.deltaTime);
 
 				// Once the lid rises above 10 local units, the lights start.
 				if(BoxcoverAnimator.gameObject.transform.localPosition.y > 10f) // 閾値は要調整
