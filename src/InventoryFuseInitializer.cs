@@ -135,18 +135,18 @@ public class InventoryFuseInitializer : BaseInitializer
 
                 // The dialog is shown the highest rarity among the materials; empty slots are
                 // skipped, so it is 0 if every slot is empty.
-                int mx = 0;
+                int rarity = 0;
                 foreach (var Card in FusePanel.CardSlots)
                 {
                     if (Card.Card != null)
                     {
-                        if (Card.Card.rare > mx)
+                        if (Card.Card.rare > rarity)
                         {
-                            mx = Card.Card.rare;
+                            rarity = Card.Card.rare;
                         }
                     }
                 }
-                ConfirmDialog.Rarity = mx;
+                ConfirmDialog.Rarity = rarity;
                 ConfirmDialog.Cost = FusePanel.Cost;
                 ConfirmDialog.OwnCoin = KjUser.User.submoney;
                 // Empty slots are kept here as null entries, unlike the request, which sends only
