@@ -136,13 +136,13 @@ public class InventoryFuseInitializer : BaseInitializer
                 // The dialog is shown the highest rarity among the materials; empty slots are
                 // skipped, so it is 0 if every slot is empty.
                 int rarity = 0;
-                foreach (var Card in FusePanel.CardSlots)
+                foreach (var slot in FusePanel.CardSlots)
                 {
-                    if (Card.Card != null)
+                    if (slot.Card != null)
                     {
-                        if (Card.Card.rare > rarity)
+                        if (slot.Card.rare > rarity)
                         {
-                            rarity = Card.Card.rare;
+                            rarity = slot.Card.rare;
                         }
                     }
                 }
@@ -293,7 +293,7 @@ public class InventoryFuseInitializer : BaseInitializer
     {
         // Clears the slots, the selection and the fixed base card, so the next fuse starts from an
         // empty state.
-        FusePanel.CardSlots.ForEach(Card => { if (Card != null) Card.Card = null; });
+        FusePanel.CardSlots.ForEach(slot => { if (slot != null) slot.Card = null; });
         FusePanel.ResetTip();
         FusePanel.FuseButtonEnabled = false;
         FuseInventoryPanel.UnselectAll();
