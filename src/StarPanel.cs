@@ -16,8 +16,8 @@ public class StarPanel : MonoBehaviour {
             }
             // Rarity above the star count is clamped, so 7 with 5 icons shows 5; zero or negative
             // shows none.
-            int num = value > Stars.Count ? Stars.Count : value;
-            for (int i = 0; i < num; ++i){
+            int shown = value > Stars.Count ? Stars.Count : value;
+            for (int i = 0; i < shown; ++i){
                 Stars[i].gameObject.SetActive(true);
             }
         }
