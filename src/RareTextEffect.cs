@@ -35,7 +35,7 @@ public class RareTextEffect : MonoBehaviour
 	/// Common through UnCommonPlus show the get image, Rare and RarePlus have their own, SuperRare
 	/// and above show the top image.
 	/// </summary>
-	public static RareTextEffect Show( RareTextEffect.Rare rare, GameObject ParentObjectName )
+	public static RareTextEffect Show( RareTextEffect.Rare rare, GameObject parent )
 	{
 		GameObject obj = null;
 
@@ -82,9 +82,9 @@ public class RareTextEffect : MonoBehaviour
 			}
 			
 			DebugHelper.Log(obj);
-			DebugHelper.Log(ParentObjectName);
+			DebugHelper.Log(parent);
 			
-			Common.PrefabController.SetParent(obj, ParentObjectName.gameObject);
+			Common.PrefabController.SetParent(obj, parent.gameObject);
 			// Wires the fade's finish to onFinished, so each shown banner is destroyed after one
 			// play.
 			EventDelegate ed = new EventDelegate(rt, "onFinished");
