@@ -37,16 +37,16 @@ public class RareTextEffect : MonoBehaviour
 	/// </summary>
 	public static RareTextEffect Show( RareTextEffect.Rare rare, GameObject parent )
 	{
-		GameObject obj = null;
+		GameObject banner = null;
 
-		if (obj == null)
+		if (banner == null)
 		{
-			obj = Instantiate( Resources.Load( AssetBundlePath ) ) as GameObject;
+			banner = Instantiate( Resources.Load( AssetBundlePath ) ) as GameObject;
 		}
 
-		if (obj != null)
+		if (banner != null)
 		{
-			RareTextEffect rt = obj.GetComponent<RareTextEffect>();
+			RareTextEffect rt = banner.GetComponent<RareTextEffect>();
 
 			switch( rare )
 			{
@@ -81,10 +81,10 @@ public class RareTextEffect : MonoBehaviour
 					break;
 			}
 			
-			DebugHelper.Log(obj);
+			DebugHelper.Log(banner);
 			DebugHelper.Log(parent);
 			
-			Common.PrefabController.SetParent(obj, parent.gameObject);
+			Common.PrefabController.SetParent(banner, parent.gameObject);
 			// Wires the fade's finish to onFinished, so each shown banner is destroyed after one
 			// play.
 			EventDelegate ed = new EventDelegate(rt, "onFinished");
