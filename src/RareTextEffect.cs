@@ -20,7 +20,7 @@ public class RareTextEffect : MonoBehaviour
 		Legend,
 	}
 
-	private const string AssetBundlePath = "Prefabs/RareTxt";
+	private const string PrefabPath = "Prefabs/RareTxt";
 
 	public GameObject GetImage;
 	public GameObject RareImage;
@@ -41,7 +41,7 @@ public class RareTextEffect : MonoBehaviour
 
 		if (banner == null)
 		{
-			banner = Instantiate( Resources.Load( AssetBundlePath ) ) as GameObject;
+			banner = Instantiate( Resources.Load( PrefabPath ) ) as GameObject;
 		}
 
 		if (banner != null)
