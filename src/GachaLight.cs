@@ -20,12 +20,12 @@ public class GachaLight : MonoBehaviour
 	}
 
 	/// <summary>
-	/// With flag set the ball is centered; otherwise ids 0-9 go to three columns at x -90, 0 and
+	/// With single set the ball is centered; otherwise ids 0-9 go to three columns at x -90, 0 and
 	/// 90, with 9 centered; other ids keep their position.
 	/// </summary>
-	public void SetPosition( int id, bool flag )
+	public void SetPosition( int id, bool single )
 	{
-		if( flag )
+		if( single )
 		{
 			transform.localPosition = new Vector3(0,85f,0);
 		}
