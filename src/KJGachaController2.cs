@@ -92,10 +92,10 @@ public class KJGachaController2 : MonoBehaviour
 					if( result.ContainsKey("result") && (bool)result["result"] )
 					{
 						List<object> entryArray = result["entry"] as List<object>;
-						foreach( object obj in entryArray )
+						foreach( object entry in entryArray )
 						{
-							Dictionary<string, object> dic = obj as  Dictionary<string, object>;
-							BaseGacha gacha = new BaseGacha(dic);
+							Dictionary<string, object> entryDict = entry as  Dictionary<string, object>;
+							BaseGacha gacha = new BaseGacha(entryDict);
 							GachaDatas.Add( gacha );
 						}
 					}
