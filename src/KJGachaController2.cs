@@ -14,7 +14,7 @@ public class KJGachaController2 : MonoBehaviour
 	public GameObject GachaParent;
 	public UICamera GachaUICamera;
 
-	private GachaInitializer Initialize;
+	private GachaInitializer initializer;
 	private List<BaseGacha> GachaDatas = new List<BaseGacha>();
 	public List<GameObject> GachaObjs = new List<GameObject>();
 
@@ -33,7 +33,7 @@ public class KJGachaController2 : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		Initialize = null;
+		initializer = null;
 		GachaObjs.Clear();
 		GachaDatas.Clear();
 	}
@@ -65,8 +65,8 @@ public class KJGachaController2 : MonoBehaviour
 		DebugHelper.Log(GachaDatas.Count);
 
 		// Looked up only after all pages exist so SetPanel sees them.
-		Initialize						= FindObjectOfType<GachaInitializer>();
-		Initialize.SetPanel();
+		initializer						= FindObjectOfType<GachaInitializer>();
+		initializer.SetPanel();
 	}
 
 	IEnumerator IEInitialize()
@@ -182,6 +182,6 @@ public class KJGachaController2 : MonoBehaviour
 
 	void ChangeCenterButtonClick()
 	{
-		Initialize.NextPanel();
+		initializer.NextPanel();
 	}
 }
