@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Constants;
 
 /// <summary>
 /// Gacha screen: loads the draw list, builds one GachaBase page per draw, and holds the results
@@ -133,7 +134,7 @@ public class KJGachaController2 : MonoBehaviour
 
 	void Yes()
 	{
-		ShopController.CreateShop(UICamera.mainCamera.gameObject, 5, new Vector3(0,0));
+		ShopController.CreateShop(UICamera.mainCamera.gameObject, TabMode.CARDBOX_EXTENSION, new Vector3(0,0));
 	}
 
 	void No()

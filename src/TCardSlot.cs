@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
+using Constants;
 using Prime31;
 using SgLib;
 using UnityEngine;
@@ -228,7 +229,7 @@ public class TCardSlot : MonoBehaviour
 
 	void CreateExtensionShop()
 	{
-		ShopController.CreateShop(UICamera.mainCamera.gameObject, 5, new Vector3(0f, 0f));
+		ShopController.CreateShop(UICamera.mainCamera.gameObject, TabMode.CARDBOX_EXTENSION, new Vector3(0f, 0f));
 	}
 
 	IEnumerator TGachaRoutine()
