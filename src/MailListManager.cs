@@ -106,11 +106,11 @@ public class MailListManager : MonoBehaviour
             var messages = BaseMail.JsonToList(json);
             for (int order = 0; order < messages.Count; order++)
             {
-                var prefab = Instantiate(mailInfoPrefab) as GameObject;
-                PrefabController.SetParent(prefab, mailListParent);
-                prefab.name = "Mail_" + order;
-                prefab.GetComponent<UIDragScrollView>().scrollView = gameObject.GetComponentInChildren<UIScrollView>();
-                prefab.GetComponent<MailData>().BaseMail = messages[order];
+                var row = Instantiate(mailInfoPrefab) as GameObject;
+                PrefabController.SetParent(row, mailListParent);
+                row.name = "Mail_" + order;
+                row.GetComponent<UIDragScrollView>().scrollView = gameObject.GetComponentInChildren<UIScrollView>();
+                row.GetComponent<MailData>().BaseMail = messages[order];
             }
             Reset(0);
         }, true));
