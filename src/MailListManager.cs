@@ -218,28 +218,28 @@ public class MailListManager : MonoBehaviour
     void ReadMail(int id)
     {
         var mails = GetComponentsInChildren<MailData>(true);
-        var ms = mails.Where(m => m.BaseMail.message_id == id).ToList();
-        ms.ForEach(fp => fp.ReadFinish());
-        StartCoroutine(DeleteMailsRoutine(ms.Where(fp => fp.BaseMail.message_type == 1).Select(fp => fp.BaseMail.message_id).ToList()));
+        var rows = mails.Where(m => m.BaseMail.message_id == id).ToList();
+        rows.ForEach(row => row.ReadFinish());
+        StartCoroutine(DeleteMailsRoutine(rows.Where(row => row.BaseMail.message_type == 1).Select(row => row.BaseMail.message_id).ToList()));
     }
 
     void ReadMails(List<int> ids)
     {
         var mails = GetComponentsInChildren<MailData>(true);
-        var ms = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
-        ms.ForEach(fp => fp.ReadFinish());
-        StartCoroutine(DeleteMailsRoutine(ms.Where(fp => fp.BaseMail.message_type == 1).Select(fp => fp.BaseMail.message_id).ToList()));
+        var rows = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
+        rows.ForEach(row => row.ReadFinish());
+        StartCoroutine(DeleteMailsRoutine(rows.Where(row => row.BaseMail.message_type == 1).Select(row => row.BaseMail.message_id).ToList()));
     }
 
     void DeleteMails(List<int> ids)
     {
         var mails = GetComponentsInChildren<MailData>(true).ToList();
-        var ms = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
-        if (ms.Count > 0)
+        var rows = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
+        if (rows.Count > 0)
         {
-            int current = mails.IndexOf(ms[0]);
+            int current = mails.IndexOf(rows[0]);
             if (current > 0) ++current;
-            ms.ForEach(fp => DestroyImmediate(fp.gameObject));
+            rows.ForEach(row => DestroyImmediate(row.gameObject));
             Reset(current);
         }
     }
@@ -247,12 +247,12 @@ public class MailListManager : MonoBehaviour
     void DeleteMail(int id)
     {
         var mails = GetComponentsInChildren<MailData>(true).ToList();
-        var ms = mails.Where(m => m.BaseMail.message_id == id).ToList();
-        if (ms.Count > 0)
+        var rows = mails.Where(m => m.BaseMail.message_id == id).ToList();
+        if (rows.Count > 0)
         {
-            int current = mails.IndexOf(ms[0]);
+            int current = mails.IndexOf(rows[0]);
             if (current > 0) ++current;
-            ms.ForEach(fp => DestroyImmediate(fp.gameObject));
+            rows.ForEach(row => DestroyImmediate(row.gameObject));
             Reset(current);
         }
     }
