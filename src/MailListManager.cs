@@ -259,8 +259,7 @@ public class MailListManager : MonoBehaviour
 
     void CardCheckIconClick()
     {
-        bool updown = true;
-        isCardGetCheck = isCardGetCheck ^ updown;
+        isCardGetCheck = isCardGetCheck ^ true;
         if (!isCardGetCheck)
         {
             cardGetCheckIcon.SetActive(false);
