@@ -13,7 +13,7 @@ public class TGachaMovieController : MonoBehaviour
 	public UILabel CardTitleLabel;
 	public UILabel CardTextLabel;
 
-	private GameObject TCard;
+	private GameObject cardObject;
 
 	private UIRoot OriginRoot;
 	private static TGachaMovieController instance = null;
@@ -32,16 +32,16 @@ public class TGachaMovieController : MonoBehaviour
 		BackButton.SetActive(false);
 
 
-		if (TCard == null)
+		if (cardObject == null)
 		{
-			TCard = Instantiate(TCardPrefabs) as GameObject;
-			Common.PrefabController.SetParent(TCard, UIRoot);
+			cardObject = Instantiate(TCardPrefabs) as GameObject;
+			Common.PrefabController.SetParent(cardObject, UIRoot);
 			// With no result cards, the card is created but left without any card data.
 			if(CardOpenPanel.ResultCards != null)
 			{
 				if(CardOpenPanel.ResultCards.Count > 0)
 				{
-					setCard(TCard, CardOpenPanel.ResultCards[0]);
+					setCard(cardObject, CardOpenPanel.ResultCards[0]);
 				}
 			}
 		}
@@ -56,12 +56,12 @@ public class TGachaMovieController : MonoBehaviour
 
 	private void TweenUpdate()
 	{
-		if (TCard != null)
+		if (cardObject != null)
 		{
 			// 3240 degrees is nine full turns over four seconds, after a one-second delay.
-			iTween.RotateTo(TCard, iTween.Hash("y", 3240, "time", 4f, "delay", 1f));
+			iTween.RotateTo(cardObject, iTween.Hash("y", 3240, "time", 4f, "delay", 1f));
 			// When the scale tween finishes it calls complete on this object, by name.
-			iTween.ScaleTo(TCard, iTween.Hash("x", 1, "y", 1, "time", 4f, "delay", 1f, "oncomplete", "complete", "oncompletetarget", gameObject));
+			iTween.ScaleTo(cardObject, iTween.Hash("x", 1, "y", 1, "time", 4f, "delay", 1f, "oncomplete", "complete", "oncompletetarget", gameObject));
 		}
 	}
 
@@ -105,7 +105,7 @@ public class TGachaMovieController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		TCard = null;
+		cardObject = null;
 		TCardPrefabs = null;
 		BackButton = null;
 		UIRoot = null;
