@@ -15,14 +15,14 @@ public class SelectTCardDialog : BaseDialog
 		List<TCard> tcards = new List<TCard>();
 		MigyTexture.mainTexture = BaseMigy.GetRandomTexture();
 		tcards.AddRange(GetComponentsInChildren<TCard>(true));
-		CardOpenPanel cop = GetComponentInParent<CardOpenPanel>();
+		CardOpenPanel panel = GetComponentInParent<CardOpenPanel>();
 		// Children are matched by index to the panel's TCards, so this dialog needs no more TCard
 		// children than the panel has.
 		for(int i = 0; i < tcards.Count; i++)
 		{
 			// Captured once here; RefreshInfos updates the TCard labels but the click handler
 			// keeps this card object.
-			BaseTCard card = cop.TCards[i].Card;
+			BaseTCard card = panel.TCards[i].Card;
 			tcards[i].Card = card;
 			tcards[i].Clicked = () =>
 				{
@@ -39,7 +39,7 @@ public class SelectTCardDialog : BaseDialog
 								if (KjUser.CheckSubMoney2(card.Cost) && CardOpenPanel.StartSlotTarget != null)
 						{
 							CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
-							cop.StartCoroutine(cop.StartSlotRoutine(card.Rare));
+							panel.StartCoroutine(panel.StartSlotRoutine(card.Rare));
 						}
 					};
 				}
@@ -58,11 +58,11 @@ public class SelectTCardDialog : BaseDialog
 	{
 		List<TCard> tcards = new List<TCard>();
 		tcards.AddRange(GetComponentsInChildren<TCard>(true));
-		CardOpenPanel cop = GetComponentInParent<CardOpenPanel>();
+		CardOpenPanel panel = GetComponentInParent<CardOpenPanel>();
 		// Same index pairing as in Awake.
 		for (int i = 0; i < tcards.Count; i++)
 		{
-			BaseTCard card = cop.TCards[i].Card;
+			BaseTCard card = panel.TCards[i].Card;
 			tcards[i].Card = card;
 		}
 	}
