@@ -125,9 +125,9 @@ public class BaseGacha {
       List<object> countPrices = dict["count_price"] as List<object>;
       foreach(var countPrice in countPrices)
       {
-        Dictionary<string,object> d = countPrice as Dictionary<string,object>;
-        var bg = new BaseGachaMoney(d);
-        this.countPrice.Add(bg);
+        Dictionary<string,object> priceDict = countPrice as Dictionary<string,object>;
+        var price = new BaseGachaMoney(priceDict);
+        this.countPrice.Add(price);
       }
     }
   }
