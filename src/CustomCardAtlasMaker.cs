@@ -131,12 +131,12 @@ public static class CustomCardAtlasMaker {
 
         foreach (var sprite in spriteList)
         {
-            Texture2D temp = GetTextureFromData(sprite.atlas, sprite.spriteName);
+            Texture2D spriteTexture = GetTextureFromData(sprite.atlas, sprite.spriteName);
             // Missing sprites are skipped, so packData indexes match textureList and not
             // spriteList.
-            if (temp != null)
+            if (spriteTexture != null)
             {
-                textureList.Add(temp);
+                textureList.Add(spriteTexture);
             }
             Debug.Log("CustomCardAtlasMaker - Add a new texture to list");
         }
