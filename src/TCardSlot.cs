@@ -78,10 +78,9 @@ public class TCardSlot : MonoBehaviour
 		// Rounds up so the display reaches 00:00:00 only at zero; Hours wraps at 24, so remain
 		// values of a day or more lose the day count.
 		TimeSpan remain = TimeSpan.FromSeconds(Mathf.Ceil(slot.remain - (float)elapsedtime));
-		string timer = string.Format(
+		return string.Format(
 					Localization.instance.Get("CardOpen_Remain") + "{0:D2}:{1:D2}:{2:D2}",
 					remain.Hours, remain.Minutes, remain.Seconds);
-		return timer;
 	}
 
 	void Update()
