@@ -286,9 +286,7 @@ public class TCardSlot : MonoBehaviour
 
 								var cards = entry["cards"] as List<object>;
 
-								var list = BaseCard.ParseList(cards);
-
-								CardOpenPanel.ResultCards = list;
+								CardOpenPanel.ResultCards = BaseCard.ParseList(cards);
 
 								if (entry.ContainsKey("purchase_id") && entry["purchase_id"] != null)
 								{
