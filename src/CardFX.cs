@@ -28,8 +28,7 @@ public class CardFX : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (timer < TimeToDestination) {
-			Vector3 nextPos = MathHelper.MTH_QuadracticBezierCurve_PosGet(From, Middle, To, timer / TimeToDestination);
-			transform.position = nextPos;
+			transform.position = MathHelper.MTH_QuadracticBezierCurve_PosGet(From, Middle, To, timer / TimeToDestination);
 		}
 		localParticleSys.enableEmission = true;
 		localParticleSys.gameObject.SetActive(true); 
