@@ -59,10 +59,10 @@ public class GachaMovie2 : MonoBehaviour
 		Materials[2] = AssetLoader.LoadAsset<Material>("Gacha/DarkBall_Blue_mat", true);
 		Materials[3] = AssetLoader.LoadAsset<Material>("Gacha/DarkBall_Purple_mat", true);
 		BackButton.SetActive(false);
-		BaseGacha.UseCostType Kinds = BaseGacha.UseCostType.Crystal;
-		Kinds = KJGachaController2.NowGachaType;
+		BaseGacha.UseCostType costType = BaseGacha.UseCostType.Crystal;
+		costType = KJGachaController2.NowGachaType;
 		// Crystal draws use the second box and lid animator, every other currency the first.
-		if (Kinds == BaseGacha.UseCostType.Crystal)
+		if (costType == BaseGacha.UseCostType.Crystal)
 		{
 			BoxObject = Boxes[1];
 			BoxObject.SetActive(true);
