@@ -42,7 +42,7 @@ public class EducateInitializer : BaseInitializer
         InitializePositions();
 
         ConfirmDialog.Content = Localization.instance.Get("EDUCATE_CONFIRM");
-        ConfirmDialog.Confirmed += delegate(GameObject obj)
+        ConfirmDialog.Confirmed += delegate(GameObject dialog)
         {
             // Nothing happens when the coin check fails; the confirm dialog gives no other
             // feedback here.

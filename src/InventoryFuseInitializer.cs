@@ -108,12 +108,12 @@ public class InventoryFuseInitializer : BaseInitializer
 
         ConfirmDialog.Content = Localization.instance.Get("FUSE_CONFIRM");
         // Cancelling only hides the communicating overlay; the selected cards stay in place.
-        ConfirmDialog.Cancelled += obj =>
+        ConfirmDialog.Cancelled += dialog =>
         {
             CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
         };
 
-        ConfirmDialog.Confirmed += obj =>
+        ConfirmDialog.Confirmed += dialog =>
         {
             if (KjUser.CheckSubMoney(FusePanel.Cost))
             {
