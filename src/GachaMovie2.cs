@@ -241,13 +241,13 @@ public class GachaMovie2 : MonoBehaviour
 
 	IEnumerator ResultEffectRoutine()
 	{
-		GachaLight[] efs = CardGrid.GetComponentsInChildren<GachaLight>(true);
+		GachaLight[] lights = CardGrid.GetComponentsInChildren<GachaLight>(true);
 		for( int i = 0; i < KJGachaController2.ResultCards.Count; i++ )
 		{
-			if( efs.Length > i )
+			if( lights.Length > i )
 			{
-				efs[ i ].gameObject.SetActive(true);
-				TweenPosition TweenPos = efs[ i ].GetComponentInChildren<TweenPosition>();
+				lights[ i ].gameObject.SetActive(true);
+				TweenPosition TweenPos = lights[ i ].GetComponentInChildren<TweenPosition>();
 				if (KJGachaController2.NowGachaType != BaseGacha.UseCostType.Crystal)
 				{
 					if( i < 5 )
@@ -276,8 +276,8 @@ public class GachaMovie2 : MonoBehaviour
 						TweenPos.to = new Vector3(100f+200f*(i-6), -280);
 					}
 				}
-				GachaLights[ i ] = efs[ i ];
-				SetMaterial( efs[ i ].gameObject, i );
+				GachaLights[ i ] = lights[ i ];
+				SetMaterial( lights[ i ].gameObject, i );
 				
 				TweenPos.PlayForward();
 				yield return new WaitForSeconds(0.15f);
