@@ -183,26 +183,26 @@ public class GachaMovie2 : MonoBehaviour
 
 	IEnumerator ResultCardRoutine()
 	{
-		UserCard[] cds = CardGrid.GetComponentsInChildren<UserCard>(true);
+		UserCard[] cards = CardGrid.GetComponentsInChildren<UserCard>(true);
 		// Cards beyond the grid's slot count are not shown.
 		for( int i = 0; i < KJGachaController2.ResultCards.Count; i++ )
 		{
-			if( cds.Length > i )
+			if( cards.Length > i )
 			{
-				cds[ i ].Card = KJGachaController2.ResultCards[ i ];
-				cds[ i ].transform.localScale = Vector3.one * 1.2f;
-				cds[ i ].LongPressed = null; // 長押しによる詳細画面表示無し
+				cards[ i ].Card = KJGachaController2.ResultCards[ i ];
+				cards[ i ].transform.localScale = Vector3.one * 1.2f;
+				cards[ i ].LongPressed = null; // 長押しによる詳細画面表示無し
 				if( KJGachaController2.NowGachaType != BaseGacha.UseCostType.Crystal )
 				{
 					// Non-crystal draws lay out two rows of five, 240 apart: index 6 goes to x
 					// 240, y -280.
 					if( i < 5 )
 					{
-						cds[ i ].transform.localPosition = new Vector3(0f+240f*i, 0);
+						cards[ i ].transform.localPosition = new Vector3(0f+240f*i, 0);
 					}
 					else
 					{
-						cds[ i ].transform.localPosition = new Vector3(0f+240f*(i-5), -280f);
+						cards[ i ].transform.localPosition = new Vector3(0f+240f*(i-5), -280f);
 					}
 				}
 				// ボールエフェクトは除去
@@ -225,14 +225,14 @@ public class GachaMovie2 : MonoBehaviour
 							raretxt.gameObject.SetActive(false);
 
 						BigCard.gameObject.SetActive(false);
-						cds[ i ].gameObject.SetActive(true);
-						cds[ i ].transform.FindChild("Flashing/NewIcon").gameObject.SetActive(true); // new 表示
+						cards[ i ].gameObject.SetActive(true);
+						cards[ i ].transform.FindChild("Flashing/NewIcon").gameObject.SetActive(true); // new 表示
 						yield return new WaitForSeconds(0.15f);
 					}
 				}
 				else
 				{
-					cds[ i ].gameObject.SetActive(true);
+					cards[ i ].gameObject.SetActive(true);
 					yield return new WaitForSeconds(0.15f);
 				}
 			}
