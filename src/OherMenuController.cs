@@ -140,10 +140,10 @@ public class OherMenuController : MonoBehaviour
 		DebugHelper.Log(commonDialog);
 		DebugHelper.Log(commonDialog.transform.FindChild("InputDialog"));
 		// Takes the first UIInput under whichever dialog commonDialog currently holds.
-		UIInput SerialCodeInput = commonDialog.GetComponentInChildren<UIInput>();
+		UIInput nameInput = commonDialog.GetComponentInChildren<UIInput>();
 		yield return new WaitForSeconds(0.3f);
 		bool changed = false;
-		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(SerialCodeInput.value), delegate(string json)
+		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(nameInput.value), delegate(string json)
 		{
 			DebugHelper.Log(json);
 			changed = (bool)JsonExtensions.dictionaryFromJson(json)["result"];
@@ -153,7 +153,7 @@ public class OherMenuController : MonoBehaviour
 		// The local name is updated only when the server has taken the new one.
 		if (changed)
 		{
-			KjUser.User.Name = SerialCodeInput.value;
+			KjUser.User.Name = nameInput.value;
 			KjUser.RefreshStatus();
 		}
 	}
