@@ -357,24 +357,24 @@ public class OherMenuController : MonoBehaviour
 			errorDialog.transform.parent = UICamera.mainCamera.gameObject.transform;
 			errorDialog.transform.localScale = Vector3.one;
 			errorDialog.transform.localPosition = Vector3.zero;
-			ConfirmDialog component = errorDialog.GetComponent<ConfirmDialog>();
-			component.target = base.gameObject;
-			component.yesFunction = "Yes";
-			component.noFunction = "No";
-			component.transform.FindChild("noButton").gameObject.SetActive(false);
+			ConfirmDialog dialog = errorDialog.GetComponent<ConfirmDialog>();
+			dialog.target = base.gameObject;
+			dialog.yesFunction = "Yes";
+			dialog.noFunction = "No";
+			dialog.transform.FindChild("noButton").gameObject.SetActive(false);
 			// With the no button hidden, the yes button is moved to the centre at y = -150.
-			component.transform.FindChild("yesButton").gameObject.transform.localPosition = new Vector3(0f, -150f);
+			dialog.transform.FindChild("yesButton").gameObject.transform.localPosition = new Vector3(0f, -150f);
 			if (errorCode == "1001" || errorCode == "1004" || errorCode == "1005" || errorCode == "1006")
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Dialog1");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Dialog1");
 			}
 			else if (errorCode == "1002" || errorCode == "1003" || errorCode == "1007")
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Dialog2");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Dialog2");
 			}
 			else
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Success");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Success");
 			}
 		}
 	}
