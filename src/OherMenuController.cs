@@ -11,10 +11,6 @@ using UnityEngine;
 /// </summary>
 public class OherMenuController : MonoBehaviour
 {
-	/// <summary>
-	/// Declared but the coroutines use the literal 0.3f directly, so changing this value alone
-	/// changes no delay.
-	/// </summary>
 	private const float WaitTimeBeforeNewAction = 0.3f;
 
 	public GameObject confirmPrefabs;
@@ -86,7 +82,7 @@ public class OherMenuController : MonoBehaviour
 	private IEnumerator IEHelp()
 	{
 		KjSoundMaster.OpenMenu();
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		ScreenTransition.LoadLevel("HelpScreen1");
 	}
 
@@ -117,7 +113,7 @@ public class OherMenuController : MonoBehaviour
 		}
 		// The latch stays set for 0.3 seconds after the dialog opens so the same tap cannot reach
 		// the menu again.
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -141,7 +137,7 @@ public class OherMenuController : MonoBehaviour
 		DebugHelper.Log(commonDialog.transform.FindChild("InputDialog"));
 		// Takes the first UIInput under whichever dialog commonDialog currently holds.
 		UIInput nameInput = commonDialog.GetComponentInChildren<UIInput>();
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		bool changed = false;
 		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(nameInput.value), delegate(string json)
 		{
@@ -214,7 +210,7 @@ public class OherMenuController : MonoBehaviour
 			eulaDialog = (UnityEngine.Object.Instantiate(EULAPrefab) as GameObject);
 			PrefabController.SetParent(eulaDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -255,7 +251,7 @@ public class OherMenuController : MonoBehaviour
 			confirm.yesFunction = "Submit";
 			confirm.noFunction = "No";
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -277,7 +273,7 @@ public class OherMenuController : MonoBehaviour
 		CommunicatingPanel.SetPanelActive(true);
 		DebugHelper.Log(commonDialog);
 		UIInput SerialCodeInput = commonDialog.transform.FindChild("Input").GetComponent<UIInput>();
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerFP.GetReward(SerialCodeInput.value, string.Empty), delegate(string json)
 		{
 			DebugHelper.Log("GetReward : " + json);
@@ -396,7 +392,7 @@ public class OherMenuController : MonoBehaviour
 			commonDialog = (UnityEngine.Object.Instantiate(InviteDialogPrefab) as GameObject);
 			PrefabController.SetParent(commonDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -417,7 +413,7 @@ public class OherMenuController : MonoBehaviour
 			commonDialog = (UnityEngine.Object.Instantiate(soundPrefabs) as GameObject);
 			PrefabController.SetParent(commonDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -462,7 +458,7 @@ public class OherMenuController : MonoBehaviour
 			dialog.yesFunctionClose = false;
 			dialog.noFunction = "No";
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -522,7 +518,7 @@ public class OherMenuController : MonoBehaviour
 			dialog.noFunction = "No";
 			dialog.text.text = Localization.instance.Get("OTHER_MENU_BACK_TITLE");
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
