@@ -73,8 +73,7 @@ public class RankingInitializer : BaseInitializer
 		yield return StartCoroutine(KjUser.CallAPIRoutine(delegate { return NorvaNoServerKJ.GetWeeklyScoreRankingReward(); }, delegate(string json)
 		{
 			DebugHelper.Log(json);
-			BaseRankReward rank = BaseRankReward.JsonToObject(json);
-			RankRewardList = rank;
+			RankRewardList = BaseRankReward.JsonToObject(json);
 		}, true));
 
 	}
