@@ -230,9 +230,9 @@ public class QuestPanel : MonoBehaviour
 			{
 				// Quests with a dialogue id go to the story scene first; Confirm does nothing when
 				// CheckStamina fails.
-				string text = (!string.IsNullOrEmpty(KjUser.CurrentQuest.dialogue_id)) ? "Story" : "Friend";
+				string sceneName = (!string.IsNullOrEmpty(KjUser.CurrentQuest.dialogue_id)) ? "Story" : "Friend";
 				KjUser.CurrentDialogId = KjUser.CurrentQuest.dialogue_id;
-				ScreenTransition.LoadLevel(text);
+				ScreenTransition.LoadLevel(sceneName);
 			}
 		}
 	}
