@@ -115,11 +115,11 @@ public class QuestPanel : MonoBehaviour
 				QuestItem newItem = questitems.Find((QuestItem qi) => qi.Quest.IsNew);
 				QuestItem openItem = questitems.Find((QuestItem qi) => qi.Quest.IsOpen);
 				Transform focus = null;
-				if ((bool)newItem)
+				if (newItem)
 				{
 					focus = newItem.transform;
 				}
-				else if ((bool)openItem)
+				else if (openItem)
 				{
 					focus = openItem.transform;
 				}
