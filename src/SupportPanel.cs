@@ -62,15 +62,15 @@ public class SupportPanel : MonoBehaviour
 			
 			foreach (BaseSupport bs in list)
 			{
-				GameObject obj = Instantiate(SMessagePrefab) as GameObject;
-				Common.PrefabController.SetParent(obj, grid.gameObject);
+				GameObject itemObject = Instantiate(SMessagePrefab) as GameObject;
+				Common.PrefabController.SetParent(itemObject, grid.gameObject);
 				
-				Support support = obj.GetComponent<Support>();
+				Support support = itemObject.GetComponent<Support>();
 				support.BaseSupport = bs;
 				// Each row opens the shared detail dialog with the entry it fetched.
-				support.Clicked = (bs2) =>
+				support.Clicked = (detail) =>
 				{
-					Dialog.BaseSupport = bs2;
+					Dialog.BaseSupport = detail;
 					Dialog.gameObject.SetActive(true);
 				};
 				
