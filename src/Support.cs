@@ -21,10 +21,10 @@ public class Support : MonoBehaviour
 			{
 				NewIcon.gameObject.SetActive(bs.read_flg == 0);
 
-				string t = bs.word.Split('\n')[0];
+				string title = bs.word.Split('\n')[0];
 				// Titles longer than 22 characters become the first 20 plus "...", so a title of
 				// 21 or 22 characters is shown whole.
-				TitleLabel.text = t.Length > 22 ? t.Substring(0, 20) + "..." :  t;
+				TitleLabel.text = title.Length > 22 ? title.Substring(0, 20) + "..." :  title;
 			}
 		}
 	}
