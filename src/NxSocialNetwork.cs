@@ -75,21 +75,21 @@ public class NxSocialNetwork : MonoBehaviour {
 
 	public static void OpenUrlTwitter(string text)
 	{
-		String url = WWW.EscapeURL(text);
-		Debug.Log(url);
+		String escapedText = WWW.EscapeURL(text);
+		Debug.Log(escapedText);
 
-		String tweetUrl = "http://twitter.com/intent/tweet?text=" + url;
+		String tweetUrl = "http://twitter.com/intent/tweet?text=" + escapedText;
 		Application.OpenURL(tweetUrl);
 	}
 
 	public static void OpenUrlLine(string text)
 	{
-		String url = WWW.EscapeURL(text, Encoding.UTF8);
-		Debug.Log(url);
+		String escapedText = WWW.EscapeURL(text, Encoding.UTF8);
+		Debug.Log(escapedText);
 		
-		String tweetUrl = "http://line.naver.jp/R/msg/text/?" + url;
+		String lineUrl = "http://line.naver.jp/R/msg/text/?" + escapedText;
 
-		Application.OpenURL(tweetUrl);
+		Application.OpenURL(lineUrl);
 	}
 
 	public static void OpenUrlMail(string subject, string content)
