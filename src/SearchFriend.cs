@@ -72,16 +72,16 @@ public class SearchFriend : MonoBehaviour
 	{
 		CommunicatingPanel.SetPanelActive(true, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
 		
-		var searchFriendID = GetComponentInChildren<UIInput>();
+		var idInput = GetComponentInChildren<UIInput>();
 		int value = 0;
 		// Empty or non-numeric input never reaches the server and shows the same message as a
 		// failed search.
-		if (searchFriendID.value != string.Empty && int.TryParse(searchFriendID.value, out value))
+		if (idInput.value != string.Empty && int.TryParse(idInput.value, out value))
 		{
 			yield return MonoSingleton<KjUser>.instance.StartCoroutine(KjUser.CallAPIRoutine(
 			() =>
 			{
-				return NorvaNoServerKJ.SearchFriend(int.Parse(searchFriendID.value));
+				return NorvaNoServerKJ.SearchFriend(int.Parse(idInput.value));
 			},
 			(string json) =>
 			{
