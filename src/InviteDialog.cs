@@ -124,7 +124,7 @@ public class InviteDialog : MonoBehaviour
 		string facebookCheckMessage = string.Format (facebookPostMessage, invitationCode);
 		DebugHelper.Log ("Facebook: " + facebookCheckMessage);
 
-		NxFacebook.PostFeed (facebookPostIcon, facebookPostUrl, facebookPostTitle, string.Empty, facebookCheckMessage, (FBResult FBResult) => {
+		NxFacebook.PostFeed (facebookPostIcon, facebookPostUrl, facebookPostTitle, string.Empty, facebookCheckMessage, (FBResult result) => {
 		});
 	}
 
