@@ -27,10 +27,10 @@ public class StoryInitializer : BaseInitializer
 
 		if (!KjTutorial.IsNeedTutorial())
 		{
-			var pro = FindObjectOfType<Prologue>();
-			if (pro)
+			var prologue = FindObjectOfType<Prologue>();
+			if (prologue)
 			{
-				DestroyImmediate(pro.gameObject);
+				DestroyImmediate(prologue.gameObject);
 			}
 		}
 	}
@@ -84,12 +84,12 @@ public class StoryInitializer : BaseInitializer
 		{
 			// Only the first open, uncleared story is auto-opened; when every story is cleared or
 			// locked nothing opens.
-			var uninvokes = StoryPanel.GetComponentsInChildren<StoryItem>(true).Where(si => !si.Story.Cleared && !si.Story.Locked).ToList();
+			var openItems = StoryPanel.GetComponentsInChildren<StoryItem>(true).Where(si => !si.Story.Cleared && !si.Story.Locked).ToList();
 
 			// とりあえず、空いてる中の最新のプレイ画面を開く
-			if (uninvokes.Count > 0)
+			if (openItems.Count > 0)
 			{
-				uninvokes[0].OnClick();
+				openItems[0].OnClick();
 			}
 		}
 
