@@ -17,12 +17,12 @@ public class BaseRankReward
 		// non-bool value throws.
 		if ((bool)dict["result"])
 		{
-			Dictionary<string, object> TmpDict = dict["entry"] as Dictionary<string, object>;
-			List<object> RewardList = TmpDict["rewards"] as List<object>;
+			Dictionary<string, object> entryDict = dict["entry"] as Dictionary<string, object>;
+			List<object> RewardList = entryDict["rewards"] as List<object>;
 		    
 			// Parsed with the device's current culture, so the server's date format must match it.
-			rank.start_dt = Convert.ToDateTime(TmpDict["week_start_dt"].ToString());
-			rank.end_dt = Convert.ToDateTime(TmpDict["week_end_dt"].ToString());
+			rank.start_dt = Convert.ToDateTime(entryDict["week_start_dt"].ToString());
+			rank.end_dt = Convert.ToDateTime(entryDict["week_end_dt"].ToString());
 
 			// A missing "rewards" list throws here.
 			foreach (var raw in RewardList)
