@@ -152,12 +152,12 @@ namespace Common.MessageFeed
 					{
 						newsNode = chanNode.ChildNodes[i];
 
-						items tempItems = new items();
+						items newsItem = new items();
 
-						tempItems.title = newsNode["title"].InnerText;
-						tempItems.pubDate = newsNode["pubDate"].InnerText;
+						newsItem.title = newsNode["title"].InnerText;
+						newsItem.pubDate = newsNode["pubDate"].InnerText;
 
-						rowNews.item.Add(tempItems);
+						rowNews.item.Add(newsItem);
 					}
 				}
 			}
