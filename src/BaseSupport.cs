@@ -67,11 +67,11 @@ public class BaseSupport
 	private static List<BaseSupport> ParseList(List<object> supportlist)
 	{
 		List<BaseSupport> list = new List<BaseSupport>();
-		foreach (object obj in supportlist)
+		foreach (object item in supportlist)
 		{
 			// An item that is not a dictionary makes DictToObject throw, because the null check
 			// covers only the keys.
-			IDictionary itemdict = obj as IDictionary;
+			IDictionary itemdict = item as IDictionary;
 			BaseSupport support = DictToObject(itemdict);
 			list.Add(support);
 		}
