@@ -31,8 +31,8 @@ public class AttackController : MonoBehaviour
 
     public void UpdateAttackStyle()
     {
-        PlayerCharacteristics component = GetComponent<PlayerCharacteristics>();
-        CurrentStyle = component.LoadedAttackStyle;
+        PlayerCharacteristics characteristics = GetComponent<PlayerCharacteristics>();
+        CurrentStyle = characteristics.LoadedAttackStyle;
 
         // Tutorials always use the near style regardless of the saved one.
         if (TutorialManager.IsInTutorialMode)
@@ -68,12 +68,12 @@ public class AttackController : MonoBehaviour
 
     public void SwitchStyle()
     {
-        AttackStyle oldStyle = CurrentStyle;
+        AttackStyle style = CurrentStyle;
         // Cycles NEAR to RANGED to SEPARATED and back to NEAR.
-        oldStyle = (AttackStyle)((int)oldStyle+1);
-        oldStyle = (AttackStyle)((int)oldStyle % 3);
+        style = (AttackStyle)((int)style+1);
+        style = (AttackStyle)((int)style % 3);
 
-        SetStyle(oldStyle);
+        SetStyle(style);
     }
 
     public void SetStyle(AttackStyle newStyle)
