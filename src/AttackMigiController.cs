@@ -45,9 +45,9 @@ public class AttackMigiController : MonoBehaviour
         // The launch effect plays only on a real detach, not when already detached.
         if (IsMigiAttached && MigiLaunchFX != null)
         {
-            foreach (ParticleSystem System in MigiLaunchFX.GetComponentsInChildren<ParticleSystem>())
+            foreach (ParticleSystem particles in MigiLaunchFX.GetComponentsInChildren<ParticleSystem>())
             {
-                System.Play();
+                particles.Play();
             }
         }
 
@@ -81,9 +81,9 @@ public class AttackMigiController : MonoBehaviour
         // attached stays silent.
         if (!IsMigiAttached && MigiGetFX != null)
         {
-            foreach (ParticleSystem System in MigiGetFX.GetComponentsInChildren<ParticleSystem>())
+            foreach (ParticleSystem particles in MigiGetFX.GetComponentsInChildren<ParticleSystem>())
             {
-                System.Play();
+                particles.Play();
             }
         }
 
