@@ -81,11 +81,11 @@ public class AttackRangedController : MonoBehaviour
         // The factor applies to one hit only and is reset before the damage is dealt.
         NextDamageFactor = 1f;
 
-        // Every enemy on the layers in eHits between the player and the target also takes the same
+        // Every enemy on the layers in enemyLayers between the player and the target also takes the same
         // damage.
         Ray r = new Ray(transform.position, (lastEnemyClicked.transform.position - transform.position).normalized);
-        const int eHits = (1 << 19) | (1 << 16) | (1 << 17);
-        RaycastHit[] hits = Physics.RaycastAll(r, (lastEnemyClicked.transform.position - transform.position).magnitude, eHits);
+        const int enemyLayers = (1 << 19) | (1 << 16) | (1 << 17);
+        RaycastHit[] hits = Physics.RaycastAll(r, (lastEnemyClicked.transform.position - transform.position).magnitude, enemyLayers);
 
         foreach (RaycastHit hit in hits)
         {
@@ -176,18 +176,18 @@ public class AttackRangedController : MonoBehaviour
 	bool hasFoundTargetEnemy()
 	{
 		// Right edge of the view at mid-height, projected onto the z = 0 plane.
-		Vector3 infVector = Camera.main.ViewportToWorldPoint(new Vector3(1,0.5f, -Camera.main.transform.position.z));
+		Vector3 screenEdge = Camera.main.ViewportToWorldPoint(new Vector3(1,0.5f, -Camera.main.transform.position.z));
         float xMin = transform.position.x;
-		float xMax = infVector.x;
-        AIBase[] parasites = FindObjectsOfType<AIBase>();
+		float xMax = screenEdge.x;
+        AIBase[] enemies = FindObjectsOfType<AIBase>();
         
 		// Candidates lie between the player and the right screen edge; ordered by ascending x, so
 		// the first is the nearest one.
-		var newList = parasites.Where(obj => (obj.transform.position.x > xMin) && (obj.transform.position.x < xMax) && targetableEnemies.Contains(obj.Type)).OrderBy(obj => obj.transform.position.x);
+		var targets = enemies.Where(enemy => (enemy.transform.position.x > xMin) && (enemy.transform.position.x < xMax) && targetableEnemies.Contains(enemy.Type)).OrderBy(enemy => enemy.transform.position.x);
 		
-		if (newList.Count() > 0)
+		if (targets.Count() > 0)
 		{
-			lastEnemyClicked = newList.ElementAt(0).gameObject;
+			lastEnemyClicked = targets.ElementAt(0).gameObject;
 			return true;
 		}
 		
