@@ -116,9 +116,9 @@ public class BossStartAnimUI : MonoBehaviour {
 		// Only the upper sprite's tween drives the next state; both tweens share the same
 		// duration, so they finish together. The listener list is cleared first so that earlier
 		// phases do not fire twice.
-		EventDelegate bye = new EventDelegate(this, "OnTweenFinished");
+		EventDelegate finishedHandler = new EventDelegate(this, "OnTweenFinished");
 		BossStartUp.GetComponent<TweenAlpha>().onFinished.Clear();
-		BossStartUp.GetComponent<TweenAlpha>().onFinished.Add(bye);
+		BossStartUp.GetComponent<TweenAlpha>().onFinished.Add(finishedHandler);
 	}
 
 	void LaunchBGEffect () {
@@ -161,9 +161,9 @@ public class BossStartAnimUI : MonoBehaviour {
 		separate_tweenInit(BossStartUp.GetComponent<TweenPosition>(), true);
 		separate_tweenInit(BossStartDown.GetComponent<TweenPosition>(), false);
 
-		EventDelegate bye = new EventDelegate(this, "OnTweenFinished");
+		EventDelegate finishedHandler = new EventDelegate(this, "OnTweenFinished");
 		BossStartUp.GetComponent<TweenPosition>().onFinished.Clear();
-		BossStartUp.GetComponent<TweenPosition>().onFinished.Add(bye);
+		BossStartUp.GetComponent<TweenPosition>().onFinished.Add(finishedHandler);
 		
 	}
 	void disappear_tweenInit (TweenPosition posTween, bool invert) {
@@ -182,9 +182,9 @@ public class BossStartAnimUI : MonoBehaviour {
 		disappear_tweenInit(BossStartUp.GetComponent<TweenPosition>(), true);
 		disappear_tweenInit(BossStartDown.GetComponent<TweenPosition>(), false);
 
-		EventDelegate bye = new EventDelegate(this, "OnTweenFinished");
+		EventDelegate finishedHandler = new EventDelegate(this, "OnTweenFinished");
 		BossStartUp.GetComponent<TweenPosition>().onFinished.Clear();
-		BossStartUp.GetComponent<TweenPosition>().onFinished.Add(bye);
+		BossStartUp.GetComponent<TweenPosition>().onFinished.Add(finishedHandler);
 	}
 
 	void Dummy_State () {
