@@ -176,16 +176,16 @@ public class MigiController : MonoBehaviour {
 
         if (_currPos.x < (playerTransform.position.x + MaxDistFromPlayer))
         {
-            float distor = 1;
+            float speedFactor = 1;
 
             // When more than MaxDistFromPlayer behind the player it runs three times faster to
             // catch up.
             if (_currPos.x < (playerTransform.position.x - MaxDistFromPlayer))
             {
-                distor = 3;
+                speedFactor = 3;
             }
 
-            _currPos.x += Time.deltaTime * XSpeed * distor;
+            _currPos.x += Time.deltaTime * XSpeed * speedFactor;
             // The clamp keeps the companion from overshooting the lead limit in one frame.
             _currPos.x = Mathf.Min(_currPos.x, (playerTransform.position.x + MaxDistFromPlayer));
 
