@@ -255,8 +255,8 @@ public class PlayerCharacteristics : Characteristics {
         return damage;
     }
 
-    float getLUKFilteredDamage(float dexFilteredDamage, out bool isCriticalHit) {
-        float lukFilteredDamage = dexFilteredDamage;
+    float getLUKFilteredDamage(float naturalDamage, out bool isCriticalHit) {
+        float lukFilteredDamage = naturalDamage;
         float critPercentage = GetCriticalPercentage(FinalLUK);
         isCriticalHit = Random.Range(0, 100) < critPercentage;
 
