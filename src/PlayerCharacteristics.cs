@@ -290,10 +290,10 @@ public class PlayerCharacteristics : Characteristics {
 
     public void OnKilledHuman() {
         // 20% of max HP, at least 1, clamped so this penalty leaves the hero with at least 1 HP.
-        int real = (int)Mathf.Max(MaxHP * 0.2f, 1);
-        real = Mathf.Clamp(real, 0, CurrentHP - 1);
+        int penalty = (int)Mathf.Max(MaxHP * 0.2f, 1);
+        penalty = Mathf.Clamp(penalty, 0, CurrentHP - 1);
 
-        int damages = SubHP(real, false, false);
+        int damages = SubHP(penalty, false, false);
         UITextPopUpManager.GetInstance.GenerateTextPopup(UITextPopUpManager.TextType.PenaltyDamagePlayer, string.Format(Localization.instance.Get("BattleScreen_PenaltyDamage"), "-" + damages.ToString()), this.transform);
     }
 
