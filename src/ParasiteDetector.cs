@@ -101,9 +101,9 @@ public class ParasiteDetector : MonoBehaviour
         Texture tex = null;
         if (MigiIconsStrongerWarning.Length > 0)
         {
-            int variance = UnityEngine.Random.Range(0, MigiIconsStrongerWarning.Length);
+            int iconIndex = UnityEngine.Random.Range(0, MigiIconsStrongerWarning.Length);
 
-            tex = MigiIconsStrongerWarning[variance];
+            tex = MigiIconsStrongerWarning[iconIndex];
         }
 
 		DisplayCutIn(Localization.instance.Get("BattleScreen_MigiCutIn_EnemyPowerUp"), tex);
@@ -114,9 +114,9 @@ public class ParasiteDetector : MonoBehaviour
         Texture tex = null;
         if (MigiIconsCloseWarning.Length > 0)
         {
-            int variance = UnityEngine.Random.Range(0, MigiIconsCloseWarning.Length);
+            int iconIndex = UnityEngine.Random.Range(0, MigiIconsCloseWarning.Length);
 
-            tex = MigiIconsCloseWarning[variance];
+            tex = MigiIconsCloseWarning[iconIndex];
         }
 
 		DisplayCutIn(Localization.instance.Get("BattleScreen_MigiCutIn_EnemyClose"), tex);
@@ -133,9 +133,9 @@ public class ParasiteDetector : MonoBehaviour
             Texture tex = null;
             if (MigiIconsCloseWarning.Length > 0)
             {
-                int variance = UnityEngine.Random.Range(0, MigiIconsCloseWarning.Length);
+                int iconIndex = UnityEngine.Random.Range(0, MigiIconsCloseWarning.Length);
 
-                tex = MigiIconsCloseWarning[variance];
+                tex = MigiIconsCloseWarning[iconIndex];
             }
 
             DisplayCutIn(Localization.instance.Get(toDisplay[0]), tex);
