@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class GenericAttack : MonoBehaviour
 {
-	const int EnemyAttackLayer = 25;
+	public const int EnemyAttackLayer = 25;
 
 	public float LifeTime = 0.3f;
 	public float Speed;

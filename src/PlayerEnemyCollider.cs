@@ -96,7 +96,7 @@ public class PlayerEnemyCollider : MonoBehaviour
             // The layer 20 collider is a child object, and the enemy root is its parent.
             OnCollideWithEnemy(collider.gameObject.transform.parent.gameObject);
         }
-        else if (collider.gameObject.layer == 25)
+        else if (collider.gameObject.layer == GenericAttack.EnemyAttackLayer)
         {
             GameObject atk = collider.gameObject;
 
