@@ -166,9 +166,7 @@ public class PlayerCharacteristics : Characteristics {
                 resultForTheseCharacs = intel + (agi / 2f) + (str / 2f);
                 break;
         }
-        float damage = resultForTheseCharacs * 10;
-        int naturalDamage = Mathf.CeilToInt(damage);
-        return naturalDamage;
+        return Mathf.CeilToInt(resultForTheseCharacs * 10);
     }
 
     public static float GetCriticalPercentage(int luk) {
@@ -182,9 +180,8 @@ public class PlayerCharacteristics : Characteristics {
     public static float GetCriticalDamageRatio(int luk) {
         // The crit multiplier is 2x, plus 0.005 for each LUK point above 100. LUK 300 gives 3x.
         float lukOver100 = Mathf.Max(0, luk - 100);
-        float critDamageRatio = 2f + lukOver100 * 0.005f;
 
-        return critDamageRatio;
+        return 2f + lukOver100 * 0.005f;
     }
 
     public static void GetDamageMinMaxRatio(int dex, out float ratioMin, out float ratioMax) {
@@ -203,8 +200,7 @@ public class PlayerCharacteristics : Characteristics {
     }
 
     public override int GetDamage(out bool isCriticalHit) {
-        int result = getDamage(out isCriticalHit);
-        return result;
+        return getDamage(out isCriticalHit);
     }
 
     /// <summary>
@@ -241,9 +237,8 @@ public class PlayerCharacteristics : Characteristics {
             lukFilteredDamage += (int)(lukFilteredDamage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpInJump));
         }
 
-        int finalResult = Mathf.CeilToInt(lukFilteredDamage);
 
-        return finalResult;
+        return Mathf.CeilToInt(lukFilteredDamage);
     }
 
     float getSKILLFilteredDamage(float damage) {
@@ -276,16 +271,14 @@ public class PlayerCharacteristics : Characteristics {
         // Both ends are floored at 1, so even tiny natural damage rolls at least 1.
         ratioMin = Mathf.Max(1, ratioMin);
         ratioMax = Mathf.Max(1, ratioMax);
-        float dexFilteredDamage = Random.Range(ratioMin, ratioMax);
-        return dexFilteredDamage;
+        return Random.Range(ratioMin, ratioMax);
     }
 
     float getNaturalDamage() {
         int str = Mathf.CeilToInt(STR + STR * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.STR));
         int agi = Mathf.CeilToInt(AGI + AGI * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AGI));
         int intel = Mathf.CeilToInt(INT + INT * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.INT));
-        float naturalDamage = PlayerCharacteristics.GetNaturalDamageFromCharacs(str, agi, intel, attackController.CurrentStyle);
-        return naturalDamage;
+        return PlayerCharacteristics.GetNaturalDamageFromCharacs(str, agi, intel, attackController.CurrentStyle);
     }
 
     public void OnKilledHuman() {
