@@ -257,9 +257,7 @@ public class MigiController : MonoBehaviour {
     {
         timer += Time.deltaTime * XSpeed;
 
-        Vector3 currentPos = MathHelper.MTH_QuadracticBezierCurve_PosGet(fromPos, middlePoint, destinationPos, timer / goalTimeValue);
-
-        localTransform.position = currentPos;
+        localTransform.position = MathHelper.MTH_QuadracticBezierCurve_PosGet(fromPos, middlePoint, destinationPos, timer / goalTimeValue);
 
         if (timer >= goalTimeValue)
         {
@@ -339,9 +337,7 @@ public class MigiController : MonoBehaviour {
 
         // Slerp treats positions as vectors from the world origin, so the path bends around the
         // origin rather than following a straight line.
-        Vector3 pos = Vector3.Slerp(return_FromPos, playerTransform.position, (timer / ReturnTime));
-
-        localTransform.position = pos;
+        localTransform.position = Vector3.Slerp(return_FromPos, playerTransform.position, (timer / ReturnTime));
 
         // OnMigiBack destroys this object, ending the return state.
         if (timer > ReturnTime)
