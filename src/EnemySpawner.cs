@@ -51,8 +51,7 @@ public class EnemySpawner : Spawner
 			if ( this.generatedObject != null )
 			{
 				this.generatedObject.GetComponent<AIModelGeneration>().ModelName = this.enemyInfos.model;
-				string	parasiteHeadModel = this.GetParasiteHeadModelName(this.enemyInfos.parasiteHeadModel);
-				this.generatedObject.GetComponent<AIModelGeneration>().ParasiteHeadModelName = parasiteHeadModel;
+				this.generatedObject.GetComponent<AIModelGeneration>().ParasiteHeadModelName = this.GetParasiteHeadModelName(this.enemyInfos.parasiteHeadModel);
 				this.generatedObject.GetComponent<AIModelGeneration>().TextureName = this.enemyInfos.texture;
 				this.generatedObject.GetComponent<AIBase>().EnemyId = this.enemyInfos.enemy_id;
 				this.generatedObject.GetComponent<AIBase>().LoadProperties(this.enemyInfos);
