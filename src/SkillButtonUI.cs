@@ -249,8 +249,7 @@ public class SkillButtonUI : MonoBehaviour
 	void OnClickedSkill()
 	{
 			if (!PauseManager.GetInstance.IsGamePaused) {
-				var controller = GameObject.FindObjectOfType<PlayerSkillController>();
-				controller.OnClickedSkill(SkillButtonId);
+				GameObject.FindObjectOfType<PlayerSkillController>().OnClickedSkill(SkillButtonId);
 			}
 	}
 	
@@ -328,8 +327,7 @@ public class SkillButtonUI : MonoBehaviour
 	
 	void OnDisplayInfoWindow()
 	{
-		var recastInfo = getRecastLine();
-		SkillInfosUI.SetInfos(CardTitle, CardDescr, recastInfo);
+		SkillInfosUI.SetInfos(CardTitle, CardDescr, getRecastLine());
 		SkillInfosUI.ShowWindow();
 	}
 	
