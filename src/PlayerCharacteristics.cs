@@ -210,35 +210,35 @@ public class PlayerCharacteristics : Characteristics {
     int getDamage(out bool isCriticalHit) {
         float naturalDamage = getNaturalDamage();
 
-        float lukFilteredDamage = getLUKFilteredDamage(naturalDamage, out isCriticalHit);
+        float damage = getLUKFilteredDamage(naturalDamage, out isCriticalHit);
         if (!isCriticalHit) {
-            lukFilteredDamage = getDEXFilteredDamage(lukFilteredDamage);
+            damage = getDEXFilteredDamage(damage);
         }
-        lukFilteredDamage = getSKILLFilteredDamage(lukFilteredDamage);
+        damage = getSKILLFilteredDamage(damage);
 
-        lukFilteredDamage += Mathf.CeilToInt(lukFilteredDamage * BonusDamageRatio);
+        damage += Mathf.CeilToInt(damage * BonusDamageRatio);
 
         if (LoadedAttackStyle == AttackController.AttackStyle.NEAR) {
-            lukFilteredDamage *= ShortRangeDamageRatio;
+            damage *= ShortRangeDamageRatio;
         }
         
-        lukFilteredDamage += (int)(lukFilteredDamage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp));
+        damage += (int)(damage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp));
 
 
-        lukFilteredDamage += Mathf.CeilToInt(BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpPoint) * 100);
-        lukFilteredDamage += AtkUpPointBonus;
+        damage += Mathf.CeilToInt(BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpPoint) * 100);
+        damage += AtkUpPointBonus;
 
         if (BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.ComboAtkBonus) > 0) {
             // Each combo hit adds 1% damage, truncated to a whole point.
-            lukFilteredDamage += (int)(lukFilteredDamage * (Common.MonoSingleton<DistanceManager>.instance.CurrentComboCount / 100f));
+            damage += (int)(damage * (Common.MonoSingleton<DistanceManager>.instance.CurrentComboCount / 100f));
         }
 
         if (!playerController.IsGrounded) {
-            lukFilteredDamage += (int)(lukFilteredDamage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpInJump));
+            damage += (int)(damage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpInJump));
         }
 
 
-        return Mathf.CeilToInt(lukFilteredDamage);
+        return Mathf.CeilToInt(damage);
     }
 
     float getSKILLFilteredDamage(float damage) {
