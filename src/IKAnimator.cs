@@ -10,7 +10,7 @@ public class IKAnimator : MonoBehaviour
     public bool ikActive = false;
     public Transform rightHandObj = null;
 
-    float currValue = 0;
+    float weight = 0;
     bool targetActiveState = false;
     float targetTimer;
     
@@ -52,26 +52,26 @@ public class IKAnimator : MonoBehaviour
         {
             if (ikActive)
             {
-                if (currValue < 1.0f)
+                if (weight < 1.0f)
                 {
                     // Rising weight reaches 1 in about 0.2 s; falling at rate 2 takes about 0.5 s.
-                    currValue += Time.deltaTime * 5;
+                    weight += Time.deltaTime * 5;
                 }
-                currValue = Mathf.Clamp(currValue, 0, 1.0f);
+                weight = Mathf.Clamp(weight, 0, 1.0f);
             }
             else
             {
-                if (currValue > 0)
+                if (weight > 0)
                 {
-                    currValue -= Time.deltaTime * 2;
+                    weight -= Time.deltaTime * 2;
                 }
-                currValue = Mathf.Clamp(currValue, 0, 1.0f);
+                weight = Mathf.Clamp(weight, 0, 1.0f);
                 
             }
 
-            animator.SetIKPositionWeight(AvatarIKGoal.RightHand, currValue);
-            animator.SetIKRotationWeight(AvatarIKGoal.RightHand, currValue);
-			if(currValue > 0 && rightHandObj != null)
+            animator.SetIKPositionWeight(AvatarIKGoal.RightHand, weight);
+            animator.SetIKRotationWeight(AvatarIKGoal.RightHand, weight);
+			if(weight > 0 && rightHandObj != null)
 			{
 				animator.SetIKPosition(AvatarIKGoal.RightHand, rightHandObj.position);
 				animator.SetIKRotation(AvatarIKGoal.RightHand, rightHandObj.rotation);
