@@ -71,8 +71,7 @@ public class BossStartAnimUI : MonoBehaviour {
 	}
 
 	void goToNextState () {
-		var curState = stateMachine.GetState();
-		var nextState = curState + 1;
+		var nextState = stateMachine.GetState() + 1;
 		// Reaching End either loops back to Wait when Repeat is set, or hides this object. The
 		// state is still set, so End is entered before the object deactivates.
 		if (nextState == (int)BossStartAnimStates.End) {
