@@ -11,10 +11,6 @@ using UnityEngine;
 /// </summary>
 public class OherMenuController : MonoBehaviour
 {
-	/// <summary>
-	/// Declared but the coroutines use the literal 0.3f directly, so changing this value alone
-	/// changes no delay.
-	/// </summary>
 	private const float WaitTimeBeforeNewAction = 0.3f;
 
 	public GameObject confirmPrefabs;
@@ -86,7 +82,7 @@ public class OherMenuController : MonoBehaviour
 	private IEnumerator IEHelp()
 	{
 		KjSoundMaster.OpenMenu();
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		ScreenTransition.LoadLevel("HelpScreen1");
 	}
 
@@ -117,7 +113,7 @@ public class OherMenuController : MonoBehaviour
 		}
 		// The latch stays set for 0.3 seconds after the dialog opens so the same tap cannot reach
 		// the menu again.
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -140,10 +136,10 @@ public class OherMenuController : MonoBehaviour
 		DebugHelper.Log(commonDialog);
 		DebugHelper.Log(commonDialog.transform.FindChild("InputDialog"));
 		// Takes the first UIInput under whichever dialog commonDialog currently holds.
-		UIInput SerialCodeInput = commonDialog.GetComponentInChildren<UIInput>();
-		yield return new WaitForSeconds(0.3f);
+		UIInput nameInput = commonDialog.GetComponentInChildren<UIInput>();
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		bool changed = false;
-		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(SerialCodeInput.value), delegate(string json)
+		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.SetNickname(nameInput.value), delegate(string json)
 		{
 			DebugHelper.Log(json);
 			changed = (bool)JsonExtensions.dictionaryFromJson(json)["result"];
@@ -153,7 +149,7 @@ public class OherMenuController : MonoBehaviour
 		// The local name is updated only when the server has taken the new one.
 		if (changed)
 		{
-			KjUser.User.Name = SerialCodeInput.value;
+			KjUser.User.Name = nameInput.value;
 			KjUser.RefreshStatus();
 		}
 	}
@@ -214,7 +210,7 @@ public class OherMenuController : MonoBehaviour
 			eulaDialog = (UnityEngine.Object.Instantiate(EULAPrefab) as GameObject);
 			PrefabController.SetParent(eulaDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -255,7 +251,7 @@ public class OherMenuController : MonoBehaviour
 			confirm.yesFunction = "Submit";
 			confirm.noFunction = "No";
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -277,7 +273,7 @@ public class OherMenuController : MonoBehaviour
 		CommunicatingPanel.SetPanelActive(true);
 		DebugHelper.Log(commonDialog);
 		UIInput SerialCodeInput = commonDialog.transform.FindChild("Input").GetComponent<UIInput>();
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		yield return KjUser.instance.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerFP.GetReward(SerialCodeInput.value, string.Empty), delegate(string json)
 		{
 			DebugHelper.Log("GetReward : " + json);
@@ -357,24 +353,24 @@ public class OherMenuController : MonoBehaviour
 			errorDialog.transform.parent = UICamera.mainCamera.gameObject.transform;
 			errorDialog.transform.localScale = Vector3.one;
 			errorDialog.transform.localPosition = Vector3.zero;
-			ConfirmDialog component = errorDialog.GetComponent<ConfirmDialog>();
-			component.target = base.gameObject;
-			component.yesFunction = "Yes";
-			component.noFunction = "No";
-			component.transform.FindChild("noButton").gameObject.SetActive(false);
+			ConfirmDialog dialog = errorDialog.GetComponent<ConfirmDialog>();
+			dialog.target = base.gameObject;
+			dialog.yesFunction = "Yes";
+			dialog.noFunction = "No";
+			dialog.transform.FindChild("noButton").gameObject.SetActive(false);
 			// With the no button hidden, the yes button is moved to the centre at y = -150.
-			component.transform.FindChild("yesButton").gameObject.transform.localPosition = new Vector3(0f, -150f);
+			dialog.transform.FindChild("yesButton").gameObject.transform.localPosition = new Vector3(0f, -150f);
 			if (errorCode == "1001" || errorCode == "1004" || errorCode == "1005" || errorCode == "1006")
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Dialog1");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Dialog1");
 			}
 			else if (errorCode == "1002" || errorCode == "1003" || errorCode == "1007")
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Dialog2");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Dialog2");
 			}
 			else
 			{
-				component.text.text = Localization.instance.Get("ErrorCode_Success");
+				dialog.text.text = Localization.instance.Get("ErrorCode_Success");
 			}
 		}
 	}
@@ -396,7 +392,7 @@ public class OherMenuController : MonoBehaviour
 			commonDialog = (UnityEngine.Object.Instantiate(InviteDialogPrefab) as GameObject);
 			PrefabController.SetParent(commonDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -417,7 +413,7 @@ public class OherMenuController : MonoBehaviour
 			commonDialog = (UnityEngine.Object.Instantiate(soundPrefabs) as GameObject);
 			PrefabController.SetParent(commonDialog, ParentPanel);
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -462,7 +458,7 @@ public class OherMenuController : MonoBehaviour
 			dialog.yesFunctionClose = false;
 			dialog.noFunction = "No";
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
@@ -522,7 +518,7 @@ public class OherMenuController : MonoBehaviour
 			dialog.noFunction = "No";
 			dialog.text.text = Localization.instance.Get("OTHER_MENU_BACK_TITLE");
 		}
-		yield return new WaitForSeconds(0.3f);
+		yield return new WaitForSeconds(WaitTimeBeforeNewAction);
 		isInAction = false;
 	}
 
