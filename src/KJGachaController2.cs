@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Constants;
 
 /// <summary>
 /// Gacha screen: loads the draw list, builds one GachaBase page per draw, and holds the results
@@ -14,7 +15,7 @@ public class KJGachaController2 : MonoBehaviour
 	public GameObject GachaParent;
 	public UICamera GachaUICamera;
 
-	private GachaInitializer Initialize;
+	private GachaInitializer initializer;
 	private List<BaseGacha> GachaDatas = new List<BaseGacha>();
 	public List<GameObject> GachaObjs = new List<GameObject>();
 
@@ -33,7 +34,7 @@ public class KJGachaController2 : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		Initialize = null;
+		initializer = null;
 		GachaObjs.Clear();
 		GachaDatas.Clear();
 	}
@@ -65,8 +66,8 @@ public class KJGachaController2 : MonoBehaviour
 		DebugHelper.Log(GachaDatas.Count);
 
 		// Looked up only after all pages exist so SetPanel sees them.
-		Initialize						= FindObjectOfType<GachaInitializer>();
-		Initialize.SetPanel();
+		initializer						= FindObjectOfType<GachaInitializer>();
+		initializer.SetPanel();
 	}
 
 	IEnumerator IEInitialize()
@@ -92,10 +93,10 @@ public class KJGachaController2 : MonoBehaviour
 					if( result.ContainsKey("result") && (bool)result["result"] )
 					{
 						List<object> entryArray = result["entry"] as List<object>;
-						foreach( object obj in entryArray )
+						foreach( object entry in entryArray )
 						{
-							Dictionary<string, object> dic = obj as  Dictionary<string, object>;
-							BaseGacha gacha = new BaseGacha(dic);
+							Dictionary<string, object> entryDict = entry as  Dictionary<string, object>;
+							BaseGacha gacha = new BaseGacha(entryDict);
 							GachaDatas.Add( gacha );
 						}
 					}
@@ -133,7 +134,7 @@ public class KJGachaController2 : MonoBehaviour
 
 	void Yes()
 	{
-		ShopController.CreateShop(UICamera.mainCamera.gameObject, 5, new Vector3(0,0));
+		ShopController.CreateShop(UICamera.mainCamera.gameObject, TabMode.CARDBOX_EXTENSION, new Vector3(0,0));
 	}
 
 	void No()
@@ -182,6 +183,6 @@ public class KJGachaController2 : MonoBehaviour
 
 	void ChangeCenterButtonClick()
 	{
-		Initialize.NextPanel();
+		initializer.NextPanel();
 	}
 }

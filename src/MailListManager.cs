@@ -106,11 +106,11 @@ public class MailListManager : MonoBehaviour
             var messages = BaseMail.JsonToList(json);
             for (int order = 0; order < messages.Count; order++)
             {
-                var prefab = Instantiate(mailInfoPrefab) as GameObject;
-                PrefabController.SetParent(prefab, mailListParent);
-                prefab.name = "Mail_" + order;
-                prefab.GetComponent<UIDragScrollView>().scrollView = gameObject.GetComponentInChildren<UIScrollView>();
-                prefab.GetComponent<MailData>().BaseMail = messages[order];
+                var row = Instantiate(mailInfoPrefab) as GameObject;
+                PrefabController.SetParent(row, mailListParent);
+                row.name = "Mail_" + order;
+                row.GetComponent<UIDragScrollView>().scrollView = gameObject.GetComponentInChildren<UIScrollView>();
+                row.GetComponent<MailData>().BaseMail = messages[order];
             }
             Reset(0);
         }, true));
@@ -218,28 +218,28 @@ public class MailListManager : MonoBehaviour
     void ReadMail(int id)
     {
         var mails = GetComponentsInChildren<MailData>(true);
-        var ms = mails.Where(m => m.BaseMail.message_id == id).ToList();
-        ms.ForEach(fp => fp.ReadFinish());
-        StartCoroutine(DeleteMailsRoutine(ms.Where(fp => fp.BaseMail.message_type == 1).Select(fp => fp.BaseMail.message_id).ToList()));
+        var rows = mails.Where(m => m.BaseMail.message_id == id).ToList();
+        rows.ForEach(row => row.ReadFinish());
+        StartCoroutine(DeleteMailsRoutine(rows.Where(row => row.BaseMail.message_type == 1).Select(row => row.BaseMail.message_id).ToList()));
     }
 
     void ReadMails(List<int> ids)
     {
         var mails = GetComponentsInChildren<MailData>(true);
-        var ms = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
-        ms.ForEach(fp => fp.ReadFinish());
-        StartCoroutine(DeleteMailsRoutine(ms.Where(fp => fp.BaseMail.message_type == 1).Select(fp => fp.BaseMail.message_id).ToList()));
+        var rows = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
+        rows.ForEach(row => row.ReadFinish());
+        StartCoroutine(DeleteMailsRoutine(rows.Where(row => row.BaseMail.message_type == 1).Select(row => row.BaseMail.message_id).ToList()));
     }
 
     void DeleteMails(List<int> ids)
     {
         var mails = GetComponentsInChildren<MailData>(true).ToList();
-        var ms = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
-        if (ms.Count > 0)
+        var rows = mails.Where(m => ids.Contains(m.BaseMail.message_id)).ToList();
+        if (rows.Count > 0)
         {
-            int current = mails.IndexOf(ms[0]);
+            int current = mails.IndexOf(rows[0]);
             if (current > 0) ++current;
-            ms.ForEach(fp => DestroyImmediate(fp.gameObject));
+            rows.ForEach(row => DestroyImmediate(row.gameObject));
             Reset(current);
         }
     }
@@ -247,20 +247,19 @@ public class MailListManager : MonoBehaviour
     void DeleteMail(int id)
     {
         var mails = GetComponentsInChildren<MailData>(true).ToList();
-        var ms = mails.Where(m => m.BaseMail.message_id == id).ToList();
-        if (ms.Count > 0)
+        var rows = mails.Where(m => m.BaseMail.message_id == id).ToList();
+        if (rows.Count > 0)
         {
-            int current = mails.IndexOf(ms[0]);
+            int current = mails.IndexOf(rows[0]);
             if (current > 0) ++current;
-            ms.ForEach(fp => DestroyImmediate(fp.gameObject));
+            rows.ForEach(row => DestroyImmediate(row.gameObject));
             Reset(current);
         }
     }
 
     void CardCheckIconClick()
     {
-        bool updown = true;
-        isCardGetCheck = isCardGetCheck ^ updown;
+        isCardGetCheck = isCardGetCheck ^ true;
         if (!isCardGetCheck)
         {
             cardGetCheckIcon.SetActive(false);

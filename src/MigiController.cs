@@ -176,16 +176,16 @@ public class MigiController : MonoBehaviour {
 
         if (_currPos.x < (playerTransform.position.x + MaxDistFromPlayer))
         {
-            float distor = 1;
+            float speedFactor = 1;
 
             // When more than MaxDistFromPlayer behind the player it runs three times faster to
             // catch up.
             if (_currPos.x < (playerTransform.position.x - MaxDistFromPlayer))
             {
-                distor = 3;
+                speedFactor = 3;
             }
 
-            _currPos.x += Time.deltaTime * XSpeed * distor;
+            _currPos.x += Time.deltaTime * XSpeed * speedFactor;
             // The clamp keeps the companion from overshooting the lead limit in one frame.
             _currPos.x = Mathf.Min(_currPos.x, (playerTransform.position.x + MaxDistFromPlayer));
 
@@ -257,9 +257,7 @@ public class MigiController : MonoBehaviour {
     {
         timer += Time.deltaTime * XSpeed;
 
-        Vector3 currentPos = MathHelper.MTH_QuadracticBezierCurve_PosGet(fromPos, middlePoint, destinationPos, timer / goalTimeValue);
-
-        localTransform.position = currentPos;
+        localTransform.position = MathHelper.MTH_QuadracticBezierCurve_PosGet(fromPos, middlePoint, destinationPos, timer / goalTimeValue);
 
         if (timer >= goalTimeValue)
         {
@@ -339,9 +337,7 @@ public class MigiController : MonoBehaviour {
 
         // Slerp treats positions as vectors from the world origin, so the path bends around the
         // origin rather than following a straight line.
-        Vector3 pos = Vector3.Slerp(return_FromPos, playerTransform.position, (timer / ReturnTime));
-
-        localTransform.position = pos;
+        localTransform.position = Vector3.Slerp(return_FromPos, playerTransform.position, (timer / ReturnTime));
 
         // OnMigiBack destroys this object, ending the return state.
         if (timer > ReturnTime)

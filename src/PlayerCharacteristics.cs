@@ -166,9 +166,7 @@ public class PlayerCharacteristics : Characteristics {
                 resultForTheseCharacs = intel + (agi / 2f) + (str / 2f);
                 break;
         }
-        float damage = resultForTheseCharacs * 10;
-        int naturalDamage = Mathf.CeilToInt(damage);
-        return naturalDamage;
+        return Mathf.CeilToInt(resultForTheseCharacs * 10);
     }
 
     public static float GetCriticalPercentage(int luk) {
@@ -182,9 +180,8 @@ public class PlayerCharacteristics : Characteristics {
     public static float GetCriticalDamageRatio(int luk) {
         // The crit multiplier is 2x, plus 0.005 for each LUK point above 100. LUK 300 gives 3x.
         float lukOver100 = Mathf.Max(0, luk - 100);
-        float critDamageRatio = 2f + lukOver100 * 0.005f;
 
-        return critDamageRatio;
+        return 2f + lukOver100 * 0.005f;
     }
 
     public static void GetDamageMinMaxRatio(int dex, out float ratioMin, out float ratioMax) {
@@ -203,8 +200,7 @@ public class PlayerCharacteristics : Characteristics {
     }
 
     public override int GetDamage(out bool isCriticalHit) {
-        int result = getDamage(out isCriticalHit);
-        return result;
+        return getDamage(out isCriticalHit);
     }
 
     /// <summary>
@@ -214,36 +210,35 @@ public class PlayerCharacteristics : Characteristics {
     int getDamage(out bool isCriticalHit) {
         float naturalDamage = getNaturalDamage();
 
-        float lukFilteredDamage = getLUKFilteredDamage(naturalDamage, out isCriticalHit);
+        float damage = getLUKFilteredDamage(naturalDamage, out isCriticalHit);
         if (!isCriticalHit) {
-            lukFilteredDamage = getDEXFilteredDamage(lukFilteredDamage);
+            damage = getDEXFilteredDamage(damage);
         }
-        lukFilteredDamage = getSKILLFilteredDamage(lukFilteredDamage);
+        damage = getSKILLFilteredDamage(damage);
 
-        lukFilteredDamage += Mathf.CeilToInt(lukFilteredDamage * BonusDamageRatio);
+        damage += Mathf.CeilToInt(damage * BonusDamageRatio);
 
         if (LoadedAttackStyle == AttackController.AttackStyle.NEAR) {
-            lukFilteredDamage *= ShortRangeDamageRatio;
+            damage *= ShortRangeDamageRatio;
         }
         
-        lukFilteredDamage += (int)(lukFilteredDamage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp));
+        damage += (int)(damage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUp));
 
 
-        lukFilteredDamage += Mathf.CeilToInt(BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpPoint) * 100);
-        lukFilteredDamage += AtkUpPointBonus;
+        damage += Mathf.CeilToInt(BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpPoint) * 100);
+        damage += AtkUpPointBonus;
 
         if (BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.ComboAtkBonus) > 0) {
             // Each combo hit adds 1% damage, truncated to a whole point.
-            lukFilteredDamage += (int)(lukFilteredDamage * (Common.MonoSingleton<DistanceManager>.instance.CurrentComboCount / 100f));
+            damage += (int)(damage * (Common.MonoSingleton<DistanceManager>.instance.CurrentComboCount / 100f));
         }
 
         if (!playerController.IsGrounded) {
-            lukFilteredDamage += (int)(lukFilteredDamage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpInJump));
+            damage += (int)(damage * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AttackUpInJump));
         }
 
-        int finalResult = Mathf.CeilToInt(lukFilteredDamage);
 
-        return finalResult;
+        return Mathf.CeilToInt(damage);
     }
 
     float getSKILLFilteredDamage(float damage) {
@@ -255,8 +250,8 @@ public class PlayerCharacteristics : Characteristics {
         return damage;
     }
 
-    float getLUKFilteredDamage(float dexFilteredDamage, out bool isCriticalHit) {
-        float lukFilteredDamage = dexFilteredDamage;
+    float getLUKFilteredDamage(float naturalDamage, out bool isCriticalHit) {
+        float lukFilteredDamage = naturalDamage;
         float critPercentage = GetCriticalPercentage(FinalLUK);
         isCriticalHit = Random.Range(0, 100) < critPercentage;
 
@@ -276,24 +271,22 @@ public class PlayerCharacteristics : Characteristics {
         // Both ends are floored at 1, so even tiny natural damage rolls at least 1.
         ratioMin = Mathf.Max(1, ratioMin);
         ratioMax = Mathf.Max(1, ratioMax);
-        float dexFilteredDamage = Random.Range(ratioMin, ratioMax);
-        return dexFilteredDamage;
+        return Random.Range(ratioMin, ratioMax);
     }
 
     float getNaturalDamage() {
         int str = Mathf.CeilToInt(STR + STR * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.STR));
         int agi = Mathf.CeilToInt(AGI + AGI * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.AGI));
         int intel = Mathf.CeilToInt(INT + INT * BattleCardManager.GetBonusRate(BattleCardManager.CardTarget.INT));
-        float naturalDamage = PlayerCharacteristics.GetNaturalDamageFromCharacs(str, agi, intel, attackController.CurrentStyle);
-        return naturalDamage;
+        return PlayerCharacteristics.GetNaturalDamageFromCharacs(str, agi, intel, attackController.CurrentStyle);
     }
 
     public void OnKilledHuman() {
         // 20% of max HP, at least 1, clamped so this penalty leaves the hero with at least 1 HP.
-        int real = (int)Mathf.Max(MaxHP * 0.2f, 1);
-        real = Mathf.Clamp(real, 0, CurrentHP - 1);
+        int penalty = (int)Mathf.Max(MaxHP * 0.2f, 1);
+        penalty = Mathf.Clamp(penalty, 0, CurrentHP - 1);
 
-        int damages = SubHP(real, false, false);
+        int damages = SubHP(penalty, false, false);
         UITextPopUpManager.GetInstance.GenerateTextPopup(UITextPopUpManager.TextType.PenaltyDamagePlayer, string.Format(Localization.instance.Get("BattleScreen_PenaltyDamage"), "-" + damages.ToString()), this.transform);
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Common;
+using Constants;
 using Prime31;
 using SgLib;
 using UnityEngine;
@@ -77,10 +78,9 @@ public class TCardSlot : MonoBehaviour
 		// Rounds up so the display reaches 00:00:00 only at zero; Hours wraps at 24, so remain
 		// values of a day or more lose the day count.
 		TimeSpan remain = TimeSpan.FromSeconds(Mathf.Ceil(slot.remain - (float)elapsedtime));
-		string timer = string.Format(
+		return string.Format(
 					Localization.instance.Get("CardOpen_Remain") + "{0:D2}:{1:D2}:{2:D2}",
 					remain.Hours, remain.Minutes, remain.Seconds);
-		return timer;
 	}
 
 	void Update()
@@ -228,7 +228,7 @@ public class TCardSlot : MonoBehaviour
 
 	void CreateExtensionShop()
 	{
-		ShopController.CreateShop(UICamera.mainCamera.gameObject, 5, new Vector3(0f, 0f));
+		ShopController.CreateShop(UICamera.mainCamera.gameObject, TabMode.CARDBOX_EXTENSION, new Vector3(0f, 0f));
 	}
 
 	IEnumerator TGachaRoutine()
@@ -286,9 +286,7 @@ public class TCardSlot : MonoBehaviour
 
 								var cards = entry["cards"] as List<object>;
 
-								var list = BaseCard.ParseList(cards);
-
-								CardOpenPanel.ResultCards = list;
+								CardOpenPanel.ResultCards = BaseCard.ParseList(cards);
 
 								if (entry.ContainsKey("purchase_id") && entry["purchase_id"] != null)
 								{
