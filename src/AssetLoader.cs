@@ -37,7 +37,7 @@ public class AssetLoader : MonoBehaviour
 			string assetName = string.Empty;
 			string assetBundleName = AssetLoader.GetAssetBundleName(assetPath, out assetName);
 			UnityEngine.Object[] allAssetsFromBundle = AssetBundleManager.GetAllAssetsFromBundle(assetBundleName, typeof(T));
-			assets = Array.ConvertAll<UnityEngine.Object, T>(allAssetsFromBundle, (UnityEngine.Object x) => (T)((object)x));
+			assets = Array.ConvertAll<UnityEngine.Object, T>(allAssetsFromBundle, (UnityEngine.Object x) => (T)x);
 		}
 		// Falls back to Resources when the bundle is off or holds none of them.
 		if (assets == null || assets.Length == 0)
@@ -51,10 +51,10 @@ public class AssetLoader : MonoBehaviour
 	{
 		// The static LoadFromAssetBundle setting decides, whatever the caller passes.
 		loadFromAssetBundle = AssetLoader.LoadFromAssetBundle;
-		T result = (T)((object)null);
+		T result = null;
 		if (string.IsNullOrEmpty(assetPath))
 		{
-			return (T)((object)null);
+			return null;
 		}
 		if (loadFromAssetBundle)
 		{
