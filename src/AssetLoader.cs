@@ -85,16 +85,16 @@ public class AssetLoader : MonoBehaviour
 
 	public static UIAtlas GetAtlas(string atlasname, string texturename)
 	{
-		GameObject gameObject = AssetLoader.LoadAsset<GameObject>(atlasname, true);
-		if (gameObject)
+		GameObject atlasPrefab = AssetLoader.LoadAsset<GameObject>(atlasname, true);
+		if (atlasPrefab)
 		{
-			UIAtlas component = gameObject.GetComponent<UIAtlas>();
-			if (component)
+			UIAtlas atlas = atlasPrefab.GetComponent<UIAtlas>();
+			if (atlas)
 			{
 				// Assigning to spriteMaterial changes the texture for every widget that uses this
 				// atlas.
-				component.spriteMaterial.mainTexture = AssetLoader.LoadAsset<Texture>(texturename, true);
-				return component;
+				atlas.spriteMaterial.mainTexture = AssetLoader.LoadAsset<Texture>(texturename, true);
+				return atlas;
 			}
 		}
 		return null;
