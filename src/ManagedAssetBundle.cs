@@ -63,12 +63,12 @@ internal class ManagedAssetBundle : MonoBehaviour
 		yield return base.StartCoroutine(KjUser.CallAPIRoutine(() => NorvaNoServerKJ.GetAssetBundleList(ManagedAssetBundle.stageName, this.os), delegate(string json)
 		{
 			DebugHelper.Log("GetAssetBundleList: " + json);
-			JSONObject entryFromJson = NorvaNoServer.GetEntryFromJson(json, false);
-			if (entryFromJson != null)
+			JSONObject entry = NorvaNoServer.GetEntryFromJson(json, false);
+			if (entry != null)
 			{
-				foreach (JSONObject jsonobject in entryFromJson.list)
+				foreach (JSONObject bundle in entry.list)
 				{
-					this.bundleList.Add(jsonobject.ToDictionary());
+					this.bundleList.Add(bundle.ToDictionary());
 				}
 			}
 		}, true));
