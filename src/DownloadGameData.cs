@@ -88,9 +88,9 @@ public class DownloadGameData : MonoBehaviour
     /// Card data is split into pages stored as Card_Data1, Card_Data2 and so on; a missing page
     /// returns empty so callers can stop reading.
     /// </summary>
-    public static string GetCardJSONData(int num)
+    public static string GetCardJSONData(int page)
     {
-        string tempJSON = PlayerPrefs.GetString(CARD_DATA + num);
+        string tempJSON = PlayerPrefs.GetString(CARD_DATA + page);
 
         if (string.IsNullOrEmpty(tempJSON))
         {

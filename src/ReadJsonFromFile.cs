@@ -128,11 +128,11 @@ public class ReadJsonFromFile
 		}
 
 		string cardJSONData = "test";
-		int num = 1;
+		int page = 1;
 
 		while (!string.IsNullOrEmpty(cardJSONData))
 		{
-			cardJSONData = DownloadGameData.GetCardJSONData(num);
+			cardJSONData = DownloadGameData.GetCardJSONData(page);
 			if (!string.IsNullOrEmpty(cardJSONData))
 			{
 				if (KjUser.Cards == null)
@@ -141,7 +141,7 @@ public class ReadJsonFromFile
 				}
 				ReadJsonFromFile.GetListofDictionaryFromJson(cardJSONData, "card_id", KjUser.Cards);
 
-				num++;
+				page++;
 			}
 			else
 			{
