@@ -550,15 +550,15 @@ public class NorvaNoServerKJ : MonoBehaviour
 		GetListOfDictionaryFromJson(list, json);
 		foreach (Dictionary<string, string> dic in list)
 		{
-			int ii = -1;
+			int teamIndex = -1;
 			List<int> innerlist = new List<int>();
 			foreach (KeyValuePair<string, string> kvp in dic)
 			{
 				DebugHelper.Log("kvp.Key=" + kvp.Key + " kvp.Value=" + kvp.Value);
 				if (kvp.Key == "team_id")
 				{
-					ii = int.Parse(kvp.Value);
-					while (listOfList.Count <= ii)
+					teamIndex = int.Parse(kvp.Value);
+					while (listOfList.Count <= teamIndex)
 					{
 						listOfList.Add(new List<int>());
 					}
@@ -578,13 +578,13 @@ public class NorvaNoServerKJ : MonoBehaviour
 			}
 			if (innerlist.Count > 0)
 			{
-				if (ii < 0)
+				if (teamIndex < 0)
 				{
 					listOfList.Add(innerlist);
 				}
 				else
 				{
-					listOfList[ii] = innerlist;
+					listOfList[teamIndex] = innerlist;
 				}
 			}
 		}
