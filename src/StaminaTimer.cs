@@ -37,7 +37,7 @@ public class StaminaTimer : MonoBehaviour
 			int.TryParse(NorvaNoServer.GetKeyFromJson(json, "code"), out ierrcode);
 			// Code 100 sends the player to the Maintenance scene, but the rest of the response is
 			// still read after that.
-			if(ierrcode == 100)
+			if(ierrcode == (int)ErrorCode.ERROR_CODE_MAINTENANCE)
 				Maintenance.Show();
 
 			// Re-arms the check only after a response arrives, so no more than one request is
