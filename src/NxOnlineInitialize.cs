@@ -642,7 +642,7 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 			}
 			
 			// iPhone5s以降のトップ絵文字入力で∑(=数字)#になる対応
-			if ((48 <= ch && ch <= 57) || (int)ch == 35) {
+			if ((48 <= ch && ch <= 57) || ch == 35) {
 				int chi = (i + 1 < chars.Length) ? (int)chars[i + 1] : 0;
 				if (chi == 8419) {
 					i = i + 1;
