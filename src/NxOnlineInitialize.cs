@@ -178,16 +178,16 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 		norvaNoServer = GetComponent<NorvaNoServer>();
 		nxAPIServer = GetComponent<NxAPIServer>();
 		
-		GameObject go = GameObject.Find("SecureTicket");
-		if (go != null)
+		GameObject secureTicketObject = GameObject.Find("SecureTicket");
+		if (secureTicketObject != null)
 		{
-			secureTicketLabel = go.GetComponent<UILabel>();
+			secureTicketLabel = secureTicketObject.GetComponent<UILabel>();
 		}
 
-		GameObject go2 = GameObject.Find("SessionID");
-		if (go2 != null)
+		GameObject sessionIdObject = GameObject.Find("SessionID");
+		if (sessionIdObject != null)
 		{
-			sessionIdLabel = go2.GetComponent<UILabel>();
+			sessionIdLabel = sessionIdObject.GetComponent<UILabel>();
 		}
 	}
 
