@@ -256,8 +256,8 @@ public class DownloadGameData : MonoBehaviour
                         () => NorvaNoServerKJ.GetCardList(min, max),
                         (enjson) =>
                         {
-                            string temp = NorvaNoServer.DecryptRJ256(enjson);
-                            count = int.Parse(NorvaNoServer.GetKeyFromJson(temp, "count"));
+                            string json = NorvaNoServer.DecryptRJ256(enjson);
+                            count = int.Parse(NorvaNoServer.GetKeyFromJson(json, "count"));
 
                             if (count > 0)
                             {
