@@ -368,9 +368,9 @@ public class NxAPISaveObject{
 			int item_length = buff_str.Length - 12;
 			items = new NorvaNoServerKJ.ItemCountPair[item_length];
 			for (int i=12;i<buff_str.Length;i++) {
-				string buff = buff_str [i];
-				string[] buff2 = buff.Split(':');
-				items [i - 12] = new NorvaNoServerKJ.ItemCountPair(buff2[0],System.Convert.ToInt32(buff2[1])); 
+				string item = buff_str [i];
+				string[] itemPair = item.Split(':');
+				items [i - 12] = new NorvaNoServerKJ.ItemCountPair(itemPair[0],System.Convert.ToInt32(itemPair[1])); 
 			}
 		} else {
 			items = new NorvaNoServerKJ.ItemCountPair[0];		
