@@ -18,7 +18,7 @@ public class ReadJsonFromFile
 	public static Dictionary<string, Dictionary<string, string>> GetListofDictionaryFromJson(
 		string json,
 		string primary,
-		Dictionary<string, Dictionary<string, string>> list = null)
+		Dictionary<string, Dictionary<string, string>> table = null)
 	{
 		#region JsonDataFormat
 		/*
@@ -34,14 +34,14 @@ public class ReadJsonFromFile
 		JsonReader reader = new JsonReader(json);
 
 		// Passing an existing dictionary lets several JSON chunks merge into one table.
-		if (list == null)
+		if (table == null)
 		{
-			list = new Dictionary<string, Dictionary<string, string>>();
+			table = new Dictionary<string, Dictionary<string, string>>();
 		}
 
 		//ここは省略せずかきましょー
 		Dictionary<string, string> dict = null;
-		string primkey = null;
+		string propertyName = null;
 		bool isPrim = false;
 		string pri = null;
 
@@ -63,14 +63,14 @@ public class ReadJsonFromFile
 			case JsonToken.ObjectEnd:
 				// Rows are keyed by the value of the primary field. Dictionary.Add throws on a
 				// duplicate key, or a null one if the object had no primary field.
-				list.Add(pri, dict);
+				table.Add(pri, dict);
 				break;
 
 			case JsonToken.PropertyName:
-				primkey = reader.Value.ToString();
+				propertyName = reader.Value.ToString();
 				// Only the next scalar value becomes the key, so the primary field must hold a
 				// scalar.
-				if (primkey == primary)
+				if (propertyName == primary)
 				{
 					isPrim = true;
 				}
@@ -85,7 +85,7 @@ public class ReadJsonFromFile
 				}
 
 				// Kindby保存
-				dict.Add(primkey, value);
+				dict.Add(propertyName, value);
 
 				// プライマリキーだったら保管
 				if (isPrim)
@@ -96,7 +96,7 @@ public class ReadJsonFromFile
 				break;
 			}
 		}
-		return list;
+		return table;
 	}
 
 	public static Dictionary<string, Dictionary<string, string>> GetListOfDictionaryFromFile(
