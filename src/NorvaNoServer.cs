@@ -753,7 +753,7 @@ public class NorvaNoServer : MonoBehaviour
 
 	public static JSONObject GetEntryFromJson(string json, bool encrypted) {
 
-		System.Func<JSONObject,JSONObject> f = delegate(JSONObject obj) {
+		System.Func<JSONObject,JSONObject> findEntry = delegate(JSONObject obj) {
 			JSONObject ret = null;
 			switch(obj.type) {
 			case JSONObject.Type.OBJECT:
@@ -781,9 +781,9 @@ public class NorvaNoServer : MonoBehaviour
 				Debug.Log("GetEntryFromJson(): " + json);
 			}
 		}
-		JSONObject o = new JSONObject(json);
+		JSONObject root = new JSONObject(json);
 
-		return f(o);
+		return findEntry(root);
 
 	}
 	
