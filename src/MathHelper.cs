@@ -59,9 +59,7 @@ public static class MathHelper
     /// </summary>
     public static Vector3 VecRotateAroundWorldXAxis(Vector3 vec, float degAngle)
     {
-        Vector3 tmp = Vector3.zero;
-        tmp = Quaternion.Euler(degAngle, 0f, 0f) * vec;
-        return tmp;
+        return Quaternion.Euler(degAngle, 0f, 0f) * vec;
     }
 
     /// <summary>
@@ -69,9 +67,7 @@ public static class MathHelper
     /// </summary>
     public static Vector3 VecRotateAroundWorldYAxis(Vector3 vec, float degAngle)
     {
-        Vector3 tmp = Vector3.zero;
-        tmp = Quaternion.Euler(0f, degAngle, 0f) * vec;
-        return tmp;
+        return Quaternion.Euler(0f, degAngle, 0f) * vec;
     }
 
 
@@ -80,9 +76,7 @@ public static class MathHelper
     /// </summary>
     public static Vector3 VecRotateAroundWorldZAxis(Vector3 vec, float degAngle)
     {
-        Vector3 tmp = Vector3.zero;
-        tmp = Quaternion.Euler(0f, 0f, degAngle) * vec;
-        return tmp;
+        return Quaternion.Euler(0f, 0f, degAngle) * vec;
     }
 
     #endregion
@@ -94,11 +88,7 @@ public static class MathHelper
    /// </summary>
    public static Vector3 VecRotateAroundAxis(Vector3 vec, float degAngle, Vector3 axis)
     {
-        Vector3 temp = Vector3.zero;
-
-        temp = Quaternion.AngleAxis(degAngle, axis) * vec;
-
-        return temp;
+        return Quaternion.AngleAxis(degAngle, axis) * vec;
     }
 
     public static float MTH_Cube(float value)
@@ -116,25 +106,19 @@ public static class MathHelper
     {
         // Bernstein form of the cubic Bezier: t=0 returns P0, t=1 returns P3, and t=0.5 weights
         // the points 1/8, 3/8, 3/8, 1/8.
-        Vector3 v_Temp = v_P0 * MTH_Cube(1.0f - f_T) + 3.0f * v_P1 * f_T * MTH_Square(1 - f_T) + 3.0f * v_P2 * MTH_Square(f_T) * (1.0f - f_T) + v_P3 * MTH_Cube(f_T);
-
-        return v_Temp;
+        return v_P0 * MTH_Cube(1.0f - f_T) + 3.0f * v_P1 * f_T * MTH_Square(1 - f_T) + 3.0f * v_P2 * MTH_Square(f_T) * (1.0f - f_T) + v_P3 * MTH_Cube(f_T);
     }
 
     public static Vector3 MTH_QuadracticBezierCurve_PosGet(Vector3 v_P0, Vector3 v_P1, Vector3 v_P2, float f_T)
     {
         // Quadratic Bezier: at t=0.5 the weights are 1/4, 1/2, 1/4 for P0, P1, P2.
-        Vector3 v_Temp = v_P0 * MTH_Square(1 - f_T) + 2 * f_T * (1 - f_T) * v_P1 + MTH_Square(f_T) * v_P2;
-
-        return v_Temp;
+        return v_P0 * MTH_Square(1 - f_T) + 2 * f_T * (1 - f_T) * v_P1 + MTH_Square(f_T) * v_P2;
     }
 
     public static Vector3 MTH_LinearBezierCurve_PosGet(Vector3 v_P0, Vector3 v_P1, float f_T)
     {
         // Plain lerp; t outside [0,1] extrapolates past P0 or P1.
-        Vector3 v_Temp = v_P0 * (1 - f_T) + v_P1 * (f_T);
-
-        return v_Temp;
+        return v_P0 * (1 - f_T) + v_P1 * (f_T);
     }
 
     #endregion
