@@ -1003,20 +1003,20 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 			if (kvp.Key == "entry") {
 				List<object> entry = kvp.Value as List<object>;
 				int i = 0;
-				string desc1;
-				string desc2;
-				desc1 = string.Empty;
-				desc2 = string.Empty;
+				string title;
+				string description;
+				title = string.Empty;
+				description = string.Empty;
 				foreach (object ent in entry) {
 					foreach( var kvp2 in ent as Dictionary<string,object> ) {
 						Debug.Log("======" + i + " " + kvp2.Key + " : " + kvp2.Value);
 						if (kvp2.Key == "title") {
-							desc1 = kvp2.Value.ToString();
+							title = kvp2.Value.ToString();
 						} else if (kvp2.Key == "description") {
-							desc2 = kvp2.Value.ToString();
+							description = kvp2.Value.ToString();
 						}
 					}
-					information.Add(desc1 + "\n\n" + desc2);
+					information.Add(title + "\n\n" + description);
 					i++;
 				}
 				
