@@ -59,10 +59,10 @@ public class GachaMovie2 : MonoBehaviour
 		Materials[2] = AssetLoader.LoadAsset<Material>("Gacha/DarkBall_Blue_mat", true);
 		Materials[3] = AssetLoader.LoadAsset<Material>("Gacha/DarkBall_Purple_mat", true);
 		BackButton.SetActive(false);
-		BaseGacha.UseCostType Kinds = BaseGacha.UseCostType.Crystal;
-		Kinds = KJGachaController2.NowGachaType;
+		BaseGacha.UseCostType costType = BaseGacha.UseCostType.Crystal;
+		costType = KJGachaController2.NowGachaType;
 		// Crystal draws use the second box and lid animator, every other currency the first.
-		if (Kinds == BaseGacha.UseCostType.Crystal)
+		if (costType == BaseGacha.UseCostType.Crystal)
 		{
 			BoxObject = Boxes[1];
 			BoxObject.SetActive(true);
@@ -93,8 +93,8 @@ public class GachaMovie2 : MonoBehaviour
 
 			case 10:
 				TapInfo.SetActive(false);
-				Rigidbody aa = BoxcoverAnimator.GetComponent<Rigidbody>();
-				aa.AddForce(Vector3.up * moveSpeed * Time.deltaTime);
+				Rigidbody lidBody = BoxcoverAnimator.GetComponent<Rigidbody>();
+				lidBody.AddForce(Vector3.up * moveSpeed * Time.deltaTime);
 
 				// Once the lid rises above 10 local units, the lights start.
 				if(BoxcoverAnimator.gameObject.transform.localPosition.y > 10f) // 閾値は要調整
@@ -183,26 +183,26 @@ public class GachaMovie2 : MonoBehaviour
 
 	IEnumerator ResultCardRoutine()
 	{
-		UserCard[] cds = CardGrid.GetComponentsInChildren<UserCard>(true);
+		UserCard[] cards = CardGrid.GetComponentsInChildren<UserCard>(true);
 		// Cards beyond the grid's slot count are not shown.
 		for( int i = 0; i < KJGachaController2.ResultCards.Count; i++ )
 		{
-			if( cds.Length > i )
+			if( cards.Length > i )
 			{
-				cds[ i ].Card = KJGachaController2.ResultCards[ i ];
-				cds[ i ].transform.localScale = Vector3.one * 1.2f;
-				cds[ i ].LongPressed = null; // 長押しによる詳細画面表示無し
+				cards[ i ].Card = KJGachaController2.ResultCards[ i ];
+				cards[ i ].transform.localScale = Vector3.one * 1.2f;
+				cards[ i ].LongPressed = null; // 長押しによる詳細画面表示無し
 				if( KJGachaController2.NowGachaType != BaseGacha.UseCostType.Crystal )
 				{
 					// Non-crystal draws lay out two rows of five, 240 apart: index 6 goes to x
 					// 240, y -280.
 					if( i < 5 )
 					{
-						cds[ i ].transform.localPosition = new Vector3(0f+240f*i, 0);
+						cards[ i ].transform.localPosition = new Vector3(0f+240f*i, 0);
 					}
 					else
 					{
-						cds[ i ].transform.localPosition = new Vector3(0f+240f*(i-5), -280f);
+						cards[ i ].transform.localPosition = new Vector3(0f+240f*(i-5), -280f);
 					}
 				}
 				// ボールエフェクトは除去
@@ -225,14 +225,14 @@ public class GachaMovie2 : MonoBehaviour
 							raretxt.gameObject.SetActive(false);
 
 						BigCard.gameObject.SetActive(false);
-						cds[ i ].gameObject.SetActive(true);
-						cds[ i ].transform.FindChild("Flashing/NewIcon").gameObject.SetActive(true); // new 表示
+						cards[ i ].gameObject.SetActive(true);
+						cards[ i ].transform.FindChild("Flashing/NewIcon").gameObject.SetActive(true); // new 表示
 						yield return new WaitForSeconds(0.15f);
 					}
 				}
 				else
 				{
-					cds[ i ].gameObject.SetActive(true);
+					cards[ i ].gameObject.SetActive(true);
 					yield return new WaitForSeconds(0.15f);
 				}
 			}
@@ -241,13 +241,13 @@ public class GachaMovie2 : MonoBehaviour
 
 	IEnumerator ResultEffectRoutine()
 	{
-		GachaLight[] efs = CardGrid.GetComponentsInChildren<GachaLight>(true);
+		GachaLight[] lights = CardGrid.GetComponentsInChildren<GachaLight>(true);
 		for( int i = 0; i < KJGachaController2.ResultCards.Count; i++ )
 		{
-			if( efs.Length > i )
+			if( lights.Length > i )
 			{
-				efs[ i ].gameObject.SetActive(true);
-				TweenPosition TweenPos = efs[ i ].GetComponentInChildren<TweenPosition>();
+				lights[ i ].gameObject.SetActive(true);
+				TweenPosition TweenPos = lights[ i ].GetComponentInChildren<TweenPosition>();
 				if (KJGachaController2.NowGachaType != BaseGacha.UseCostType.Crystal)
 				{
 					if( i < 5 )
@@ -276,8 +276,8 @@ public class GachaMovie2 : MonoBehaviour
 						TweenPos.to = new Vector3(100f+200f*(i-6), -280);
 					}
 				}
-				GachaLights[ i ] = efs[ i ];
-				SetMaterial( efs[ i ].gameObject, i );
+				GachaLights[ i ] = lights[ i ];
+				SetMaterial( lights[ i ].gameObject, i );
 				
 				TweenPos.PlayForward();
 				yield return new WaitForSeconds(0.15f);

@@ -108,12 +108,12 @@ public class InventoryFuseInitializer : BaseInitializer
 
         ConfirmDialog.Content = Localization.instance.Get("FUSE_CONFIRM");
         // Cancelling only hides the communicating overlay; the selected cards stay in place.
-        ConfirmDialog.Cancelled += obj =>
+        ConfirmDialog.Cancelled += dialog =>
         {
             CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
         };
 
-        ConfirmDialog.Confirmed += obj =>
+        ConfirmDialog.Confirmed += dialog =>
         {
             if (KjUser.CheckSubMoney(FusePanel.Cost))
             {
@@ -135,18 +135,18 @@ public class InventoryFuseInitializer : BaseInitializer
 
                 // The dialog is shown the highest rarity among the materials; empty slots are
                 // skipped, so it is 0 if every slot is empty.
-                int mx = 0;
-                foreach (var Card in FusePanel.CardSlots)
+                int rarity = 0;
+                foreach (var slot in FusePanel.CardSlots)
                 {
-                    if (Card.Card != null)
+                    if (slot.Card != null)
                     {
-                        if (Card.Card.rare > mx)
+                        if (slot.Card.rare > rarity)
                         {
-                            mx = Card.Card.rare;
+                            rarity = slot.Card.rare;
                         }
                     }
                 }
-                ConfirmDialog.Rarity = mx;
+                ConfirmDialog.Rarity = rarity;
                 ConfirmDialog.Cost = FusePanel.Cost;
                 ConfirmDialog.OwnCoin = KjUser.User.submoney;
                 // Empty slots are kept here as null entries, unlike the request, which sends only
@@ -293,7 +293,7 @@ public class InventoryFuseInitializer : BaseInitializer
     {
         // Clears the slots, the selection and the fixed base card, so the next fuse starts from an
         // empty state.
-        FusePanel.CardSlots.ForEach(Card => { if (Card != null) Card.Card = null; });
+        FusePanel.CardSlots.ForEach(slot => { if (slot != null) slot.Card = null; });
         FusePanel.ResetTip();
         FusePanel.FuseButtonEnabled = false;
         FuseInventoryPanel.UnselectAll();

@@ -20,7 +20,7 @@ public class RareTextEffect : MonoBehaviour
 		Legend,
 	}
 
-	private const string AssetBundlePath = "Prefabs/RareTxt";
+	private const string PrefabPath = "Prefabs/RareTxt";
 
 	public GameObject GetImage;
 	public GameObject RareImage;
@@ -35,18 +35,18 @@ public class RareTextEffect : MonoBehaviour
 	/// Common through UnCommonPlus show the get image, Rare and RarePlus have their own, SuperRare
 	/// and above show the top image.
 	/// </summary>
-	public static RareTextEffect Show( RareTextEffect.Rare rare, GameObject ParentObjectName )
+	public static RareTextEffect Show( RareTextEffect.Rare rare, GameObject parent )
 	{
-		GameObject obj = null;
+		GameObject banner = null;
 
-		if (obj == null)
+		if (banner == null)
 		{
-			obj = Instantiate( Resources.Load( AssetBundlePath ) ) as GameObject;
+			banner = Instantiate( Resources.Load( PrefabPath ) ) as GameObject;
 		}
 
-		if (obj != null)
+		if (banner != null)
 		{
-			RareTextEffect rt = obj.GetComponent<RareTextEffect>();
+			RareTextEffect rt = banner.GetComponent<RareTextEffect>();
 
 			switch( rare )
 			{
@@ -81,10 +81,10 @@ public class RareTextEffect : MonoBehaviour
 					break;
 			}
 			
-			DebugHelper.Log(obj);
-			DebugHelper.Log(ParentObjectName);
+			DebugHelper.Log(banner);
+			DebugHelper.Log(parent);
 			
-			Common.PrefabController.SetParent(obj, ParentObjectName.gameObject);
+			Common.PrefabController.SetParent(banner, parent.gameObject);
 			// Wires the fade's finish to onFinished, so each shown banner is destroyed after one
 			// play.
 			EventDelegate ed = new EventDelegate(rt, "onFinished");
