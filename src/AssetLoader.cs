@@ -37,7 +37,7 @@ public class AssetLoader : MonoBehaviour
 			string assetName = string.Empty;
 			string assetBundleName = AssetLoader.GetAssetBundleName(assetPath, out assetName);
 			UnityEngine.Object[] allAssetsFromBundle = AssetBundleManager.GetAllAssetsFromBundle(assetBundleName, typeof(T));
-			assets = Array.ConvertAll<UnityEngine.Object, T>(allAssetsFromBundle, (UnityEngine.Object x) => (T)((object)x));
+			assets = Array.ConvertAll<UnityEngine.Object, T>(allAssetsFromBundle, (UnityEngine.Object x) => (T)x);
 		}
 		// Falls back to Resources when the bundle is off or holds none of them.
 		if (assets == null || assets.Length == 0)
@@ -51,10 +51,10 @@ public class AssetLoader : MonoBehaviour
 	{
 		// The static LoadFromAssetBundle setting decides, whatever the caller passes.
 		loadFromAssetBundle = AssetLoader.LoadFromAssetBundle;
-		T result = (T)((object)null);
+		T result = null;
 		if (string.IsNullOrEmpty(assetPath))
 		{
-			return (T)((object)null);
+			return null;
 		}
 		if (loadFromAssetBundle)
 		{
@@ -85,16 +85,16 @@ public class AssetLoader : MonoBehaviour
 
 	public static UIAtlas GetAtlas(string atlasname, string texturename)
 	{
-		GameObject gameObject = AssetLoader.LoadAsset<GameObject>(atlasname, true);
-		if (gameObject)
+		GameObject atlasPrefab = AssetLoader.LoadAsset<GameObject>(atlasname, true);
+		if (atlasPrefab)
 		{
-			UIAtlas component = gameObject.GetComponent<UIAtlas>();
-			if (component)
+			UIAtlas atlas = atlasPrefab.GetComponent<UIAtlas>();
+			if (atlas)
 			{
 				// Assigning to spriteMaterial changes the texture for every widget that uses this
 				// atlas.
-				component.spriteMaterial.mainTexture = AssetLoader.LoadAsset<Texture>(texturename, true);
-				return component;
+				atlas.spriteMaterial.mainTexture = AssetLoader.LoadAsset<Texture>(texturename, true);
+				return atlas;
 			}
 		}
 		return null;

@@ -178,16 +178,16 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 		norvaNoServer = GetComponent<NorvaNoServer>();
 		nxAPIServer = GetComponent<NxAPIServer>();
 		
-		GameObject go = GameObject.Find("SecureTicket");
-		if (go != null)
+		GameObject secureTicketObject = GameObject.Find("SecureTicket");
+		if (secureTicketObject != null)
 		{
-			secureTicketLabel = go.GetComponent<UILabel>();
+			secureTicketLabel = secureTicketObject.GetComponent<UILabel>();
 		}
 
-		GameObject go2 = GameObject.Find("SessionID");
-		if (go2 != null)
+		GameObject sessionIdObject = GameObject.Find("SessionID");
+		if (sessionIdObject != null)
 		{
-			sessionIdLabel = go2.GetComponent<UILabel>();
+			sessionIdLabel = sessionIdObject.GetComponent<UILabel>();
 		}
 	}
 
@@ -642,7 +642,7 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 			}
 			
 			// iPhone5s以降のトップ絵文字入力で∑(=数字)#になる対応
-			if ((48 <= ch && ch <= 57) || (int)ch == 35) {
+			if ((48 <= ch && ch <= 57) || ch == 35) {
 				int chi = (i + 1 < chars.Length) ? (int)chars[i + 1] : 0;
 				if (chi == 8419) {
 					i = i + 1;
@@ -1003,20 +1003,20 @@ public abstract class NxOnlineInitialize : MonoBehaviour {
 			if (kvp.Key == "entry") {
 				List<object> entry = kvp.Value as List<object>;
 				int i = 0;
-				string desc1;
-				string desc2;
-				desc1 = string.Empty;
-				desc2 = string.Empty;
+				string title;
+				string description;
+				title = string.Empty;
+				description = string.Empty;
 				foreach (object ent in entry) {
 					foreach( var kvp2 in ent as Dictionary<string,object> ) {
 						Debug.Log("======" + i + " " + kvp2.Key + " : " + kvp2.Value);
 						if (kvp2.Key == "title") {
-							desc1 = kvp2.Value.ToString();
+							title = kvp2.Value.ToString();
 						} else if (kvp2.Key == "description") {
-							desc2 = kvp2.Value.ToString();
+							description = kvp2.Value.ToString();
 						}
 					}
-					information.Add(desc1 + "\n\n" + desc2);
+					information.Add(title + "\n\n" + description);
 					i++;
 				}
 				
