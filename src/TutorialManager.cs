@@ -124,27 +124,27 @@ public class TutorialManager : MonoBehaviour {
 		// 튜토리얼 상태머신
 		stateMachine.AddState((int)TutorialSteps.None, dummyState, dummyState, dummyState);
 		stateMachine.AddState((int)TutorialSteps.WaitDistance, dummyState, update_WaitDistance, dummyState);
-		stateMachine.AddState((int)TutorialSteps.UIExplanation, OnEnterState_UIExplanation, updateState_UIExplanation, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.UIExplanation, OnEnterState_UIExplanation, updateState_UIExplanation, onExitState);
 
-		stateMachine.AddState((int)TutorialSteps.Jump, onEnterState_Jump, updateState_Jump, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.DoubleJump, onEnterState_DoubleJump, updateState_Jump, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Obstacle, onEnterState_Obstacle, updateState_Jump, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Rope, onEnterState_Rope, updateState_Rope, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.Jump, onEnterState_Jump, updateState_Jump, onExitState);
+		stateMachine.AddState((int)TutorialSteps.DoubleJump, onEnterState_DoubleJump, updateState_Jump, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Obstacle, onEnterState_Obstacle, updateState_Jump, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Rope, onEnterState_Rope, updateState_Rope, onExitState);
 
 
-		stateMachine.AddState((int)TutorialSteps.Treasure, onEnterState_Treasure, updateState_Attack, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.ParasiteEnemy, onEnterState_ParasiteEnemy, updateState_Attack, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.Treasure, onEnterState_Treasure, updateState_Attack, onExitState);
+		stateMachine.AddState((int)TutorialSteps.ParasiteEnemy, onEnterState_ParasiteEnemy, updateState_Attack, onExitState);
 		
-		stateMachine.AddState((int)TutorialSteps.CureItem, onEnterState_CureItem, updateState_Wait, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Attack_ShortRange, dummyState, dummyState, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.CureItem, onEnterState_CureItem, updateState_Wait, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Attack_ShortRange, dummyState, dummyState, onExitState);
 		
-		stateMachine.AddState((int)TutorialSteps.Start, onEnterState_Start, updateState_Wait, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Finish, onEnterState_Finish, updateState_Wait, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.Start, onEnterState_Start, updateState_Wait, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Finish, onEnterState_Finish, updateState_Wait, onExitState);
 		
-		stateMachine.AddState((int)TutorialSteps.Scroll, onEnterState_Scroll, updateState_Wait, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.TakeDamage, onEnterState_TakeDamage, updateState_Wait, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Public, onEnterState_Public, updateState_Wait, dummyExitState);
-		stateMachine.AddState((int)TutorialSteps.Skill, onEnterState_Skill, updateState_Skill, dummyExitState);
+		stateMachine.AddState((int)TutorialSteps.Scroll, onEnterState_Scroll, updateState_Wait, onExitState);
+		stateMachine.AddState((int)TutorialSteps.TakeDamage, onEnterState_TakeDamage, updateState_Wait, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Public, onEnterState_Public, updateState_Wait, onExitState);
+		stateMachine.AddState((int)TutorialSteps.Skill, onEnterState_Skill, updateState_Skill, onExitState);
 
 		// WaitDistance is the hub state: every step returns to it, and it picks the next event.
 		stateMachine.SetState((int)TutorialSteps.WaitDistance);
@@ -422,7 +422,7 @@ public class TutorialManager : MonoBehaviour {
 		}
 	}
 
-	void dummyEnterState() {
+	void onEnterState_Freeze() {
 		FreezeGame();
 	}
 
@@ -430,7 +430,7 @@ public class TutorialManager : MonoBehaviour {
 	/// Shared exit for every teaching step: locks input, clears the overlay and blends time back to
 	/// 1.
 	/// </summary>
-	void dummyExitState() {
+	void onExitState() {
 		RunnerInputManager.CanPressJump = false;
 		RunnerInputManager.CanPressAttack = false;
 
