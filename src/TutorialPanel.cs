@@ -78,16 +78,16 @@ public class TutorialPanel : MonoBehaviour {
 					HighlightPanel.transform.localPosition = TutorialComponent.transform.localPosition;
 					HighlightPanel.gameObject.SetActive(true);
 
-					UIWidget[] w2 = GetComponentsInChildren<UIWidget>();
+					UIWidget[] childWidgets = GetComponentsInChildren<UIWidget>();
 					// NGUI widgets must be told of the new parent to redraw under the right panel.
-					foreach(UIWidget w in w2)
+					foreach(UIWidget w in childWidgets)
 						w.ParentHasChanged();
 				}else{
 					TutorialComponent.transform.parent = originparent;
 					HighlightPanel.gameObject.SetActive(false);
 
-					UIWidget[] w2 = originparent.GetComponentsInChildren<UIWidget>();
-					foreach(UIWidget w in w2)
+					UIWidget[] childWidgets = originparent.GetComponentsInChildren<UIWidget>();
+					foreach(UIWidget w in childWidgets)
 						w.ParentHasChanged();
 
 				}
