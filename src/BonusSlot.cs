@@ -24,9 +24,9 @@ public class BonusSlot : MonoBehaviour
                 // Today's check mark plays a scale tween and sounds once when it finishes.
                 if(bonus.IsToday)
                 {
-                    TweenScale p = CheckImage.GetComponent<TweenScale>();
-                    p.enabled = true;
-                    EventDelegate.Add(p.onFinished, ()=>{ KjSoundMaster.GameClear(); }, true);
+                    TweenScale checkTween = CheckImage.GetComponent<TweenScale>();
+                    checkTween.enabled = true;
+                    EventDelegate.Add(checkTween.onFinished, ()=>{ KjSoundMaster.GameClear(); }, true);
                 }
                 // The check appears only for checked days; SelectedFrame marks today.
                 CheckImage.gameObject.SetActive(bonus.Checked);
