@@ -363,13 +363,13 @@ public class MainMenuController : MonoBehaviour
 		if (NowViewObject == null) {
 			
 			KjSoundMaster.OpenMenu ();
-			GameObject g = (GameObject)Instantiate (InformationPrefab);
+			GameObject information = (GameObject)Instantiate (InformationPrefab);
 			
-			Common.PrefabController.SetParent(g,UICamera.mainCamera.gameObject);
+			Common.PrefabController.SetParent(information,UICamera.mainCamera.gameObject);
 			
-			NowViewObject = g;
+			NowViewObject = information;
 			
-			InformationController controller = g.GetComponent<InformationController> ();
+			InformationController controller = information.GetComponent<InformationController> ();
 			
 			controller.Closed = delegate {
 				NowViewObject = null;
@@ -412,9 +412,9 @@ public class MainMenuController : MonoBehaviour
 			
 			KjSoundMaster.OpenMenu ();
 			
-			GameObject g = (GameObject)Instantiate (prefab);
+			GameObject menu = (GameObject)Instantiate (prefab);
 			
-			Common.PrefabController.SetParent (g, Parent);
+			Common.PrefabController.SetParent (menu, Parent);
 			
 			UIPanel panel = Parent.GetComponent<UIPanel>();
 			
@@ -422,10 +422,10 @@ public class MainMenuController : MonoBehaviour
 			// and the dummy tap does not close it.
 			if(prefab != ShopPrefab)
 			{
-				BaseInitializer.Move(panel,g,BaseInitializer.DockType.OutsideLeft);
-				BaseInitializer.FadeMove(panel,g,BaseInitializer.DockType.Left);
+				BaseInitializer.Move(panel,menu,BaseInitializer.DockType.OutsideLeft);
+				BaseInitializer.FadeMove(panel,menu,BaseInitializer.DockType.Left);
 				
-				CloseMenuButton closebutton = g.GetComponentInChildren<CloseMenuButton>();
+				CloseMenuButton closebutton = menu.GetComponentInChildren<CloseMenuButton>();
 				if(closebutton != null)
 				{
 					// The close button is wired only if it has no handler yet, so it is not wired
@@ -442,10 +442,10 @@ public class MainMenuController : MonoBehaviour
 				DummyPanel.gameObject.SetActive(true);
 				
 				
-				NowViewObject = g;
+				NowViewObject = menu;
 			}
 			
-			return g;
+			return menu;
 		}
 		return null;
 	}
