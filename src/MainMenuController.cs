@@ -28,9 +28,9 @@ public class MainMenuController : MonoBehaviour
 	public GameObject Finger;
 	public UITexture EventTexture;
 
-	GameObject newmessagediag = null;
-	GameObject friendInvDialog = null;
-	GameObject slotCountDialog = null;
+	GameObject mailBadge = null;
+	GameObject invitationBadge = null;
+	GameObject inventoryBadge = null;
 
 	GameObject NowViewObject = null;
 
@@ -71,49 +71,49 @@ public class MainMenuController : MonoBehaviour
 
 		if(KjUser.User.message_count != 0)
 		{
-			if(newmessagediag == null)
+			if(mailBadge == null)
 			{
-				newmessagediag = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewMessage"));
+				mailBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewMessage"));
 				// The badge sits under the object tagged "Mail", and its button message goes to
 				// the ancestor four levels up, which must handle MailIconClick.
-				newmessagediag.transform.parent = GameObject.FindGameObjectWithTag("Mail").transform;
+				mailBadge.transform.parent = GameObject.FindGameObjectWithTag("Mail").transform;
 				
-				newmessagediag.transform.localScale = Vector3.one;
-				newmessagediag.transform.localPosition = new Vector3(148.7f,-38.2f);
+				mailBadge.transform.localScale = Vector3.one;
+				mailBadge.transform.localPosition = new Vector3(148.7f,-38.2f);
 				
-				newmessagediag.GetComponentInChildren<UIButtonMessage>().target = newmessagediag.transform.parent.parent.parent.parent.gameObject;
-				newmessagediag.GetComponentInChildren<UIButtonMessage>().functionName = "MailIconClick";
+				mailBadge.GetComponentInChildren<UIButtonMessage>().target = mailBadge.transform.parent.parent.parent.parent.gameObject;
+				mailBadge.GetComponentInChildren<UIButtonMessage>().functionName = "MailIconClick";
 			}
-			newmessagediag.transform.FindChild("Icon/icon/Label").GetComponent<UILabel>().text = KjUser.User.message_count.ToString();
+			mailBadge.transform.FindChild("Icon/icon/Label").GetComponent<UILabel>().text = KjUser.User.message_count.ToString();
 		}
 	}
 	
 	void ShowInvitationBatch()
 	{
 		// The badge is created once, and later changes to the count do not update its label.
-		if(KjUser.User.friend_invitaions != 0 && friendInvDialog == null)
+		if(KjUser.User.friend_invitaions != 0 && invitationBadge == null)
 		{
-			friendInvDialog = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
-			friendInvDialog.transform.parent = FriendButton.transform;
+			invitationBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
+			invitationBadge.transform.parent = FriendButton.transform;
 			
-			friendInvDialog.transform.localScale = Vector3.one;
-			friendInvDialog.transform.localPosition = new Vector3(55f,40f);
+			invitationBadge.transform.localScale = Vector3.one;
+			invitationBadge.transform.localPosition = new Vector3(55f,40f);
 			
-			friendInvDialog.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.friend_invitaions.ToString();
+			invitationBadge.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.friend_invitaions.ToString();
 		}
 	}
 	
 	void ShowInventoryBatch()
 	{
-		if(KjUser.User.slot_count != 0 && slotCountDialog == null)
+		if(KjUser.User.slot_count != 0 && inventoryBadge == null)
 		{
-			slotCountDialog = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
-			slotCountDialog.transform.parent = CardButton.transform;
+			inventoryBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
+			inventoryBadge.transform.parent = CardButton.transform;
 			
-			slotCountDialog.transform.localScale = Vector3.one;
-			slotCountDialog.transform.localPosition = new Vector3(140f,100f);
+			inventoryBadge.transform.localScale = Vector3.one;
+			inventoryBadge.transform.localPosition = new Vector3(140f,100f);
 			
-			slotCountDialog.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.slot_count.ToString();
+			inventoryBadge.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.slot_count.ToString();
 		}
 	}
 		
