@@ -25,12 +25,12 @@ public class RadarGraph : RenderQueueModifier
 	
 	GraphAxis GetNewAxis(int rotoAngle, string txt)
 		{
-				Transform go = (Transform)Instantiate(AxisBar, transform.position, Quaternion.identity);
-				GraphAxis grpAxis = go.gameObject.GetComponent<GraphAxis>();
+				Transform axisBar = (Transform)Instantiate(AxisBar, transform.position, Quaternion.identity);
+				GraphAxis grpAxis = axisBar.gameObject.GetComponent<GraphAxis>();
 		
-				Vector3 angles = go.eulerAngles;
+				Vector3 angles = axisBar.eulerAngles;
 				angles.z = rotoAngle;
-				go.eulerAngles = angles;
+				axisBar.eulerAngles = angles;
 	
 				// Text
 				angles = grpAxis.Text.transform.eulerAngles;
@@ -54,9 +54,9 @@ public class RadarGraph : RenderQueueModifier
 				text.transform.position = pos;
 				text.text = txt;
 	
-				go.name = txt + "Axis";
-				go.parent = transform;
-				go.localScale = Vector3.one;
+				axisBar.name = txt + "Axis";
+				axisBar.parent = transform;
+				axisBar.localScale = Vector3.one;
 		
 				return grpAxis;
 		}
