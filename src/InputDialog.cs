@@ -25,10 +25,10 @@ public class InputDialog : MonoBehaviour
 		EventDelegate.Add(TextInput.onChange, delegate()
 		{
 			DebugHelper.Log("******* OnNicknameChange()");
-			string str = DeleteEmoji(TextInput.value);
+			string cleaned = DeleteEmoji(TextInput.value);
 			// Writes back only when something was removed, so the change event does not keep
 			// firing itself.
-			if( str != TextInput.value ) TextInput.value = str;
+			if( cleaned != TextInput.value ) TextInput.value = cleaned;
 		});
 	}
 
@@ -124,19 +124,19 @@ public class InputDialog : MonoBehaviour
 			if ((0x30 <= utf16num && utf16num <= 0x39) || utf16num == '#')
 			{
 				// 키보드 #은 유니코드 값이 아예 다릅니다 아래는 같아요
-				int tempInt = (i + 1 < chars.Length) ? chars[i + 1] : 0;
+				int nextChar = (i + 1 < chars.Length) ? chars[i + 1] : 0;
 				// 8419 is U+20E3, the keycap mark that follows the digit or '#'.
-				if (tempInt == 8419)
+				if (nextChar == 8419)
 				{
 					i++;
 					continue;
 				}
 			}
 			var current = (char)utf16num;
-			string tempStr = current.ToString();
-			if (tempStr.IndexOfAny(EMOJI_ERASE_SET) == -1 && utf16num != 65039)
+			string charText = current.ToString();
+			if (charText.IndexOfAny(EMOJI_ERASE_SET) == -1 && utf16num != 65039)
 			{
-				result = result + tempStr;
+				result = result + charText;
 			}
 		}
 		return result;
