@@ -142,8 +142,8 @@ public class KjTutorial : MonoBehaviour {
 	/// Runs until Step reaches 81, which only step 80 sets after the BattleResult scene loads.
 	/// </summary>
 	private static IEnumerator BattleTutorialRoutine(){
-		ScreenTransition st = null;
-		GamePrev gpre = null;
+		ScreenTransition transition = null;
+		GamePrev gamePrev = null;
 		TutorialCore tutorial = TutorialCore.instance;
 
 		tutorial.Step = 0;
@@ -155,10 +155,10 @@ public class KjTutorial : MonoBehaviour {
 				continue;
 			}
 
-			if(st == null)
-				st = GameObject.FindObjectOfType<ScreenTransition>();
+			if(transition == null)
+				transition = GameObject.FindObjectOfType<ScreenTransition>();
 			// Delay once while a screen transition is visible to avoid touching UI mid-fade.
-			if(st != null && st.Panel.activeSelf)
+			if(transition != null && transition.Panel.activeSelf)
 				yield return new WaitForSeconds(waitforframe);
 
 			MainMenuController mainmenu = null;
@@ -258,25 +258,25 @@ public class KjTutorial : MonoBehaviour {
 				break;
 			case 21:	//	friendSelect message 2;
 				if(Application.loadedLevelName == "Friend"){
-					FriendSellectPanel fcon = GameObject.FindObjectOfType<FriendSellectPanel>();
-					if(fcon == null)
+					FriendSellectPanel friendSelect = GameObject.FindObjectOfType<FriendSellectPanel>();
+					if(friendSelect == null)
 						break;
 					// The first friend in the list is highlighted; wait until the list has been
 					// filled.
-					if(fcon.FriendsObjects.Count < 1)
+					if(friendSelect.FriendsObjects.Count < 1)
 						break;
-					UISprite button = fcon.FriendsObjects[0].GetComponent<FriendPanel>().SelectButton;
+					UISprite button = friendSelect.FriendsObjects[0].GetComponent<FriendPanel>().SelectButton;
 					tutorial.AddTutorialTarget(button.gameObject, 31);
 				}
 				break;
 			case 31:	//	GamePrev panel fade in;
 				//	tooltip
 				if(Application.loadedLevelName == "GamePrev"){
-					if(gpre == null)
-						gpre = GameObject.FindObjectOfType<GamePrev>();
-					if(gpre == null)
+					if(gamePrev == null)
+						gamePrev = GameObject.FindObjectOfType<GamePrev>();
+					if(gamePrev == null)
 						break;
-					gpre.TipPanel.gameObject.SetActive(true);
+					gamePrev.TipPanel.gameObject.SetActive(true);
 					// Tip panel stays up for one second before the click-through message replaces
 					// it.
 					yield return new WaitForSeconds(1.0f);
@@ -285,11 +285,11 @@ public class KjTutorial : MonoBehaviour {
 				break;
 			case 32:
 				if(Application.loadedLevelName == "GamePrev"){
-					if(gpre == null)
-						gpre = GameObject.FindObjectOfType<GamePrev>();
-					if(gpre == null)
+					if(gamePrev == null)
+						gamePrev = GameObject.FindObjectOfType<GamePrev>();
+					if(gamePrev == null)
 						break;
-					gpre.TipPanel.gameObject.SetActive(false);
+					gamePrev.TipPanel.gameObject.SetActive(false);
 					tutorial.TutorialPanel.ClickEnable = false;
 					tutorial.TutorialPanel.FadeEnable = true;
 
@@ -325,18 +325,18 @@ public class KjTutorial : MonoBehaviour {
 				if(Application.loadedLevelName == "GamePrev"){
 					tutorial.TutorialPanel.ClickEnable = false;
 					tutorial.TutorialPanel.FadeEnable = true;
-					if(gpre == null)
-						gpre = GameObject.FindObjectOfType<GamePrev>();
-					if(gpre == null)
+					if(gamePrev == null)
+						gamePrev = GameObject.FindObjectOfType<GamePrev>();
+					if(gamePrev == null)
 						break;
 					// Waits until shuffle is allowed, meaning the card hand is ready to keep.
-					if(!gpre.ShufflePanel.ShuffleButton.Enabled)
+					if(!gamePrev.ShufflePanel.ShuffleButton.Enabled)
 						break;
 					
 					tutorial.TutorialPanel.Message = Localization.instance.Get(BattleTutorialMessage.Menu_Tutorial_Step_008.ToString());
 					tutorial.TutorialPanel.IntroduceEnable = true;
 					yield return new WaitForSeconds(waitforframe);
-					KeepButton button = gpre.ShufflePanel.BattleCards[0].KeepButton;
+					KeepButton button = gamePrev.ShufflePanel.BattleCards[0].KeepButton;
 					// Not clickable on the target itself: a tap on the back panel advances to 60,
 					// the finger is hidden.
 					tutorial.AddTutorialTarget(button.gameObject, 60, false, false);
@@ -385,11 +385,11 @@ public class KjTutorial : MonoBehaviour {
 					tutorial.TutorialPanel.IntroduceEnable = true;
 					yield return new WaitForSeconds(waitforframe);
 
-					if(gpre == null)
-						gpre = GameObject.FindObjectOfType<GamePrev>();
-					if(gpre == null)
+					if(gamePrev == null)
+						gamePrev = GameObject.FindObjectOfType<GamePrev>();
+					if(gamePrev == null)
 						break;	
-					UISprite button = gpre.ShufflePanel.StartButton;
+					UISprite button = gamePrev.ShufflePanel.StartButton;
 					// Static flag lets other code allow the battle start only once the tutorial
 					// reaches this point.
 					isStartable = true;
