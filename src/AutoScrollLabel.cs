@@ -34,13 +34,13 @@ public class AutoScrollLabel : MonoBehaviour {
 		float width_adjust = label.localSize.x / label.text.Length;
 			
 		foreach(char ch in label.text) {
-			UIFont.Glyph chara = label.font.GetGlyph((int)ch);
-			if (chara == null) {
+			UIFont.Glyph glyph = label.font.GetGlyph((int)ch);
+			if (glyph == null) {
 				continue;
 			}
 			// Spaces get only their glyph advance, and other characters get the advance plus an
 			// equal share of the label width.
-			totalwidth_single += (int)(chara.advance + (ch == ' ' ? 0 : width_adjust));
+			totalwidth_single += (int)(glyph.advance + (ch == ' ' ? 0 : width_adjust));
 		}
 		float big_x = SizeController._baseScreenHeight * Screen.width / Screen.height * 100;
 		return totalwidth_single * big_x / 100;	
