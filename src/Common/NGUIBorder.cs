@@ -27,16 +27,16 @@ namespace Common
 			float trueIconScale = 0.8f;
 
 			Transform icon = transform.FindChild("Icon");
-			Vector3 periPos = icon.localPosition;
+			Vector3 iconPos = icon.localPosition;
 			// Centers the icon at 80% of the border. With 88 px, the offset is (int)(88*0.2/2)=8
 			// and the size is (int)(88*0.8)=70.
-			periPos.x = (int)((float)borderWidth * (1f - trueIconScale) / 2f);
+			iconPos.x = (int)((float)borderWidth * (1f - trueIconScale) / 2f);
 			if (!isLeft)
 			{
 				// The right border mirrors the offset.
-				periPos.x = -periPos.x;
+				iconPos.x = -iconPos.x;
 			}
-			icon.localPosition = periPos;
+			icon.localPosition = iconPos;
 
 			UISprite iconSprite = icon.FindChild("Sprite").GetComponent<UISprite>();
 			int spriteSize = (int)((float)borderWidth * trueIconScale);
