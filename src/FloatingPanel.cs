@@ -10,20 +10,20 @@ public class FloatingPanel : MonoBehaviour
 		if(!FloatingImage.gameObject.activeSelf)
 		{
 			FloatingImage.transform.position = pos;
-			Vector3 VOffset = FloatingImage.transform.localPosition;
-			VOffset += offset;
-			FloatingImage.transform.localPosition = VOffset;
+			Vector3 offsetPosition = FloatingImage.transform.localPosition;
+			offsetPosition += offset;
+			FloatingImage.transform.localPosition = offsetPosition;
 
 			
-			TweenPosition TPos = FloatingImage.GetComponent<TweenPosition>();
-			Vector3 from = VOffset;
+			TweenPosition tween = FloatingImage.GetComponent<TweenPosition>();
+			Vector3 from = offsetPosition;
 			// The bob runs 20 units below to 20 units above the offset position.
 			from.y -= 20;
-			Vector3 to = VOffset;
+			Vector3 to = offsetPosition;
 			to.y += 20;
 
-			TPos.from = from;
-			TPos.to = to;
+			tween.from = from;
+			tween.to = to;
 			
 			FloatingImage.gameObject.SetActive(true);
 		}
