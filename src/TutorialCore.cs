@@ -100,13 +100,13 @@ public class TutorialCore : Common.MonoSingleton<TutorialCore> {
 	public void AddTutorialTarget(GameObject target, int targetstep, bool finger, bool clickable){
 
         TutorialPanel.FadeEnable = true;
-		TutorialComponent tc = target.AddComponent<TutorialComponent>();
+		TutorialComponent targetComponent = target.AddComponent<TutorialComponent>();
         TutorialPanel.FingerEnable = finger;
 
 		if(clickable){
             TutorialPanel.ClickEnable = false;
 
-			tc.Clicked += (()=>{
+			targetComponent.Clicked += (()=>{
                 TutorialPanel.FingerEnable = false;
                 TutorialPanel.TargetEnable = false;
 				Step = targetstep;
@@ -122,7 +122,7 @@ public class TutorialCore : Common.MonoSingleton<TutorialCore> {
 			});
 		}
 
-        TutorialPanel.TutorialComponent = tc;
+        TutorialPanel.TutorialComponent = targetComponent;
         TutorialPanel.FadeEnable = true;
         TutorialPanel.TargetEnable = true;
 
@@ -131,10 +131,10 @@ public class TutorialCore : Common.MonoSingleton<TutorialCore> {
 	}
 
 	public void AddFloatingTarget(GameObject target, int targetstep){
-		TutorialComponent tc = target.AddComponent<TutorialComponent>();
-		tc.Clicked += (()=>{
+		TutorialComponent targetComponent = target.AddComponent<TutorialComponent>();
+		targetComponent.Clicked += (()=>{
 			Step = targetstep;
-			GameObject.DestroyObject(tc);
+			GameObject.DestroyObject(targetComponent);
 		});
         // -2 is reset to 0 by the loop outside MainMenu.
         Step = -2;
