@@ -33,9 +33,9 @@ public class TutorialRewardDialog : KjConfirmDialog {
 				if (dialog.Isloading) CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
 				KjConfirmDialog.DialogOpend = true;
 
-				UIGrid	g = dialog.GetComponentInChildren<UIGrid>();
+				UIGrid	grid = dialog.GetComponentInChildren<UIGrid>();
 				// Grid is repositioned so only the activated slots are laid out.
-				g.repositionNow = true;
+				grid.repositionNow = true;
 				
 				return dialog;
 			}
