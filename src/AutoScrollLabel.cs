@@ -34,7 +34,7 @@ public class AutoScrollLabel : MonoBehaviour {
 		float width_adjust = label.localSize.x / label.text.Length;
 			
 		foreach(char ch in label.text) {
-			UIFont.Glyph glyph = label.font.GetGlyph((int)ch);
+			UIFont.Glyph glyph = label.font.GetGlyph(ch);
 			if (glyph == null) {
 				continue;
 			}

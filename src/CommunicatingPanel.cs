@@ -28,7 +28,7 @@ public static class CommunicatingPanel {
 
 		if (active && diag == null) {
 
-			diag = (GameObject)GameObject.Instantiate (AssetLoader.LoadAsset("Prefabs/NowCommunicatingPanel", true)) as GameObject;
+			diag = (GameObject)GameObject.Instantiate (AssetLoader.LoadAsset("Prefabs/NowCommunicatingPanel", true));
 
 			Transform uiCameraTransform = UICamera.mainCamera != null ? UICamera.mainCamera.transform : null;
 			// Falls back to the first UIRoot when there is no UI camera; if neither exists, the

@@ -15,10 +15,10 @@ public class ProceduralGeometry
 		int[] triangles = new int[vertexCount * 3];
 		vertices[0] = Vector3.zero;
 		uvs[0] = new Vector2(0.5f, 0.5f);
-		float angleStep = 360f / (float)(vertexCount - 1);
+		float angleStep = 360f / (vertexCount - 1);
 		for (int i = 1; i < vertexCount; i++)
 		{
-			Vector3 direction = Quaternion.AngleAxis(angleStep * (float)(i - 1), Vector3.back) * Vector3.up;
+			Vector3 direction = Quaternion.AngleAxis(angleStep * (i - 1), Vector3.back) * Vector3.up;
 			vertices[i] = direction * radius;
 			// Maps the unit circle to UV 0..1, so the top point (0,1) becomes (0.5,1).
 			float x = (direction.x + 1f) * 0.5f;

@@ -94,7 +94,7 @@ public class UITextEffect : MonoBehaviour
 			// The offset is taken from the first letter's width times the letter count, as an
 			// estimate of the full width. With width 20, spacing 0 and 5 letters, x = DefaultX -
 			// 50.
-			parentPos.x = DefaultX - currPrintedSize*(float)Text.Length/2;
+			parentPos.x = DefaultX - currPrintedSize*Text.Length/2;
 			transform.localPosition = parentPos;
 		}
 		currentLetter++;

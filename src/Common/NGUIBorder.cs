@@ -30,7 +30,7 @@ namespace Common
 			Vector3 iconPos = icon.localPosition;
 			// Centers the icon at 80% of the border. With 88 px, the offset is (int)(88*0.2/2)=8
 			// and the size is (int)(88*0.8)=70.
-			iconPos.x = (int)((float)borderWidth * (1f - trueIconScale) / 2f);
+			iconPos.x = (int)(borderWidth * (1f - trueIconScale) / 2f);
 			if (!isLeft)
 			{
 				// The right border mirrors the offset.
@@ -39,7 +39,7 @@ namespace Common
 			icon.localPosition = iconPos;
 
 			UISprite iconSprite = icon.FindChild("Sprite").GetComponent<UISprite>();
-			int spriteSize = (int)((float)borderWidth * trueIconScale);
+			int spriteSize = (int)(borderWidth * trueIconScale);
 			iconSprite.width = spriteSize;
 			iconSprite.height = spriteSize;
 		}
