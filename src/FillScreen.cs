@@ -25,7 +25,7 @@ public class FillScreen : MonoBehaviour
 		}
 		// Frustum height is 2·d·tan(fov/2). A fov of 60 at distance 1 gives about 1.155, and the
 		// width is that times aspect.
-		float height = Mathf.Tan(this.Camera.fieldOfView * 0.017453292f * 0.5f) * distance * 2f;
+		float height = Mathf.Tan(this.Camera.fieldOfView * Mathf.Deg2Rad * 0.5f) * distance * 2f;
 		base.transform.localScale = new Vector3(height * this.Camera.aspect, height, 0f);
 	}
 
