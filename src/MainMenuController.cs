@@ -258,7 +258,7 @@ public class MainMenuController : MonoBehaviour
 						CommunicatingPanel.SetPanelActive (true, CommunicatingPanel.ALPHA_MODE.ALPHA_BLACK);
 						ShowButtons(true);
 
-						if (KjUser.User.tutorial == 15)
+						if (KjUser.User.tutorial == (int)KjTutorial.TutorialStep.NoNeed)
 						{
 							RookieHelpPanel.MaxPageCount = 5;
 							RookieHelpPanel.TexturePref = "tutorial0";	
