@@ -122,7 +122,7 @@ public class BattleResult2 : MonoBehaviour
                     DebugHelper.Log(errorCode);
                     KjConfirmDialog dlg = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
                     dlg.Title = Localization.instance.Get("Common_Dialog_Title");
-                    if (errorCode == 300)
+                    if (errorCode == (int)ErrorCode.ERROR_CODE_SELF_FRIEND_INVITATION_FULL)
                     {
                         dlg.Content = Localization.instance.Get("BATTLE_RESULT_TEXT1");
                         dlg.Confirmd = () =>
@@ -130,7 +130,7 @@ public class BattleResult2 : MonoBehaviour
                             OnNextClick();
                         };
                     }
-                    else if (errorCode == 330)
+                    else if (errorCode == (int)ErrorCode.ERROR_CODE_FRIEND_FRIEND_INVITATION_FULL)
                     {
                         dlg.Content = Localization.instance.Get("BATTLE_RESULT_TEXT2");
                         dlg.Confirmd = () =>
@@ -138,7 +138,7 @@ public class BattleResult2 : MonoBehaviour
                             OnNextClick();
                         };
                     }
-                    else if (errorCode == 350)
+                    else if (errorCode == (int)ErrorCode.ERROR_CODE_FRIEND_NOT_FOUND)
                     {
                         dlg.Content = Localization.instance.Get("BATTLE_RESULT_TEXT3");
                         dlg.Confirmd = () =>
@@ -146,7 +146,7 @@ public class BattleResult2 : MonoBehaviour
                             OnNextClick();
                         };
                     }
-                    else if (errorCode == 370)
+                    else if (errorCode == (int)ErrorCode.ERROR_CODE_FRIEND_ALREADY_FRIEND)
                     {
                         dlg.Content = Localization.instance.Get("BATTLE_RESULT_TEXT4");
                         dlg.Confirmd = () =>
@@ -154,7 +154,7 @@ public class BattleResult2 : MonoBehaviour
                             OnNextClick();
                         };
                     }
-                    else if (errorCode == 390)
+                    else if (errorCode == (int)ErrorCode.ERROR_CODE_FRIEND_INVITATION_ALREADY_SENT)
                     {
                         dlg.Content = Localization.instance.Get("BATTLE_RESULT_TEXT5");
                         dlg.Confirmd = () =>
