@@ -95,7 +95,6 @@ public class AvatarCreator : MonoBehaviour
 		if(go.GetComponent<Animator>() == null)
 			go.AddComponent<Animator>();
 		
-		Animator an = go.GetComponent<Animator>();
-		an.runtimeAnimatorController = AnimationControl;
+		go.GetComponent<Animator>().runtimeAnimatorController = AnimationControl;
 	}
 }

@@ -248,8 +248,7 @@ public class BattleResult : MonoBehaviour
             }).Count;
 
             // The whole group is valued with the first entry's Value: 3 coins of value 10 give 30.
-            int money = itemCount * DropManager.instance.ReceivedCoins[0].Value; ;
-            total += money;
+            total += itemCount * DropManager.instance.ReceivedCoins[0].Value;
             DropManager.instance.ReceivedCoins.RemoveAll(delegate (DropManager.CoinValues x)
             {
                 return x.Id == type;

@@ -14,8 +14,7 @@ public class ViewButton : MonoBehaviour {
     }
 
     void OnClick() {
-        ChangeCardViewDialog cviewDialog = GetComponentInParent<ChangeCardViewDialog>();
-        cviewDialog.ClickViewButton(vtype);
+        GetComponentInParent<ChangeCardViewDialog>().ClickViewButton(vtype);
     }
 	
 }
