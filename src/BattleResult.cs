@@ -189,8 +189,8 @@ public class BattleResult : MonoBehaviour
                 yield return StartCoroutine(callRankUpAnim(prevValueLvl, currValueLvl));
             }
 
-            // A tap skips straight to the final value; the loop then ends and line 160 draws the
-            // final state.
+            // A tap skips straight to the final value; the loop then ends and the updateExpDisplay
+            // after it draws the final state.
             if (Input.GetMouseButtonDown(0))
             {
                 currValue = expTo;
@@ -257,7 +257,7 @@ public class BattleResult : MonoBehaviour
 
         getcoin = total;
         // There is no yield before this point, so the method finishes inside StartCoroutine and
-        // getcoin is set before line 246 reads it.
+        // getcoin is set before displayScore reads it.
         yield break;
     }
 
