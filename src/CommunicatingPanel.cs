@@ -3,18 +3,18 @@ using UnityEngine;
 public static class CommunicatingPanel {
 
 	public enum ALPHA_MODE { ALPHA_NONE = 0, ALPHA_DEFAULT = 178, ALPHA_BLACK = 255, ALPHA_178 = ALPHA_DEFAULT, ALPHA_255 = ALPHA_BLACK, };
-	static GameObject diag = null;
+	static GameObject panel = null;
 
 	public static ALPHA_MODE CurrentAlphaMode {
 		get; private set;
 	}
 
 	public static bool IsActive () {
-		if (diag == null) {
+		if (panel == null) {
 			return false;
 		}
 
-		return diag.activeSelf;
+		return panel.activeSelf;
 	}
 
 	/// <summary>
@@ -26,9 +26,9 @@ public static class CommunicatingPanel {
 
 		if (KjConfirmDialog.DialogOpend) return;
 
-		if (active && diag == null) {
+		if (active && panel == null) {
 
-			diag = (GameObject)GameObject.Instantiate (AssetLoader.LoadAsset("Prefabs/NowCommunicatingPanel", true));
+			panel = (GameObject)GameObject.Instantiate (AssetLoader.LoadAsset("Prefabs/NowCommunicatingPanel", true));
 
 			Transform uiCameraTransform = UICamera.mainCamera != null ? UICamera.mainCamera.transform : null;
 			// Falls back to the first UIRoot when there is no UI camera; if neither exists, the
@@ -38,21 +38,21 @@ public static class CommunicatingPanel {
 			}
 
 			if (uiCameraTransform != null) {
-				diag.transform.parent = uiCameraTransform;
-				diag.transform.localScale = Vector3.one;
+				panel.transform.parent = uiCameraTransform;
+				panel.transform.localScale = Vector3.one;
 			}
 		}
 
-		if (diag != null) {
-			diag.SetActive(active);
+		if (panel != null) {
+			panel.SetActive(active);
 
 			CurrentAlphaMode = alpha;
 			// The alpha values are out of 255, so ALPHA_DEFAULT (178) gives about 0.70 opacity.
-			diag.transform.FindChild("ClickCache").GetComponent<UIWidget>().color = new Color(0, 0, 0, ((int)alpha)/255f);
+			panel.transform.FindChild("ClickCache").GetComponent<UIWidget>().color = new Color(0, 0, 0, ((int)alpha)/255f);
 
 			if (!active) {
-				GameObject.Destroy(diag);
-				diag = null;
+				GameObject.Destroy(panel);
+				panel = null;
 			}
 		}
 	}
