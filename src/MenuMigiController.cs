@@ -69,10 +69,10 @@ public class MenuMigiController : MonoSingleton<MenuMigiController>
 	{
 		if(MigiImage != null)
 		{
-			EventDelegate eve = new EventDelegate(this, "OnReverseFinish");
+			EventDelegate reverseFinished = new EventDelegate(this, "OnReverseFinish");
 			if(twp != null)
 			{
-				twp.onFinished.Add(eve);
+				twp.onFinished.Add(reverseFinished);
 				twp.PlayReverse();
 			}
 		}
