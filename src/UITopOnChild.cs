@@ -56,11 +56,11 @@ public class UITopOnChild : MonoBehaviour
 		for (int i = 0; i < transform.childCount; i++)
 		{
 			Transform child = transform.GetChild(i);
-			float d = (transform.localPosition + child.localPosition - Origin).sqrMagnitude;
-			if (child.gameObject.activeSelf && d < distance)
+			float childDistance = (transform.localPosition + child.localPosition - Origin).sqrMagnitude;
+			if (child.gameObject.activeSelf && childDistance < distance)
 			{
 				nearest = child;
-				distance = d;
+				distance = childDistance;
 			}
 		}
 		if (nearest != null)
