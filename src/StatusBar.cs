@@ -148,7 +148,7 @@ public class StatusBar : MonoBehaviour
 	/// The first argument is the change and the second is the new total. The slider animates from
 	/// the cached stamina, so this must run before KjUser.User.sta is updated.
 	/// </summary>
-	public void ShowStaminaChange(int stamina, int newsta)
+	public void ShowStaminaChange(int change, int newsta)
 	{
 		TweenSlider slider = TweenSlider.Begin(StaminaBar.gameObject, 1f);
 		slider.From = (float)KjUser.User.sta / (float)KjUser.User.max_sta;
@@ -158,12 +158,12 @@ public class StatusBar : MonoBehaviour
 		StaminaLabel.text = string.Format("{0}/{1}", newsta, KjUser.User.max_sta);
 
 		// The jumping number only appears for a negative change.
-		if (stamina < 0)
+		if (change < 0)
 		{
-		    GameObject text = Instantiate(JumpTextPrefeb) as GameObject;
-		    Common.PrefabController.SetParent(text, StaminaLabel.gameObject);
+		    GameObject jumpText = Instantiate(JumpTextPrefeb) as GameObject;
+		    Common.PrefabController.SetParent(jumpText, StaminaLabel.gameObject);
 			
-			text.GetComponent<JumpText>().ShowJump(stamina.ToString());
+			jumpText.GetComponent<JumpText>().ShowJump(change.ToString());
 		}
 	}
 
