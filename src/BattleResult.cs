@@ -189,8 +189,8 @@ public class BattleResult : MonoBehaviour
                 yield return StartCoroutine(callRankUpAnim(prevValueLvl, currValueLvl));
             }
 
-            // A tap skips straight to the final value; the loop then ends and line 160 draws the
-            // final state.
+            // A tap skips straight to the final value; the loop then ends and the updateExpDisplay
+            // after it draws the final state.
             if (Input.GetMouseButtonDown(0))
             {
                 currValue = expTo;
@@ -248,8 +248,7 @@ public class BattleResult : MonoBehaviour
             }).Count;
 
             // The whole group is valued with the first entry's Value: 3 coins of value 10 give 30.
-            int money = itemCount * DropManager.instance.ReceivedCoins[0].Value; ;
-            total += money;
+            total += itemCount * DropManager.instance.ReceivedCoins[0].Value;
             DropManager.instance.ReceivedCoins.RemoveAll(delegate (DropManager.CoinValues x)
             {
                 return x.Id == type;
@@ -258,7 +257,7 @@ public class BattleResult : MonoBehaviour
 
         getcoin = total;
         // There is no yield before this point, so the method finishes inside StartCoroutine and
-        // getcoin is set before line 246 reads it.
+        // getcoin is set before displayScore reads it.
         yield break;
     }
 

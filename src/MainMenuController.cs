@@ -28,9 +28,9 @@ public class MainMenuController : MonoBehaviour
 	public GameObject Finger;
 	public UITexture EventTexture;
 
-	GameObject newmessagediag = null;
-	GameObject friendInvDialog = null;
-	GameObject slotCountDialog = null;
+	GameObject mailBadge = null;
+	GameObject invitationBadge = null;
+	GameObject inventoryBadge = null;
 
 	GameObject NowViewObject = null;
 
@@ -71,49 +71,49 @@ public class MainMenuController : MonoBehaviour
 
 		if(KjUser.User.message_count != 0)
 		{
-			if(newmessagediag == null)
+			if(mailBadge == null)
 			{
-				newmessagediag = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewMessage"));
+				mailBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewMessage"));
 				// The badge sits under the object tagged "Mail", and its button message goes to
 				// the ancestor four levels up, which must handle MailIconClick.
-				newmessagediag.transform.parent = GameObject.FindGameObjectWithTag("Mail").transform;
+				mailBadge.transform.parent = GameObject.FindGameObjectWithTag("Mail").transform;
 				
-				newmessagediag.transform.localScale = Vector3.one;
-				newmessagediag.transform.localPosition = new Vector3(148.7f,-38.2f);
+				mailBadge.transform.localScale = Vector3.one;
+				mailBadge.transform.localPosition = new Vector3(148.7f,-38.2f);
 				
-				newmessagediag.GetComponentInChildren<UIButtonMessage>().target = newmessagediag.transform.parent.parent.parent.parent.gameObject;
-				newmessagediag.GetComponentInChildren<UIButtonMessage>().functionName = "MailIconClick";
+				mailBadge.GetComponentInChildren<UIButtonMessage>().target = mailBadge.transform.parent.parent.parent.parent.gameObject;
+				mailBadge.GetComponentInChildren<UIButtonMessage>().functionName = "MailIconClick";
 			}
-			newmessagediag.transform.FindChild("Icon/icon/Label").GetComponent<UILabel>().text = KjUser.User.message_count.ToString();
+			mailBadge.transform.FindChild("Icon/icon/Label").GetComponent<UILabel>().text = KjUser.User.message_count.ToString();
 		}
 	}
 	
 	void ShowInvitationBatch()
 	{
 		// The badge is created once, and later changes to the count do not update its label.
-		if(KjUser.User.friend_invitaions != 0 && friendInvDialog == null)
+		if(KjUser.User.friend_invitaions != 0 && invitationBadge == null)
 		{
-			friendInvDialog = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
-			friendInvDialog.transform.parent = FriendButton.transform;
+			invitationBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
+			invitationBadge.transform.parent = FriendButton.transform;
 			
-			friendInvDialog.transform.localScale = Vector3.one;
-			friendInvDialog.transform.localPosition = new Vector3(55f,40f);
+			invitationBadge.transform.localScale = Vector3.one;
+			invitationBadge.transform.localPosition = new Vector3(55f,40f);
 			
-			friendInvDialog.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.friend_invitaions.ToString();
+			invitationBadge.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.friend_invitaions.ToString();
 		}
 	}
 	
 	void ShowInventoryBatch()
 	{
-		if(KjUser.User.slot_count != 0 && slotCountDialog == null)
+		if(KjUser.User.slot_count != 0 && inventoryBadge == null)
 		{
-			slotCountDialog = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
-			slotCountDialog.transform.parent = CardButton.transform;
+			inventoryBadge = (GameObject)Instantiate(AssetLoader.LoadAsset("Prefabs/NewBatch"));
+			inventoryBadge.transform.parent = CardButton.transform;
 			
-			slotCountDialog.transform.localScale = Vector3.one;
-			slotCountDialog.transform.localPosition = new Vector3(140f,100f);
+			inventoryBadge.transform.localScale = Vector3.one;
+			inventoryBadge.transform.localPosition = new Vector3(140f,100f);
 			
-			slotCountDialog.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.slot_count.ToString();
+			inventoryBadge.transform.FindChild("Label").GetComponent<UILabel>().text = KjUser.User.slot_count.ToString();
 		}
 	}
 		
@@ -258,7 +258,7 @@ public class MainMenuController : MonoBehaviour
 						CommunicatingPanel.SetPanelActive (true, CommunicatingPanel.ALPHA_MODE.ALPHA_BLACK);
 						ShowButtons(true);
 
-						if (KjUser.User.tutorial == 15)
+						if (KjUser.User.tutorial == (int)KjTutorial.TutorialStep.NoNeed)
 						{
 							RookieHelpPanel.MaxPageCount = 5;
 							RookieHelpPanel.TexturePref = "tutorial0";	
@@ -363,13 +363,13 @@ public class MainMenuController : MonoBehaviour
 		if (NowViewObject == null) {
 			
 			KjSoundMaster.OpenMenu ();
-			GameObject g = (GameObject)Instantiate (InformationPrefab);
+			GameObject information = (GameObject)Instantiate (InformationPrefab);
 			
-			Common.PrefabController.SetParent(g,UICamera.mainCamera.gameObject);
+			Common.PrefabController.SetParent(information,UICamera.mainCamera.gameObject);
 			
-			NowViewObject = g;
+			NowViewObject = information;
 			
-			InformationController controller = g.GetComponent<InformationController> ();
+			InformationController controller = information.GetComponent<InformationController> ();
 			
 			controller.Closed = delegate {
 				NowViewObject = null;
@@ -412,9 +412,9 @@ public class MainMenuController : MonoBehaviour
 			
 			KjSoundMaster.OpenMenu ();
 			
-			GameObject g = (GameObject)Instantiate (prefab);
+			GameObject menu = (GameObject)Instantiate (prefab);
 			
-			Common.PrefabController.SetParent (g, Parent);
+			Common.PrefabController.SetParent (menu, Parent);
 			
 			UIPanel panel = Parent.GetComponent<UIPanel>();
 			
@@ -422,10 +422,10 @@ public class MainMenuController : MonoBehaviour
 			// and the dummy tap does not close it.
 			if(prefab != ShopPrefab)
 			{
-				BaseInitializer.Move(panel,g,BaseInitializer.DockType.OutsideLeft);
-				BaseInitializer.FadeMove(panel,g,BaseInitializer.DockType.Left);
+				BaseInitializer.Move(panel,menu,BaseInitializer.DockType.OutsideLeft);
+				BaseInitializer.FadeMove(panel,menu,BaseInitializer.DockType.Left);
 				
-				CloseMenuButton closebutton = g.GetComponentInChildren<CloseMenuButton>();
+				CloseMenuButton closebutton = menu.GetComponentInChildren<CloseMenuButton>();
 				if(closebutton != null)
 				{
 					// The close button is wired only if it has no handler yet, so it is not wired
@@ -442,10 +442,10 @@ public class MainMenuController : MonoBehaviour
 				DummyPanel.gameObject.SetActive(true);
 				
 				
-				NowViewObject = g;
+				NowViewObject = menu;
 			}
 			
-			return g;
+			return menu;
 		}
 		return null;
 	}
