@@ -64,27 +64,27 @@ public class SearchFriendResult : MonoBehaviour
 				CommunicatingPanel.SetPanelActive(false, CommunicatingPanel.ALPHA_MODE.ALPHA_DEFAULT);
 				var confirm = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
 				confirm.Title = Localization.instance.Get("Common_Dialog_Title");
-				if(code == 300)
+				if(code == (int)ErrorCode.ERROR_CODE_SELF_FRIEND_INVITATION_FULL)
 				{
 					confirm.Content = Localization.instance.Get("BATTLE_RESULT_TEXT1");
 					confirm.Confirmd = () => { CloseButtonClick(); };
 				}
-				else if(code == 330)
+				else if(code == (int)ErrorCode.ERROR_CODE_FRIEND_FRIEND_INVITATION_FULL)
 				{
 					confirm.Content = Localization.instance.Get("BATTLE_RESULT_TEXT2");
 					confirm.Confirmd = () => { CloseButtonClick(); };
 				}
-				else if(code == 350)
+				else if(code == (int)ErrorCode.ERROR_CODE_FRIEND_NOT_FOUND)
 				{
 					confirm.Content = Localization.instance.Get("BATTLE_RESULT_TEXT3");
 					confirm.Confirmd = () => { CloseButtonClick(); };
 				}
-				else if (code == 370)
+				else if (code == (int)ErrorCode.ERROR_CODE_FRIEND_ALREADY_FRIEND)
 				{
 					confirm.Content = Localization.instance.Get("BATTLE_RESULT_TEXT4");
 					confirm.Confirmd = () => { CloseButtonClick(); };
 				}
-				else if (code == 390)
+				else if (code == (int)ErrorCode.ERROR_CODE_FRIEND_INVITATION_ALREADY_SENT)
 				{
 					confirm.Content = Localization.instance.Get("BATTLE_RESULT_TEXT5");
 					confirm.Confirmd = () => { CloseButtonClick(); };
