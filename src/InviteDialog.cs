@@ -80,19 +80,19 @@ public class InviteDialog : MonoBehaviour
 				int entry = int.Parse((string)dict["entry"]);
 				var dialogs = KjConfirmDialog.Show(KjConfirmDialog.DialogMode.OK);
 				dialogs.Title = Localization.instance.Get("Common_Dialog_Title");
-				if (entry == 370) {
+				if (entry == (int)ErrorCode.ERROR_CODE_FRIEND_ALREADY_FRIEND) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT1");
-				} else if (entry == 310) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_FRIEND_INVITATION_CODE_ERROR) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT2");
-				} else if (entry == 300) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_SELF_FRIEND_INVITATION_FULL) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT3");
-				} else if (entry == 330) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_FRIEND_FRIEND_INVITATION_FULL) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT4");
-				} else if (entry == 390) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_FRIEND_INVITATION_ALREADY_SENT) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT5");
-				} else if (entry == 380) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_FRIEND_INVITATION_CODE_ALREADY_ENTERED) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT6");
-				} else if (entry == 360) {
+				} else if (entry == (int)ErrorCode.ERROR_CODE_INVITATION_MAX) {
 					dialogs.Content = Localization.instance.Get("INVITE_ERROR_CODE_TEXT7");
 				}
 			}
